@@ -1,0 +1,137 @@
+using UnityEngine;
+using System.Reflection;
+using System;
+
+public class AppInfo : MonoBehaviour {
+    public GUIText Info;
+    public SpriteText UserInfo;
+
+    public static DateTime	BuildDate {
+        get {
+            System.Version	version	= Assembly.GetExecutingAssembly().GetName().Version;
+            DateTime		time	= new DateTime(2000,1,1).AddDays(version.Build).AddSeconds(version.Revision * 2);
+            return	time;
+        }
+    }
+
+    /// <summary>
+    /// With Cheat on, the overlay shows the server, version, vendor number, host and device
+    /// identities. Without it, it shows only the server line, and only when on the test server.
+    /// </summary>
+    void Start () {
+        string	strInfo = string.Empty;
+        if(Settings.instance.Cheat) {
+            strInfo	+= "Cheat";
+
+            if(Settings.instance._testServer) {
+                strInfo	+= " TestServer ";
+                strInfo	+= Settings.instance._appVer;
+            }
+            else {
+                strInfo	+= " RealServer ";
+                strInfo	+= Settings.instance._appVer;
+            }
+            
+            // Vendors not listed here, such as iOS, keep the starting value.
+            short	iDNums = 17054;
+            switch(Settings.instance._vendor) {
+            case Ralratia.Vendor.SKT:
+                iDNums	= 17054;
+                break;
+            case Ralratia.Vendor.KT:
+                iDNums	= 17052;
+                break;
+            case Ralratia.Vendor.LGU:
+                iDNums	= 17053;
+                break;
+            case Ralratia.Vendor.Android:
+                iDNums	= 17051;
+                break;
+            }
+            strInfo	+= " " + iDNums;
+
+            string	cebipein = string.Empty;
+            if(Settings.instance._emulater) {
+                cebipein	= 	"192.168.1.18";
+            }
+            else if(Settings.instance._testServer) {
+                cebipein	= 	"203.0.113.18";
+            }
+            else {
+                cebipein	= 	"203.0.113.79";
+            }
+            
+            strInfo += " " + cebipein;
+            Info.material.color	= Color.red;
+
+            Info.text		= strInfo;
+            
+            string userInfo	= string.Empty;
+            
+            userInfo = "[ID = " + MyInfo.instance.UserID + "]";
+            UserInfo.Text	= userInfo + "\n";
+            
+            string UUID = string.Empty;
+            UUID = "[UUID = " + Settings.instance._uuID + "]";
+            UserInfo.Text	+= UUID + "\n";
+            
+            string deviceID = string.Empty;
+            deviceID = "[DeviceID = " + Settings.instance._deviceID + "]";
+            UserInfo.Text	+= deviceID + "\n";
+            
+            string phoneNumber = string.Empty;
+            phoneNumber = "[PhoneNumber = " + Settings.instance._phoneNumber + "]";
+            UserInfo.Text	+= phoneNumber + "\n";
+            
+            string phoneModel = string.Empty;
+            phoneModel = "[PhoneModel = " + Settings.instance._phoneModel + "]";
+            UserInfo.Text	+= phoneModel;
+        }
+        else {
+            // The identity overlay is hidden when Cheat is off.
+            UserInfo.gameObject.SetActiveRecursively(false);
+
+            if(Settings.instance._testServer) {
+                strInfo	+= " TestServer ";
+                strInfo	+= Settings.instance._appVer;
+
+                short	iDNums = 17054;
+                switch(Settings.instance._vendor) {
+                case Ralratia.Vendor.SKT:
+                    iDNums	= 17054;
+                    break;
+                case Ralratia.Vendor.KT:
+                    iDNums	= 17052;
+                    break;
+                case Ralratia.Vendor.LGU:
+                    iDNums	= 17053;
+                    break;
+                case Ralratia.Vendor.Android:
+                    iDNums	= 17051;
+                    break;
+                case Ralratia.Vendor.iOS:
+                    iDNums = 17050;
+                    break;
+                }
+                strInfo	+= " " + iDNums;
+
+                string	cebipein = string.Empty;
+                if(Settings.instance._emulater) {
+                    cebipein	= 	"192.168.1.18";
+                }
+                else if(Settings.instance._testServer) {
+                    cebipein	= 	"203.0.113.18";
+                }
+                else {
+                    cebipein	= 	"203.0.113.79";
+                }
+
+                strInfo += " " + cebipein;
+                strInfo	+= "\n";
+                Info.fontSize			= 12;
+                Info.material.color	= Color.red;
+                Info.text		= strInfo;
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Ralratia.StateMachine
+{
+	/// <summary>
+	/// Two variants. The Target form has no member of its own in USType.
+	/// </summary>
+	public enum UnitBuff_AttSPDType
+		{
+		Buff_AttSPD,
+		Buff_TargetAttSPD
+		}
+}

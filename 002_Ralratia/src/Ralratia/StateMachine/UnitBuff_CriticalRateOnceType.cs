@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Ralratia.StateMachine
+{
+	/// <summary>
+	/// Single variant. The non-Once form has its own enum.
+	/// </summary>
+	public enum UnitBuff_CriticalRateOnceType
+		{
+		Buff_CriticalRateOnce
+		}
+	}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace Ralratia.StateMachine
+{
+	/// <summary>
+	/// One of three poison debuffs, each kept in its own enum.
+	/// </summary>
+	public enum UnitDeBuff_PoisonArrowType
+		{
+		DeBuff_PoisonArrow
+		}
+	}

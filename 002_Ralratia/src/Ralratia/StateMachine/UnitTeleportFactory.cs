@@ -1,0 +1,26 @@
+using Ralratia.State;
+using UnityEngine;
+
+namespace Ralratia.StateMachine
+{
+    public static class UnitTeleportFactory
+    {
+        /// <summary>
+        /// Builds the teleport state; only the Normal type is handled, and other types give null.
+        /// </summary>
+        public static IState<USType> CreateTeleport(Unit unit, params object[] parameters)
+        {
+            UnitTeleportType teleportType = unit.StateTypes.teleportType;
+
+            switch (teleportType)
+            {
+                case UnitTeleportType.Normal:
+                    {
+                        return new UnitTeleport(unit, parameters);
+                    }
+            }
+
+            return null;
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Ralratia
+{
+	/// <summary>
+	/// Values are implicit from 0, starting with SKT.
+	/// </summary>
+	public enum Vendor
+	{
+		SKT = 0,
+		KT,
+		LGU,
+		Android,
+		iOS
+	}
+}
