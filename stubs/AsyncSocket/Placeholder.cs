@@ -1,0 +1,1 @@
+// AsyncSocket stand-in

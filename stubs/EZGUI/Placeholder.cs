@@ -1,0 +1,1 @@
+// EZGUI stand-in
