@@ -168,7 +168,7 @@ public class AnimationEvent : MonoBehaviour
 				_unit.Damagetype = Ralratia.DamageType.Critical;
 				dmg = _unit.CriticalDMG;
 	
-				if ( Unit.ObjType.Human == _unit.ObjectType )
+				if ( Ralratia.UOBJ_Type.Character == _unit.ObjectType )
 				{
 					if ( GameManager.instance.UseSoulShot )
 					{
@@ -203,7 +203,7 @@ public class AnimationEvent : MonoBehaviour
 				// Only non-critical hits play this sound here.
 				_unit.Play_Sound_Attack();
 
-				if ( Unit.ObjType.Human == _unit.ObjectType )
+				if ( Ralratia.UOBJ_Type.Character == _unit.ObjectType )
 				{
 					if ( GameManager.instance.UseSoulShot )
 					{
@@ -222,7 +222,7 @@ public class AnimationEvent : MonoBehaviour
 				            
 				            _unit.ActiveSoulShotEffect(_unit.Target, (int)soulShotType);
 				        }
-				        else if ( Unit.ObjType.Human == _unit.ObjectType )
+				        else if ( Ralratia.UOBJ_Type.Character == _unit.ObjectType )
 						{
 							// In the tutorial the bonus-shot effect shows even when no bonus
 							// damage applies.
@@ -328,7 +328,7 @@ public class AnimationEvent : MonoBehaviour
 				_unit.Damagetype = Ralratia.DamageType.Critical;
 				dmg = _unit.CriticalDMG;
 				
-				if ( Unit.ObjType.Human == _unit.ObjectType )
+				if ( Ralratia.UOBJ_Type.Character == _unit.ObjectType )
 				{
 					if ( GameManager.instance.UseSoulShot )
 					{
@@ -405,9 +405,9 @@ public class AnimationEvent : MonoBehaviour
 			}
 			else
 			{
-				if (Unit.ObjType.Human == _unit.ObjectType)
+				if (Ralratia.UOBJ_Type.Character == _unit.ObjectType)
 				{
-					// Human units go to Idle only when not colliding with another character,
+					// Characters go to Idle only when not colliding with another character,
 					// otherwise the current state is kept.
 					if ( !GameManager.instance.CheckCollisionCharacter_Character(_unit) )
 					{

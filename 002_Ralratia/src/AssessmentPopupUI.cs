@@ -129,7 +129,7 @@ public class AssessmentPopupUI : MonoBehaviour {
 	
 	void EventOkButton()
 	{
-		if (Settings.instance._vendor == Ralratia.Vendor.GOOGLE) // Google
+		if (Settings.instance._vendor == Ralratia.Vendor.Android) // Google
 		{
 			if(Settings.instance._selCode == Ralratia.SelCode.SALE_CODE_ANDROID_FREE)
 			{

@@ -54,7 +54,7 @@ public class BGMManager : MonoBehaviour {
 		RefreshMute();
 	}
 	
-	public void Play(int i, bool loop)
+	public void Play(int i, bool loop = true)
 	{
 		// Asking for the track already requested does nothing, so the same track is not restarted.
 		if(_bgmNum == i)

@@ -49,7 +49,7 @@ public class CharacterSkill : MonoBehaviour {
 				// Icon names must parse as integers, otherwise Convert throws.
 				int skillNum = System.Convert.ToInt32(SkillIcons[i].name);
 				Ralratia.CharacterSkillInfo charSkillInfo =  CharacterSkillManager.instance.GetCharacterSkill(character.ID, skillNum);
-				if(charSkillInfo.Type==Ralratia.CharacterSkillInfo.Types.Active)
+				if(charSkillInfo.Type==Ralratia.CharacterSkillInfo.SkillType.Active)
 				{
 					if(character.IsUseableSkill(skillNum))
 					{

@@ -206,26 +206,26 @@ using Ralratia;
 					string[]	parseBuf		= effect.Name.Split('_');
 					
 					effect.SetSkillEffect(parseBuf[0]);
-					if(effect.Type == SkillEffectType.None) {
+					if(effect.Type == SkillEffect.EffectType.Null) {
 						return false;
 					}
 					
 					effect.SetParamRef(parseBuf[1]);
-					if(effect.ParamRef == SkillEffectParamRef.None) {
+					if(effect.ParamRef == SkillEffect.ParamRefType.Null) {
 						return false;
 					}
 					effect.SetParamProperty(parseBuf[2]);
-					if(effect.ParamProperty == SkillEffectParamProperty.None) {
+					if(effect.ParamProperty == SkillEffect.ParamPropertyType.Null) {
 						return false;
 					}
 					effect.SetParamType(parseBuf[3]);
-					if(effect.ParamType == SkillEffectParamType.None) {
+					if(effect.ParamType == SkillEffect.ParamTypeType.Null) {
 						return false;
 					}
 					
 					string	targetStr		= reader.GetString(row,column++);
 					effect.SetEffectTarget(targetStr);
-					if(effect.Target	== EffectTarget.None) {
+					if(effect.Target	== SkillEffect.TargetType.Null) {
 						return false;
 					}
 

@@ -125,7 +125,7 @@ public class DungeonSelect : MonoBehaviour {
 		{
 			if ( ExitPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( ExitPopup.GetComponentInChildren<Popup_Global>().Result == PopBtnResult.YES )
+				if( ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					Utils.LoadLevelAsync("Main");
 				}
@@ -233,7 +233,7 @@ public class DungeonSelect : MonoBehaviour {
 			if (!CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete )
 				return ;
 			
-			if (  CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == PopBtnResult.YES )
+			if (  CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 			{
 				_GoldCash.CreateIAPPopup(BuyPriceType.Cash);
 			}
@@ -252,7 +252,7 @@ public class DungeonSelect : MonoBehaviour {
 		{
 			if ( BuyInevenPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( BuyInevenPopup.GetComponentInChildren<Popup_Global>().Result == PopBtnResult.YES )
+				if( BuyInevenPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					if(MyInfo.instance.GetBackpackIndex(MyInfo.InventoryType.Etc) >= MaxSlotNum)
 					{
@@ -296,7 +296,7 @@ public class DungeonSelect : MonoBehaviour {
 		{
 			if ( BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == PopBtnResult.YES )
+				if( BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					if(MyInfo.instance.IsFullBackpack(MyInfo.InventoryType.Etc) == true)
 					{
@@ -336,7 +336,7 @@ public class DungeonSelect : MonoBehaviour {
 		{
 			if ( UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == PopBtnResult.YES )
+				if( UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					NetworkManager.instance.CreateConnect ( new NetworkManager.DoneDele( ReceiveDone ), new NetworkManager.ErrorDele(ErrorDone), NetworkProcess.GetPhase, (CurPageNum+1), (SelSlotNum+1 ) );
 					CreateConnectPopup(StringManager.instance.GetString(StringNum.Get_Stage_Info));

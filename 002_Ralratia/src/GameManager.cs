@@ -257,22 +257,22 @@ public class GameManager : MonoBehaviour {
 					
 			// Party skills stack after the PvP weight, so a percentage bonus applies to the
 			// already weighted value. For example, DMG 50 with a 0.1 bonus becomes 55.
-			if(MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyHPStatus).ValueType == 0) //(%)
-			character.HP += character.HP * MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyHPStatus).Value;
+			if(MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).ValueType == 0) //(%)
+			character.HP += character.HP * MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).Value;
 			else //(+)
-			character.HP += MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyHPStatus).Value;
+			character.HP += MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).Value;
 			
 			// The percentage branch truncates without the +0.5 used for PvP weights. For example,
 			// DMG 55 with 0.1 adds 5, not 6.
-			if(MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyDMGStatus).ValueType == 0) //(%)
-			character.DMG += (int)(character.DMG * MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyDMGStatus).Value);
+			if(MyInfo.instance.GetPartySkill((int)PartySkillType.DMG).ValueType == 0) //(%)
+			character.DMG += (int)(character.DMG * MyInfo.instance.GetPartySkill((int)PartySkillType.DMG).Value);
 			else //(+)
-			character.DMG += (int)MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyDMGStatus).Value;
+			character.DMG += (int)MyInfo.instance.GetPartySkill((int)PartySkillType.DMG).Value;
 			
-			if(MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyDEFStatus).ValueType == 0) //(%)
-			character.DR += (int)(character.DR * MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyDEFStatus).Value);
+			if(MyInfo.instance.GetPartySkill((int)PartySkillType.DR).ValueType == 0) //(%)
+			character.DR += (int)(character.DR * MyInfo.instance.GetPartySkill((int)PartySkillType.DR).Value);
 			else //(+)
-			character.DR += (int)MyInfo.instance.GetPartySkill((int)PartySkill.Type.PartyDEFStatus).Value;
+			character.DR += (int)MyInfo.instance.GetPartySkill((int)PartySkillType.DR).Value;
 			
 			character.AttRange = info.AttRange;
 			character.DamageRange = info.DamageRange;
@@ -704,7 +704,7 @@ public class GameManager : MonoBehaviour {
 		FindSkillIcon( Characters[val].Name ).BeFullCoolTime();
 		
 		// Statistics
-		if(_GameType == GameType.Game_Type_Normal)
+		if(_GameType == GameType.Game_Type_Single)
 			StatisticsInfo.instance.AddStageRebirthcnt();
 		else if( _GameType == GameType.Game_Type_Dungeon )
 		{
@@ -1298,7 +1298,7 @@ public class GameManager : MonoBehaviour {
 				}
 				else if(type == 3) // Tank
 				{
-					if(Characters[i].Role != RoleType.Tank)
+					if(Characters[i].Role != RoleType.Tanker)
 						count.Add(i);
 					else
 						num = i;
@@ -2526,7 +2526,7 @@ public class GameManager : MonoBehaviour {
 		// The time scale is restored before the scene load so a paused game does not stay frozen
 		// in the next scene.
 		Time.timeScale = CurTimeScale;
-		if(_GameType == GameType.Game_Type_Normal)
+		if(_GameType == GameType.Game_Type_Single)
 			Utils.LoadLevelAsync( "SelectStage" );
 		else if(_GameType == GameType.Game_Type_PvP)
 			Utils.LoadLevelAsync("PvP");
@@ -2542,7 +2542,7 @@ public class GameManager : MonoBehaviour {
 
 		InputManager.instance.Locked = true;
 		
-		if(_GameType == GameType.Game_Type_Normal)
+		if(_GameType == GameType.Game_Type_Single)
 			Utils.LoadLevelAsync( "Main" );
 		else if(_GameType == GameType.Game_Type_PvP)
 			Utils.LoadLevelAsync("PvP");
@@ -2560,7 +2560,7 @@ public class GameManager : MonoBehaviour {
 		Pause.SetBGPopupPosZ(0f);
 	}
 	
-	public GameType _GameType = GameType.Game_Type_Normal;
+	public GameType _GameType = GameType.Game_Type_Single;
 	
 	public void SoulShotButton()
 	{

@@ -162,7 +162,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 			//! 만약 이 팝업이 끝난다면,
 			if (CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete) {
 				//! 선택이 Yes이면,
-				if (CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Select_Result.Yes) {
+				if (CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					//! 캐쉬 구매 부스팅 팝업 생성 해줌
 					_GoldCash.CreateIAPPopup (BuyPriceType.Cash);
 				}
@@ -188,7 +188,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 			//! 만약 이 팝업이 끝난다면,
 			if (RestartPopup.GetComponentInChildren<Popup_Global>().Delete) {
 				//! 선택이 Yes 이면,
-				if (RestartPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Select_Result.Yes) {
+				if (RestartPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					//! 보상을 재화에 넣어줌
 					AddReward ();
 					//! 리스타트 버튼을 누름
@@ -211,9 +211,9 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 			//! 만약 이 팝업이 끝난다면,
 			if (ContinuePopup.GetComponentInChildren<Popup_Global>().Delete) {
 				//! 선택이 Yes 이면,
-				if (ContinuePopup.GetComponentInChildren<Popup_Global>().Result == Popup_Select_Result.Yes) {
+				if (ContinuePopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					//! 네크워크 관리자이 연결을 생성 해줌
-					NetworkManager.instance.CreateConnect (ReceiveDone, ErrorDone, NetworkProcess.CashIndex, UseCashType.Use_BuyItem, ItemManager.instance.GetItemValue (ItemCodeEnum.Item_PVPContinue).Index);
+					NetworkManager.instance.CreateConnect (ReceiveDone, ErrorDone, NetworkProcess.CashIndex, UseCashType.Use_BuyItem, ItemManager.instance.GetItemValue ((int)ItemValue.ContinuePrice).Index);
 					//! 요청 연결 팝업을 생성해줌
 					CreateConnectPopup (StringManager.instance.GetString (StringNum.Request_Buy_Item));
 				} else {
@@ -236,7 +236,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 			//! 만약 이 팝업이 끝난다면,
 			if (MenuPopup.GetComponentInChildren<Popup_Global>().Delete) {
 				//! 선택이 yes이면,
-				if (MenuPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Select_Result.Yes) {
+				if (MenuPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					//! 리워드 추가해줌
 					AddReward ();
 
@@ -259,7 +259,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 	}
 	
 	// -------------------------------------------------------------------
-	public void SetGetItem (List<GetItem> listget, int goldcnt, int exp, int goldreward) {		//! 아이템 정보 받아옴
+	public void SetGetItem (List<GetItem> listget, int goldcnt, int exp = 0, int goldreward = 0) {		//! 아이템 정보 받아옴
 		//! 입력된 정보를 설정
 		List_Item_Get = listget;
 		// These values are only stored here. Nothing is shown until Init calls SetItem.
@@ -550,7 +550,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 		string _Body = Color.black + StringManager.instance.GetString (StringNum.Select_Continue);
 		
 		//! 팝업을 띄워줌
-		ContinuePopup.GetComponentInChildren<Popup_Select_Open_Box> ().SetPopup (StringManager.instance.GetString (StringNum.Head_Continue), _Body, Popup_Type.SELECT, Popup_Kind.OpenCash, ItemManager.instance.CashValues[ItemCodeEnum.Item_PVPContinue].Price);
+		ContinuePopup.GetComponentInChildren<Popup_Select_Open_Box> ().SetPopup (StringManager.instance.GetString (StringNum.Head_Continue), _Body, Popup_Type.SELECT, Popup_Kind.OpenCash, ItemManager.instance.CashValues[(int)ItemValue.ContinuePrice].Price);
 		
 		//! 팝업 객체 설정
 		SetPopupTransform (ContinuePopup);

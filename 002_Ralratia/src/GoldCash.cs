@@ -62,13 +62,13 @@ public class GoldCash : MonoBehaviour {
 	
 	public void CashButton()
 	{
-		SFXManager.instance.Play(SFXManager.UI.btn_002);
+		SFXManager.instance.Play((int)SFXList.SFX_Select);
 		CreateIAPPopup(Ralratia.BuyPriceType.Cash);
 	}
 	
 	public void GoldButton()
 	{
-		SFXManager.instance.Play(SFXManager.UI.btn_002);
+		SFXManager.instance.Play((int)SFXList.SFX_Select);
 		CreateIAPPopup(Ralratia.BuyPriceType.Gold);
 	}
 	

@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 using Ralratia;
-using Ralratia.Native;
 
 public class Init : MonoBehaviour {
 

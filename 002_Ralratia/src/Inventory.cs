@@ -413,7 +413,7 @@ public class Inventory : MonoBehaviour
 				// result only unlocks input.
 				if ((int)ExitPopup.GetComponentInChildren<Popup_Global>().Result == 0)
 				{
-					PlayerPrefs.SetInt("SelectMenu", (int)Scene_Menu.Scene_Title);
+					PlayerPrefs.SetInt("SelectMenu", (int)Ralratia.Menu.MAIN);
 					this.Menu.SetMenu();
 				}
 				else
@@ -586,7 +586,7 @@ public class Inventory : MonoBehaviour
 			{
 				if ((int)SellSelectPopup.GetComponentInChildren<Popup_Global>().Result == 0)
 				{
-					SFXManager.instance.PlaySound((int)SfxSound.ItemSell);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Trade);
 					Ralratia.Item item = MyInfo.instance.GetItem(SelTabType, CurBagNum, SelInvenSlotNum);
 					if (item != null)
 					{
@@ -1104,7 +1104,7 @@ public class Inventory : MonoBehaviour
 				if (SelCharacterNum != i)
 				{
 					PlayerPrefs.SetInt("SelectPartyNum", i);
-					SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 					this.ChangeCharacter(i);
 					this.SetInvenSlotType();
 				}
@@ -1250,7 +1250,7 @@ public class Inventory : MonoBehaviour
 						this.InitInvenSlotType(CurInvenSlotNum);
 
 						this.DisableInfo();
-						SFXManager.instance.PlaySound((int)SfxSound.ItemEquip);
+						SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 
 						SelInvenSlotNum = -1;
 						CurInvenSlotNum = -1;
@@ -1299,7 +1299,7 @@ public class Inventory : MonoBehaviour
 
 						this.SetInvenSlotType(oldequip, CurInvenSlotNum);
 
-						SFXManager.instance.PlaySound((int)SfxSound.ItemEquip);
+						SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 						
 						if (oldequip != null)
 						{
@@ -1314,7 +1314,7 @@ public class Inventory : MonoBehaviour
 				}
 				else
 				{
-					SFXManager.instance.PlaySound((int)SfxSound.ItemMoveFail1);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 					MoveItem = SelectItem;
 					DestPos = InvenSlots[CurInvenSlotNum].transform.localPosition;
 				}
@@ -1340,7 +1340,7 @@ public class Inventory : MonoBehaviour
 					CurInvenSlotNum = MoveInvenSlotNum;
 					SelInvenSlotNum = MoveInvenSlotNum;
 
-					SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 					
 					SetItemInfo(itemA);
 					return;
@@ -1372,7 +1372,7 @@ public class Inventory : MonoBehaviour
 
 					SetItemInfo(itemA);
 					
-					SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 				}
 				else
 				{
@@ -1392,7 +1392,7 @@ public class Inventory : MonoBehaviour
 				}
 				else
 				{
-					SFXManager.instance.PlaySound((int)SfxSound.ItemMoveFail1);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 					MoveItem = SelectItem;
 					DestPos = InvenSlots[CurInvenSlotNum].transform.localPosition;
 				}
@@ -1583,39 +1583,39 @@ public class Inventory : MonoBehaviour
 		float OrgHp = (float)character.HP;
 		// Party skill bonuses are either a rate, which multiplies the base, or a flat amount.
 		// Example: HP 1000 with a rate of 0.1 shows 1100.
-		if (MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.HP).ValueType == Ralratia.SkillData.ValueType.Rate)
+		if (MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.Hp).ValueType == Ralratia.PartySkillValueType.Percentage)
 		{
-			OrgHp = OrgHp + (OrgHp * MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.HP).Value);
+			OrgHp = OrgHp + (OrgHp * MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.Hp).Value);
 		}
 		else
 		{
-			OrgHp = OrgHp + MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.HP).Value;
+			OrgHp = OrgHp + MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.Hp).Value;
 		}
 		
 		Character_HP_Number.Number = NewHP = (int)OrgHp;
 		Character_HP_Number.Refresh();
 		
 		float OrgDmg = (float)character.DMG;
-		if (MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DMG).ValueType == Ralratia.SkillData.ValueType.Rate)
+		if (MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DMG).ValueType == Ralratia.PartySkillValueType.Percentage)
 		{
-			OrgDmg = OrgDmg + (int)(OrgDmg * MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DMG).Value);
+			OrgDmg = OrgDmg + (int)(OrgDmg * MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DMG).Value);
 		}
 		else
 		{
-			OrgDmg = OrgDmg + (int)MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DMG).Value;
+			OrgDmg = OrgDmg + (int)MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DMG).Value;
 		}
 		
 		Character_AP_Number.Number = NewAP = (int)OrgDmg;
 		Character_AP_Number.Refresh();
 		
 		float OrgDef = (float)character.DR;
-		if (MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DEF).ValueType == Ralratia.SkillData.ValueType.Rate)
+		if (MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DR).ValueType == Ralratia.PartySkillValueType.Percentage)
 		{
-			OrgDef = OrgDef + (int)(OrgDef * MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DEF).Value);
+			OrgDef = OrgDef + (int)(OrgDef * MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DR).Value);
 		}
 		else
 		{
-			OrgDef = OrgDef + (int)MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DEF).Value;
+			OrgDef = OrgDef + (int)MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DR).Value;
 		}
 		
 		Character_DP_Number.Number = NewDP = (int)OrgDef;
@@ -1684,7 +1684,7 @@ public class Inventory : MonoBehaviour
 				name = Settings.instance.GradeColors[(int)(item.ItemGrade)] + item.Name;
 			}
 			
-			if (item.ItemGrade > Global.Item_Grade.NORMAL)
+			if (item.ItemGrade > Ralratia.ItemGradeType.Normal)
 			{
 				// Grades above NORMAL append a grade label, taken from string ids offset by the
 				// grade value.
@@ -1797,7 +1797,7 @@ public class Inventory : MonoBehaviour
 			ItemInfo.GetComponentInChildren<UIStateToggleBtn>().SetToggleState(1);
 			
 			string stonename = Settings.instance.GradeColors[(int)(item.ItemGrade)] + item.Name;
-			if (item.ItemGrade > Global.Item_Grade.NORMAL)
+			if (item.ItemGrade > Ralratia.ItemGradeType.Normal)
 			{
 				stonename += " " + StringManager.instance.GetString((Ralratia.StringNum)(31 + (int)item.ItemGrade));
 			}
@@ -1827,7 +1827,7 @@ public class Inventory : MonoBehaviour
 			string Bunname;
 			Bunname = Settings.instance.GradeColors[(int)(item.ItemGrade)] + item.Name;
 			
-			if (item.ItemGrade > Global.Item_Grade.NORMAL)
+			if (item.ItemGrade > Ralratia.ItemGradeType.Normal)
 			{
 				Bunname += " " + StringManager.instance.GetString((Ralratia.StringNum)(31 + (int)item.ItemGrade));
 			}
@@ -1981,19 +1981,19 @@ public class Inventory : MonoBehaviour
 		switch (SelTabType)
 		{
 		case MyInfo.InventoryType.Weapon:
-			i = (int)Ralratia.ItemSlotType.WEAPON;
+			i = (int)Ralratia.ItemSlotType.Weapon;
 			break;
 		case MyInfo.InventoryType.Helmet:
-			i = (int)Ralratia.ItemSlotType.HELMET;
+			i = (int)Ralratia.ItemSlotType.Helmet;
 			break;
 		case MyInfo.InventoryType.Armor:
-			i = (int)Ralratia.ItemSlotType.ARMOUR;
+			i = (int)Ralratia.ItemSlotType.Armor;
 			break;
 		case MyInfo.InventoryType.Shield:
-			i = (int)Ralratia.ItemSlotType.SHIELD;
+			i = (int)Ralratia.ItemSlotType.Shield;
 			break;
 		case MyInfo.InventoryType.Accessary:
-			i = (int)Ralratia.ItemSlotType.ACCESSORY;
+			i = (int)Ralratia.ItemSlotType.Accessary1;
 			break;
 		}
 
@@ -2025,37 +2025,37 @@ public class Inventory : MonoBehaviour
 		Ralratia.Character character = MyInfo.instance.GetPartyCharacter(SelCharacterNum);
 		
 		float OrgHp = (float)character.HP;
-		if (MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.HP).ValueType == Ralratia.SkillData.ValueType.Rate)
+		if (MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.Hp).ValueType == Ralratia.PartySkillValueType.Percentage)
 		{
-			OrgHp = OrgHp + (OrgHp * MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.HP).Value);
+			OrgHp = OrgHp + (OrgHp * MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.Hp).Value);
 		}
 		else
 		{
-			OrgHp = OrgHp + MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.HP).Value;
+			OrgHp = OrgHp + MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.Hp).Value;
 		}
 		
 		NewHP = (int)OrgHp;
 		
 		float OrgDmg = (float)character.DMG;
-		if (MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DMG).ValueType == Ralratia.SkillData.ValueType.Rate)
+		if (MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DMG).ValueType == Ralratia.PartySkillValueType.Percentage)
 		{
-			OrgDmg = OrgDmg + (int)(OrgDmg * MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DMG).Value);
+			OrgDmg = OrgDmg + (int)(OrgDmg * MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DMG).Value);
 		}
 		else
 		{
-			OrgDmg = OrgDmg + (int)MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DMG).Value;
+			OrgDmg = OrgDmg + (int)MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DMG).Value;
 		}
 		
 		NewAP = (int)OrgDmg;
 		
 		float OrgDef = (float)character.DR;
-		if (MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DEF).ValueType == Ralratia.SkillData.ValueType.Rate)
+		if (MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DR).ValueType == Ralratia.PartySkillValueType.Percentage)
 		{
-			OrgDef = OrgDef + (int)(OrgDef * MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DEF).Value);
+			OrgDef = OrgDef + (int)(OrgDef * MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DR).Value);
 		}
 		else
 		{
-			OrgDef = OrgDef + (int)MyInfo.instance.GetPartySkill((int)Ralratia.Global.GameSkill.DEF).Value;
+			OrgDef = OrgDef + (int)MyInfo.instance.GetPartySkill((int)Ralratia.PartySkillType.DR).Value;
 		}
 		
 		NewDP = (int)OrgDef;
@@ -2070,7 +2070,7 @@ public class Inventory : MonoBehaviour
 		Ralratia.EquipItem equip = null;
 		Ralratia.MagicStone stone = null;
 
-		for (int i=0; i<=(int)Ralratia.ItemSlotType.ACCESSORY_2; i++)
+		for (int i=0; i<=(int)Ralratia.ItemSlotType.Accessary2; i++)
 		{
 			equip = curchr.GetSlotItem(i);
 			if (equip != null)
@@ -2529,7 +2529,7 @@ public class Inventory : MonoBehaviour
 					this.SetItemInfo(oldequip);
 				}
 
-                SFXManager.instance.PlaySound((int)SfxSound.ItemEquip);
+                SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 
 				return;
 			}
@@ -2539,12 +2539,12 @@ public class Inventory : MonoBehaviour
 	public void ItemRelease()
 	{
 		// Only slots from ACCESSORY upward can be unequipped here.
-		if (SelEquipSlotNum < (int)Ralratia.ItemSlotType.ACCESSORY)
+		if (SelEquipSlotNum < (int)Ralratia.ItemSlotType.Accessary1)
 		{
 			return;
 		}
 		
-		SFXManager.instance.PlaySound((int)SfxSound.ItemEquip);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 		
 		Ralratia.Character present = MyInfo.instance.GetPartyCharacter(SelCharacterNum);
 		ReleaseItem = present.GetSlotItem(SelEquipSlotNum);
@@ -2664,7 +2664,7 @@ public class Inventory : MonoBehaviour
 		}
 		else
 		{
-			SFXManager.instance.PlaySound((int)SfxSound.BtnClickDeny);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 			ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject;
 			ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(Ralratia.StringNum.Head_Notice),
 			                                                          StringManager.instance.GetString(Ralratia.StringNum.Select_Menu),
@@ -2728,7 +2728,7 @@ public class Inventory : MonoBehaviour
 	
 	void CreateBuyCashPopup()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.ItemMoveFail1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		string strbody = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Deficit), StringManager.instance.GetString(Ralratia.StringNum.Cash));
 		string strselect = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Select_Buy), StringManager.instance.GetString(Ralratia.StringNum.Cash));
 		
@@ -2743,7 +2743,7 @@ public class Inventory : MonoBehaviour
 	
 	void CreateBuyGoldPopup()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.ItemMoveFail1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		string strbody = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Deficit), StringManager.instance.GetString(Ralratia.StringNum.Gold));
 		string strselect = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Select_Buy), StringManager.instance.GetString(Ralratia.StringNum.Gold));
 		
@@ -2820,7 +2820,7 @@ public class Inventory : MonoBehaviour
 	{
 		MagicStoneListPopup = Instantiate(Popup_MagicStone_List_Prefab) as GameObject;
 		
-		Hashtable hash = ItemManager.instance.GetMagicStone();
+		System.Collections.Generic.List<Ralratia.Item> hash = ItemManager.instance.GetMagicStone();
 		MagicStoneListPopup.GetComponentInChildren<Popup_MagicStone_List>().SetItemList(hash,
 		                                                                                head,
 		                                                                                body,
@@ -3086,37 +3086,37 @@ public class Inventory : MonoBehaviour
 	
 	public void Equip_Slot_1()
 	{
-		this.SelectEquipSlot((int)Ralratia.ItemSlotType.HELMET);
+		this.SelectEquipSlot((int)Ralratia.ItemSlotType.Helmet);
 	}
 	
 	public void Equip_Slot_2()
 	{
-		this.SelectEquipSlot((int)Ralratia.ItemSlotType.ARMOUR);
+		this.SelectEquipSlot((int)Ralratia.ItemSlotType.Armor);
 	}
 	
 	public void Equip_Slot_3()
 	{
-		this.SelectEquipSlot((int)Ralratia.ItemSlotType.WEAPON);
+		this.SelectEquipSlot((int)Ralratia.ItemSlotType.Weapon);
 	}
 	
 	public void Equip_Slot_4()
 	{
-		this.SelectEquipSlot((int)Ralratia.ItemSlotType.SHIELD);
+		this.SelectEquipSlot((int)Ralratia.ItemSlotType.Shield);
 	}
 	
 	public void Equip_Slot_5()
 	{
-		this.SelectEquipSlot((int)Ralratia.ItemSlotType.ACCESSORY);
+		this.SelectEquipSlot((int)Ralratia.ItemSlotType.Accessary1);
 	}
 	
 	public void Equip_Slot_6()
 	{
-		this.SelectEquipSlot((int)Ralratia.ItemSlotType.ACCESSORY_2);
+		this.SelectEquipSlot((int)Ralratia.ItemSlotType.Accessary2);
 	}
 
 	void SelectInvenSlot(int val)
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		if (SelInvenSlotNum == val)
 		{
@@ -3284,7 +3284,7 @@ public class Inventory : MonoBehaviour
 	{
 		if (MyInfo.instance.GetPartyCharacter(SelCharacterNum).Friend)
 		{
-			SFXManager.instance.PlaySound((int)SfxSound.ItemMoveFail1);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 			return;
 		}
 
@@ -3293,7 +3293,7 @@ public class Inventory : MonoBehaviour
 			return;
 		}
 
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		// Opening the slot menu stops the model animation. The slot is raised to z -13 and its
 		// icon to -15, in front of the dark layer at -10.
@@ -3382,7 +3382,7 @@ public class Inventory : MonoBehaviour
 
 	public void OpenSocketButton(int val)
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.Inven);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Soket);
 
 		SlotButton = false;
 		SlotSocket = true;
@@ -3425,7 +3425,7 @@ public class Inventory : MonoBehaviour
 
 	void SelectSoketSlot(int val)
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		if (SelSocketNum != val)
 		{
@@ -3467,17 +3467,17 @@ public class Inventory : MonoBehaviour
 	
 	public void Socket_Button_1()
 	{
-		this.SelectSoketSlot((int)Ralratia.Global.SocketSlotNum.FIRST);
+		this.SelectSoketSlot(0);
 	}
 	
 	public void Socket_Button_2()
 	{
-		this.SelectSoketSlot((int)Ralratia.Global.SocketSlotNum.SECOND);
+		this.SelectSoketSlot(1);
 	}
 	
 	public void Socket_Button_3()
 	{
-		this.SelectSoketSlot((int)Ralratia.Global.SocketSlotNum.THERD);
+		this.SelectSoketSlot(2);
 	}
 
 	public void EquipButton()
@@ -3496,7 +3496,7 @@ public class Inventory : MonoBehaviour
 	
 	public void UpgradeButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		Ralratia.EquipItem equip = null;
 
@@ -3524,13 +3524,13 @@ public class Inventory : MonoBehaviour
 
     public void RepairButton()
     {
-        SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         this.CreateRepairSelectPopup();
     }
 
     public void KeyButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		// Opening a box needs free space in every bag type. The first full type stops the open. If
 		// that type already has 10 bags, a full-bag notice is shown; otherwise a bag purchase is
@@ -3563,7 +3563,7 @@ public class Inventory : MonoBehaviour
 
 	public void SellButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClickEtc);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		if (SelInvenSlotNum >= 0 && InvenItems[SelInvenSlotNum] != null)
 		{
@@ -3573,7 +3573,7 @@ public class Inventory : MonoBehaviour
 
 	public void LevelButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		Ralratia.Character character = MyInfo.instance.GetPartyCharacter(SelCharacterNum);
 		
@@ -3588,11 +3588,11 @@ public class Inventory : MonoBehaviour
 
 	public void InvenButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		if (CurBagNum < 10)
 		{
-			SFXManager.instance.PlaySound((int)SfxSound.BtnClickEtc);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 			
 			string strbody = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Select_Buy_Inven), StringManager.instance.GetString((Ralratia.StringNum)(111 + (int)SelTabType)));
 			string strtext = Color.black +strbody;
@@ -3646,7 +3646,7 @@ public class Inventory : MonoBehaviour
 
 	public void PreBagButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		CurBagNum--;
 		
@@ -3675,7 +3675,7 @@ public class Inventory : MonoBehaviour
 
 	public void NextBagButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
 		CurBagNum++;
 		
@@ -3781,7 +3781,7 @@ public class Inventory : MonoBehaviour
 		
 		if (IsInit)
 		{
-			SFXManager.instance.PlaySound((int)SfxSound.BtnClick);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		}
 	}
 
@@ -3826,7 +3826,7 @@ public class Inventory : MonoBehaviour
 		this.InitTabButton(MyInfo.InventoryType.Weapon);
 
 		SelTabType = MyInfo.InventoryType.Weapon;
-		SelEquipSlotNum = (int)Ralratia.ItemSlotType.WEAPON;
+		SelEquipSlotNum = (int)Ralratia.ItemSlotType.Weapon;
 		
 		this.SetTabButton();
 	}
@@ -3836,7 +3836,7 @@ public class Inventory : MonoBehaviour
 		this.InitTabButton(MyInfo.InventoryType.Helmet);
 
 		SelTabType = MyInfo.InventoryType.Helmet;
-		SelEquipSlotNum = (int)Ralratia.ItemSlotType.HELMET;
+		SelEquipSlotNum = (int)Ralratia.ItemSlotType.Helmet;
 		
 		this.SetTabButton();
 	}
@@ -3846,7 +3846,7 @@ public class Inventory : MonoBehaviour
 		this.InitTabButton(MyInfo.InventoryType.Armor);
 
 		SelTabType = MyInfo.InventoryType.Armor;
-		SelEquipSlotNum = (int)Ralratia.ItemSlotType.ARMOUR;
+		SelEquipSlotNum = (int)Ralratia.ItemSlotType.Armor;
 		
 		this.SetTabButton();
 	}
@@ -3856,7 +3856,7 @@ public class Inventory : MonoBehaviour
 		this.InitTabButton(MyInfo.InventoryType.Shield);
 
 		SelTabType = MyInfo.InventoryType.Shield;
-		SelEquipSlotNum = (int)Ralratia.ItemSlotType.SHIELD;
+		SelEquipSlotNum = (int)Ralratia.ItemSlotType.Shield;
 		
 		this.SetTabButton();
 	}
@@ -3868,9 +3868,9 @@ public class Inventory : MonoBehaviour
 		SelTabType = MyInfo.InventoryType.Accessary;
 		// Keeps an already chosen second accessory slot. Otherwise the first accessory slot is
 		// used.
-		if (SelEquipSlotNum < (int)(Ralratia.ItemSlotType.ACCESSORY))
+		if (SelEquipSlotNum < (int)(Ralratia.ItemSlotType.Accessary1))
 		{
-			SelEquipSlotNum = (int)Ralratia.ItemSlotType.ACCESSORY;
+			SelEquipSlotNum = (int)Ralratia.ItemSlotType.Accessary1;
 		}
 
 		this.SetTabButton();
@@ -3908,11 +3908,11 @@ public class Inventory : MonoBehaviour
 
 	public void ShopButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClickEtc);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		InputManager.instance.Locked = true;
 
-		PlayerPrefs.SetInt("SelectMenu", (int)Scene_Menu.Scene_Shop);
+		PlayerPrefs.SetInt("SelectMenu", (int)Ralratia.Menu.SHOP);
 		this.Menu.SetMenu();
 		
 		this.IsInit = false;
@@ -3920,7 +3920,7 @@ public class Inventory : MonoBehaviour
 
 	public void BattleButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClickEtc);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		InputManager.instance.Locked = true;
 
@@ -3930,7 +3930,7 @@ public class Inventory : MonoBehaviour
 		}
 		else
 		{
-			PlayerPrefs.SetInt("SelectMenu", (int)Scene_Menu.Scene_Stage_Select);
+			PlayerPrefs.SetInt("SelectMenu", (int)Ralratia.Menu.DUNGEON);
 			this.Menu.SetMenu();
 		}
 
@@ -3939,7 +3939,7 @@ public class Inventory : MonoBehaviour
 
 	public void MenuButton()
 	{
-		SFXManager.instance.PlaySound((int)SfxSound.BtnClickDeny);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 
 		InputManager.instance.Locked = true;
 
@@ -3949,7 +3949,7 @@ public class Inventory : MonoBehaviour
 		}
 		else
 		{
-			PlayerPrefs.SetInt("SelectMenu", (int)Scene_Menu.Scene_Title);
+			PlayerPrefs.SetInt("SelectMenu", (int)Ralratia.Menu.MAIN);
 			this.Menu.SetMenu();
 		}
 		
@@ -4007,11 +4007,11 @@ public class Inventory : MonoBehaviour
 	{
 		// A cash failure offers a cash purchase. Acks at or below the exception start index show
 		// the exception popup. Anything else shows a plain network error.
-		if (NetworkManager.instance._lastProcess == Ralratia.NetworkProcess.CashIndex && NetworkManager.instance._ack == (int)Ralratia.BuyResultNumber.CashFail)
+		if (NetworkManager.instance._lastProcess == Ralratia.NetworkProcess.CashIndex && NetworkManager.instance._ack == (int)Network.PU_Packet.ACK_CASH_GOLD_LIMIT)
 		{
 			this.CreateBuyCashPopup();
 		}
-		else if (NetworkManager.instance._ack <= (int)Ralratia.Connect_Error_ID_App.ERROR_EXCEPTION_START_INDEX)
+		else if (NetworkManager.instance._ack <= (int)Network.PU_Packet.ACK_EXCEPTION_MESSAGE)
 		{
 			CreateExceptiionPopup(NetworkManager.instance.retMessage, NetworkManager.instance._exceptionExit);
 		}

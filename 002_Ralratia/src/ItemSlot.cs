@@ -29,7 +29,7 @@ public class ItemSlot : MonoBehaviour
 	public UIButton Button_Key;
 	/// <summary> 소캣슬롯 - Equipment </summary>
 	public UIButton Socket_1, Socket_2, Socket_3;
-	public Slot_Type _SlotType = Slot_Type.Equipment;
+	public Slot_Type _SlotType = Slot_Type.Equip;
 	public Slot_Base_Type _SlotBaseType;
 	public Slot_Level_Type _SlotLevelType;
 	public EquipItem.EquipPartType _EquipType;
@@ -49,7 +49,7 @@ public class ItemSlot : MonoBehaviour
 		OpenSocket = false;
 		switch (_SlotType)
 		{
-			case Slot_Type.Equipment:
+			case Slot_Type.Equip:
 				{
 					if (Button_Upgrade != null)
 					{
@@ -156,7 +156,7 @@ public class ItemSlot : MonoBehaviour
 				default: { Cash.active = false; break; }
 			}
 		}
-		if (_SlotType != Slot_Type.Equipment)
+		if (_SlotType != Slot_Type.Equip)
 		{
 			SpriteNumber Bundle_Number = Bundle.transform.FindChild("Number").gameObject.GetComponent<SpriteNumber>();
 			// A count is shown only for a banded item with more than one unit.
@@ -189,7 +189,7 @@ public class ItemSlot : MonoBehaviour
 	/// </summary>
 	public void SetBaseType(Slot_Base_Type type)
 	{
-		if (_SlotType == Slot_Type.Equipment)
+		if (_SlotType == Slot_Type.Equip)
 			return;
 
 		_SlotBaseType = type;
@@ -206,13 +206,13 @@ public class ItemSlot : MonoBehaviour
 	}
 	public void InitLevelType()
 	{
-		if (_SlotType == Slot_Type.Equipment)
+		if (_SlotType == Slot_Type.Equip)
 			return;
 		_SlotLevelType = Slot_Level_Type.Normal;
 	}
 	public void SetLevelType(Slot_Level_Type type)
 	{
-		if (_SlotType == Slot_Type.Equipment)
+		if (_SlotType == Slot_Type.Equip)
 			return;
 		_SlotLevelType = type;
 	}
@@ -223,7 +223,7 @@ public class ItemSlot : MonoBehaviour
 	public void InitButton()
 	{
 		OpenButton = false;
-		if (_SlotType == Slot_Type.Equipment)
+		if (_SlotType == Slot_Type.Equip)
 		{
 			Button_Upgrade.transform.localPosition = new Vector3(0, 0, 0);
 			Button_Repair.transform.localPosition = new Vector3(0, 0, 0);
@@ -282,7 +282,7 @@ public class ItemSlot : MonoBehaviour
 		gameObject.animation.Play("ani_open_button");
 		if (_SlotType == Slot_Type.Inven)
 		{
-			if (_Item.Catagory == ItemManager.ItemCatagory.Equipment)
+			if (_Item.Catagory == ItemManager.ItemCatagory.EquipItem)
 			{
 				if (((EquipItem)_Item).EquipPart != EquipItem.EquipPartType.Accessary)
 				{
@@ -305,7 +305,7 @@ public class ItemSlot : MonoBehaviour
 			// Every inventory item can be sold, whatever its category.
 			Button_Sell.gameObject.active = true;
 		}
-		else if (_SlotType == Slot_Type.Equipment)
+		else if (_SlotType == Slot_Type.Equip)
 		{
 			if (((EquipItem)_Item).EquipPart == EquipItem.EquipPartType.Accessary)
 			{
@@ -348,7 +348,7 @@ public class ItemSlot : MonoBehaviour
 			if (Button_Sell.gameObject.active == true)
 				Button_Sell.controlIsEnabled = true;
 		}
-		else if (_SlotType == Slot_Type.Equipment)
+		else if (_SlotType == Slot_Type.Equip)
 		{
 			if (Button_Upgrade != null && Button_Upgrade.gameObject.active == true)
 				Button_Upgrade.controlIsEnabled = true;
@@ -375,7 +375,7 @@ public class ItemSlot : MonoBehaviour
 			Button_Sell.controlIsEnabled = false;
 			Button_Key.controlIsEnabled = false;
 		}
-		else if (_SlotType == Slot_Type.Equipment)
+		else if (_SlotType == Slot_Type.Equip)
 		{
 			if (Button_Upgrade != null)
 				Button_Upgrade.controlIsEnabled = false;
@@ -397,7 +397,7 @@ public class ItemSlot : MonoBehaviour
 			Button_Sell.gameObject.active = false;
 			Button_Key.gameObject.active = false;
 		}
-		else if (_SlotType == Slot_Type.Equipment)
+		else if (_SlotType == Slot_Type.Equip)
 		{
 			if (Button_Upgrade != null)
 				Button_Upgrade.gameObject.active = false;

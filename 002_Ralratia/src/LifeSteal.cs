@@ -41,7 +41,7 @@ public class LifeSteal : Bullet {
 		_parents = parents;
 		_range = range;
 		
-		if(parents.ObjectType == Ralratia.UOBJ_Type.DEFENCE)
+		if(parents.ObjectType == Ralratia.UOBJ_Type.Character)
 		{
 			_target = GameManager.instance.LowestCharacter;
 		}

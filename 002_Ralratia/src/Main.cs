@@ -232,7 +232,7 @@ public class Main : MonoBehaviour
 		{
 			if( ExitPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if (ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Yes)
+				if (ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					Utils.LoadLevelAsync("GameStart");
 				}
@@ -391,7 +391,7 @@ public class Main : MonoBehaviour
 		{
 			if( LoginPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if (LoginPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Yes)
+				if (LoginPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					RalratiaADBinding.requestRalratiaLiveLogin(GameObject.Find("RalratiaADListener"));
 				}
@@ -1198,7 +1198,7 @@ public class Main : MonoBehaviour
 			DarkPopup.SetActiveRecursively(false);
 			InputManager.instance.Locked = false;
 		}
-		else if(NetworkManager.instance._ack <= (int)RETVALUE.RV_EXCEPTION)
+		else if(NetworkManager.instance._ack <= (int)Network.PU_Packet.ACK_EXCEPTION_MESSAGE)
 		{
 			CreateExceptiionPopup(NetworkManager.instance.retMessage, NetworkManager.instance._exceptionExit);
 		}

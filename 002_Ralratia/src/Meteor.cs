@@ -91,7 +91,7 @@ public class Meteor : Bullet
 		
 		// Player meteors hit through the PvP or stage manager by game type; other casters use
 		// GameManager.
-		if(_parents.ObjectType == UOBJ_Type.Player)
+		if(_parents.ObjectType == UOBJ_Type.Character)
 		{
 			if(GameManager.instance._GameType == GameType.Game_Type_PvP)
 			{

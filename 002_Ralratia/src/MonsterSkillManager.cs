@@ -230,21 +230,21 @@ public class MonsterSkillManager : MonoBehaviour
 					string[] items = effect.Name.Split('_');
 					effect.SetSkillEffect(items[0]);
 
-					if(effect.Type == SkillEffectType.INVALID)
+					if(effect.Type == SkillEffect.EffectType.Null)
 					{
 						return false;
 					}
 
 					effect.SetParamRef(items[1]);
 
-					if(effect.ParamRef == SkillParamRef.INVALID)
+					if(effect.ParamRef == SkillEffect.ParamRefType.Null)
 					{
 						return false;
 					}
 
 					effect.SetParamProperty(items[2]);
 
-					if(effect.ParamProperty == SkillParamProperty.INVALID)
+					if(effect.ParamProperty == SkillEffect.ParamPropertyType.Null)
 					{
 						return false;
 					}
@@ -252,7 +252,7 @@ public class MonsterSkillManager : MonoBehaviour
 					type = items[3];
 					effect.SetParamType(type);
 
-					if(effect.ParamType == SkillParamType.INVALID)
+					if(effect.ParamType == SkillEffect.ParamTypeType.Null)
 					{
 						return false;
 					}
@@ -260,7 +260,7 @@ public class MonsterSkillManager : MonoBehaviour
 					string target = wb.GetString(r, c++);
 					effect.SetEffectTarget(target);
 
-					if(effect.Target == SkillEffectTarget.INVALID)
+					if(effect.Target == SkillEffect.TargetType.Null)
 					{
 						return false;
 					}

@@ -768,6 +768,7 @@ public class MyInfo : MonoBehaviour
         Accessary,
         Etc,
         RewardBox,
+        Max,
     }
     
     /// <summary>

@@ -96,7 +96,7 @@ public class NetworkMailUI : MonoBehaviour
 		{
 			if(ExitPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Global.PopupResult.YES)
+				if(ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					Utils.LoadLevelAsync("Main");
 				}
@@ -135,7 +135,7 @@ public class NetworkMailUI : MonoBehaviour
 		{
 			if(SelectGetMailPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(SelectGetMailPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Global.PopupResult.YES)
+				if(SelectGetMailPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					// The claim uses the selected mail's sequence; the reply is handled in
 					// ReceiveDone.
@@ -181,7 +181,7 @@ public class NetworkMailUI : MonoBehaviour
 		{
 			if(SelectDelMailPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(SelectDelMailPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Global.PopupResult.YES)
+				if(SelectDelMailPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					NetworkManager.instance.CreateConnect(new NetworkManager.DoneDele(ReceiveDone), new NetworkManager.ErrorDele(ErrorDone), new object[]{NetworkProcess.EraseMail, NetworkManager.instance._mailInfos[m_iCurIndex]._sequence});
 					CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_Del_Mail));
@@ -343,7 +343,7 @@ public class NetworkMailUI : MonoBehaviour
 			_GoldCash.IAPPopup.GetComponentInChildren<Popup_IAP>().CancelButton();
 		else
 		{
-			SFXManager.instance.PlaySound(SFXType.System_Alert);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 			ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject;
 			ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Notice), StringManager.instance.GetString(StringNum.Select_Menu), Ralratia.Popup_Type.SELECT);
 			

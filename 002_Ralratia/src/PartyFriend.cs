@@ -980,7 +980,7 @@ public class PartyFriend : MonoBehaviour
         if (item == null)
             return;
         
-        if (item.Catagory != ItemManager.ItemCatagory.Equip)
+        if (item.Catagory != ItemManager.ItemCatagory.EquipItem)
         {
             Item_Text.transform.localScale = new Vector3(1f, 1f, 1f);
         }
@@ -1005,7 +1005,7 @@ public class PartyFriend : MonoBehaviour
 
         switch (item.Catagory)
         {
-            case ItemManager.ItemCatagory.Equip:
+            case ItemManager.ItemCatagory.EquipItem:
                 {
                     string text;
                     string equipText;
@@ -1199,8 +1199,8 @@ public class PartyFriend : MonoBehaviour
         }
         else if (Settings.instance._vendor == Vendor.iOS)
         {
-            MyInfo.instance.GLID = RalratiaBinding.GetLiveID();
-            passwd = RalratiaBinding.GetLivePassword();
+            MyInfo.instance.GLID = System.Text.UTF8Encoding.UTF8.GetString(RalratiaBinding.getRalratiaLiveID());
+            passwd = System.Text.UTF8Encoding.UTF8.GetString(RalratiaBinding.getRalratiaLivePW());
         }
         else
         {

@@ -94,7 +94,7 @@ public class Pause : MonoBehaviour {
             {
                 // The NO result triggers the restart. Any other result just drops the dim
                 // background back to z = 0.
-                if (RetryPopup.GetComponentInChildren<Popup_Game>().Result == Ralratia.RESULT.NO)
+                if (RetryPopup.GetComponentInChildren<Popup_Game>().Result == Ralratia.Popup_Result.NO)
                 {
                     StageGameManager.instance.RestartButton();
                 }
@@ -119,7 +119,7 @@ public class Pause : MonoBehaviour {
         {
             if (MapPopup.GetComponentInChildren<Popup_Game>().Delete)
             {
-                if (MapPopup.GetComponentInChildren<Popup_Game>().Result == Ralratia.RESULT.NO)
+                if (MapPopup.GetComponentInChildren<Popup_Game>().Result == Ralratia.Popup_Result.NO)
                 {
                     GameManager.instance.MapButton();
                 }

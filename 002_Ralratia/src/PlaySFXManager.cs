@@ -64,7 +64,7 @@ public class PlaySFXManager : MonoBehaviour {
 		return (PlaySFXList.Count - 1);
 	}
 	
-	public void Play(int i, bool loop)
+	public void Play(int i, bool loop = false)
 	{
 		if(Mute)
 		{

@@ -323,8 +323,8 @@ public class Popup_Enchant : Popup_Global
             // because each one is parented under this popup.
             if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete)
             {
-                //결과가 GOOD 일경우
-                if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.GOOD)
+                //결과가 YES 일경우
+                if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
                 {
                     _GoldCash.CreateIAPPopup(BuyPriceType.Cash);
                 }
@@ -347,8 +347,8 @@ public class Popup_Enchant : Popup_Global
         {
             if(GoldBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete)
             {
-                //결과가 GOOD 일경우
-                if(GoldBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.GOOD)
+                //결과가 YES 일경우
+                if(GoldBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
                 {
                     _GoldCash.CreateIAPPopup(BuyPriceType.Gold);
                 }
@@ -388,8 +388,8 @@ public class Popup_Enchant : Popup_Global
         {
             if(SelecCashPopup.GetComponentInChildren<Popup_Global>().Delete)
             {
-                //결과가 GOOD 일경우
-                if(SelecCashPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.GOOD)
+                //결과가 YES 일경우
+                if(SelecCashPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
                 {
                     // The cash request is keyed by the CashIndex of the current level's entry,
                     // read when the player confirms, so the level must not change between the
@@ -791,8 +791,8 @@ public class Popup_Enchant : Popup_Global
             NameStr = string.Format(Settings.instance.GradeColors[(int)_Item.ItemGrade] + _Item.Name);
             
         //등급 포함
-        if (_Item.ItemGrade > GradeType.NORMAL) 
-            NameStr += " " + StringManager.instance.GetString(StringNum.Grade_Blue+(byte)_Item.ItemGrade -1); 
+        if (_Item.ItemGrade > ItemGradeType.Normal) 
+            NameStr += " " + StringManager.instance.GetString(StringNum.Item_Grade_Magic+(byte)_Item.ItemGrade -1); 
             
         //인첸트 포함
         if(_Item.EnchantLV > 0)

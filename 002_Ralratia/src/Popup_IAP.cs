@@ -171,7 +171,7 @@ public class Popup_IAP : MonoBehaviour
 		{
 			if(SelectBuyPoupup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(SelectBuyPoupup.GetComponentInChildren<Popup_Global>().Result == PopupReselt.YES)
+				if(SelectBuyPoupup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					ConnectIemBuy();
 				}
@@ -189,7 +189,7 @@ public class Popup_IAP : MonoBehaviour
 		{
 			if(SelectBuyConfirmPoupup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(SelectBuyConfirmPoupup.GetComponentInChildren<Popup_Global>().Result == PopupReselt.YES)
+				if(SelectBuyConfirmPoupup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					ConnectIemBuy();
 				}
@@ -315,7 +315,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void Slot_Button_1()
 	{
-		SFXManager.instance.PlaySound(SOUND.BTN_CLICK	);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move	);
 		if(SelNum != 0)
 		{
 			SelNum = 0;
@@ -329,7 +329,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void Slot_Button_2()
 	{
-		SFXManager.instance.PlaySound(SOUND.BTN_CLICK	);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move	);
 		if(SelNum != 1)
 		{
 			SelNum = 1;
@@ -343,7 +343,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void Slot_Button_3()
 	{
-		SFXManager.instance.PlaySound(SOUND.BTN_CLICK	);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move	);
 		if(SelNum != 2)
 		{
 			SelNum = 2;
@@ -357,7 +357,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void Slot_Button_4()
 	{
-		SFXManager.instance.PlaySound(SOUND.BTN_CLICK	);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move	);
 		if(SelNum != 3)
 		{
 			SelNum = 3;
@@ -371,7 +371,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void Slot_Button_5()
 	{
-		SFXManager.instance.PlaySound(SOUND.BTN_CLICK	);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move	);
 		if(SelNum != 4)
 		{
 			SelNum = 4;
@@ -385,7 +385,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void Slot_Button_6()
 	{
-		SFXManager.instance.PlaySound(SOUND.BTN_CLICK	);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move	);
 		if(SelNum != 5)
 		{
 			SelNum = 5;
@@ -399,7 +399,7 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void CancelButton()
 	{
-		SFXManager.instance.PlaySound(SOUND.RESPONSE_NO);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		Time.timeScale = OldTimeScale;
 		Close = true;
 		InputManager.instance.Locked = false;
@@ -407,7 +407,7 @@ public class Popup_IAP : MonoBehaviour
 
 	public void OKButton()
 	{
-		SFXManager.instance.PlaySound(SOUND.RESPONSE_YES);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		CreateSelectBuyPopup();
 	}
 	
@@ -805,7 +805,7 @@ public class Popup_IAP : MonoBehaviour
 		{
 			MyInfo.instance._gold += ALVIVEXPlayerPrefs.instance._iapSave._gold;
 			ALVIVEXPlayerPrefs.instance._iapSave._gold = 0;
-			ALVIVEXPlayerPrefs.instance.SetInt32(0,(int)POINT_TYPE.GOLD,MyInfo.instance._gold);
+			ALVIVEXPlayerPrefs.instance.SetInt32(0,(int)GameSaveInt.Gold,MyInfo.instance._gold);
 			if(_GoldCash != null)
 			{
 				_GoldCash.Refresh();
@@ -922,7 +922,7 @@ public class Popup_IAP : MonoBehaviour
 			ALVIVEXPlayerPrefs.instance._iapSave._gold = (uint)(SelInfos[SelNum] as BuyItemInfo)._item_code;
 			MyInfo.instance._gold += ALVIVEXPlayerPrefs.instance._iapSave._gold;
 			ALVIVEXPlayerPrefs.instance._iapSave._gold = 0;
-			ALVIVEXPlayerPrefs.instance.SetInt32(0,(int)POINT_TYPE.GOLD,MyInfo.instance._gold);
+			ALVIVEXPlayerPrefs.instance.SetInt32(0,(int)GameSaveInt.Gold,MyInfo.instance._gold);
 			if(_GoldCash != null)
 			{
 				_GoldCash.Refresh();

@@ -12,7 +12,7 @@ public class Popup_Item : Popup_Global
 	public SpriteText Noty;
 	public GameObject MagicSlot; // 0 1 2슬롯
 	public GameObject Capacity;
-	private Popup_Kind Kind = Popup_Kind.USE;
+	private Popup_Kind Kind = Popup_Kind.Global;
 	private GameObject Item;
 	GameObject Item_DMG, Item_DR;
 	SpriteNumber Item_DMG_Number, Item_DR_Number;
@@ -47,8 +47,8 @@ public class Popup_Item : Popup_Global
 		// GradeColors is indexed by the grade value; the name then ends in black so later text is
 		// not tinted.
 		Name.Text = Settings.instance.GradeColors[(int)getitem.ItemGrade] + getitem.Name + Color.black;
-		if (getitem.ItemGrade > ItemGrade.Standard)
-			Name.Text += " " + StringManager.instance.GetString(StringNum.S_031 + (int)getitem.ItemGrade);
+		if (getitem.ItemGrade > ItemGradeType.Normal)
+			Name.Text += " " + StringManager.instance.GetString(StringNum.Item_Grade_Normal + (int)getitem.ItemGrade);
 
 		Noty.Text = body;
 
@@ -64,7 +64,7 @@ public class Popup_Item : Popup_Global
 		Item.layer = LayerMask.NameToLayer("UIManager");
 		switch (getitem.Catagory)
 		{
-			case ItemManager.ItemCatagory.Equipment:
+			case ItemManager.ItemCatagory.EquipItem:
 				{
 					Slots = new GameObject[3];
 					Slots[0] = MagicSlot.transform.FindChild("Magic_Slot1").gameObject;

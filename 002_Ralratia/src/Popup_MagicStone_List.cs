@@ -91,7 +91,7 @@ public class Popup_MagicStone_List : Popup_Global
 		{
 			if ( CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete ) 
 			{ 
-				if ( CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Global.Popup_Over.YES )
+				if ( CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					_GoldCash.CreateIAPPopup( BuyPriceType.Cash );
 				}
@@ -110,7 +110,7 @@ public class Popup_MagicStone_List : Popup_Global
 		{
 			if ( BuySelectBagPopup.GetComponentInChildren<Popup_Global>().Delete ) 
 			{ 
-				if ( BuySelectBagPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Global.Popup_Over.YES )
+				if ( BuySelectBagPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					// The bag purchase sends the index of CashValues[1], while the confirmation
 					// popup shows the price of GetItemValue(1); both use entry 1.
@@ -138,7 +138,7 @@ public class Popup_MagicStone_List : Popup_Global
 		{
 			if ( BuySelectPopup.GetComponentInChildren<Popup_Global>().Delete ) 
 			{ 
-				if ( BuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Global.Popup_Over.YES )
+				if ( BuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES )
 				{
 					// SelSlotNum is still the slot that opened this popup, because SelectSlot
 					// returns early while any buy popup or connect popup is open.

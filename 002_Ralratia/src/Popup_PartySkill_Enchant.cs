@@ -155,7 +155,7 @@ public class Popup_PartySkill_Enchant : Popup_Global
         {
             enchantstr = string.Format(Settings.instance.EnchantColors[Skillinfo.EnchantLv - 1] + " +" + Skillinfo.EnchantLv);
 
-            if (Skillinfo.ValueType == Ralratia.SkillValueType.Persent)
+            if (Skillinfo.ValueType == Ralratia.PartySkillValueType.Percentage)
                 enchantvalstr = "(+" + Skillinfo.EnchantDats[Skillinfo.EnchantLv - 1].Value + "%)";
             else
                 enchantvalstr = "(+" + Skillinfo.EnchantDats[Skillinfo.EnchantLv - 1].Value + ")";

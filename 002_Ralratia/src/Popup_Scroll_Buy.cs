@@ -144,8 +144,8 @@ public class Popup_Scroll_Buy : Popup_Global {
 		if(BuySelectBagPopup != null)
 		{
 			// The bag dialog is destroyed on the first frame it exists, whatever its state, and
-			// the purchase is sent only when Result1 is already set.
-			if(BuySelectBagPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Result1)
+			// the purchase is sent only when YES is already set.
+			if(BuySelectBagPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 			{
 				NetworkManager.instance.CreateConnect(ReceiveDone, ErrorDone,
 				new object[] {NetworkProcess.CashIndex, UseCashType.Use_Inven, ItemManager.instance.CashValues[(int)MyInfo.InventoryType.Etc].Index});
@@ -158,7 +158,7 @@ public class Popup_Scroll_Buy : Popup_Global {
 		{
 			if(BuySelectPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(BuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Result1)
+				if(BuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					Ralratia.Item item = ItemManager.instance.GetItem(ItemList[SelSlotNum].ItemID);
 					NetworkManager.instance.CreateConnect(ReceiveDone, ErrorDone,
@@ -178,7 +178,7 @@ public class Popup_Scroll_Buy : Popup_Global {
 		{
 			if(CashBuySelectPopup != null && CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Result1)
+				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					_GoldCash.CreateIAPPopup(Ralratia.BuyPriceType.Cash);
 				}
@@ -285,8 +285,8 @@ public class Popup_Scroll_Buy : Popup_Global {
 	{
 		// The same inventory name fills both placeholders of the format string.
 		string headString = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Select_Buy_Bag),
-						StringManager.instance.GetString((StringNum)((int)StringNum.Default_InvenEquipment + (int)type)),
-						StringManager.instance.GetString((StringNum)((int)StringNum.Default_InvenEquipment + (int)type)));
+						StringManager.instance.GetString((StringNum)((int)StringNum.Weapon + (int)type)),
+						StringManager.instance.GetString((StringNum)((int)StringNum.Weapon + (int)type)));
 		string bodyString = Color.black.ToString() + headString;
 		BuySelectBagPopup = (GameObject)Instantiate(Popup_Select_Buy_Prefab);
 		BuySelectBagPopup.GetComponentInChildren<Popup_Select_Buy_Sell>().SetPopup (
@@ -317,7 +317,7 @@ public class Popup_Scroll_Buy : Popup_Global {
 	private void CreateBuyCashPopup()
 	{
 		InputManager.instance.Locked = true;
-		SFXManager.instance.PlaySound(SFXManager.UI.abt_warning);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		transform.localPosition = new Vector3(0, 0, 50);
 		string head = string.Format(StringManager.instance.GetString(Ralratia.StringNum.Deficit),
 		  			 	StringManager.instance.GetString(Ralratia.StringNum.Cash));
@@ -435,7 +435,7 @@ public class Popup_Scroll_Buy : Popup_Global {
 		{
 			if(NetworkManager.instance._lastProcess == NetworkProcess.CashIndex)
 			{
-				SFXManager.instance.Play(SFXManager.UI.res_item_buy);
+				SFXManager.instance.Play((int)SFXList.SFX_Trade);
 				// The cash balance comes from the server response rather than from subtracting
 				// locally.
 				MyInfo.instance.Cash = (uint)NetworkManager.instance._cashInfo;
@@ -451,7 +451,7 @@ public class Popup_Scroll_Buy : Popup_Global {
 					
 					if(item.Catagory == ItemManager.ItemCatagory.EnchantScroll)
 					{
-						if(((EnchantScroll)item).Target == Ralratia.Enchant_Target.Default)
+						if(((EnchantScroll)item).Target == EnchantScroll.TargetType.Item)
 							StatisticsInfo.instance.Use_Cash_Buy_Item_Scroll(NetworkManager.instance._useCashVal);
 						else
 							StatisticsInfo.instance.Use_Cash_Buy_Skill_Scroll(NetworkManager.instance._useCashVal);
@@ -476,7 +476,7 @@ public class Popup_Scroll_Buy : Popup_Global {
 	{
 		// When the server reports too little balance, the cash purchase offer is shown instead of
 		// an error.
-		if(NetworkManager.instance._lastProcess == NetworkProcess.CashIndex && NetworkManager.instance._ack == (int)ResBuyCash.NotEnoughBalance)
+		if(NetworkManager.instance._lastProcess == NetworkProcess.CashIndex && NetworkManager.instance._ack == (int)Network.PU_Packet.ACK_CASH_GOLD_LIMIT)
 		{
 			CreateBuyCashPopup();
 		}

@@ -34,7 +34,7 @@ public class Popup_Select_Buy_Sell_Equip : Popup_Select_Buy_Sell {
 	
 	public void CheckButton()
 	{
-		SFXManager.instance.PlaySound(SFXType.System_Button);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		// Toggles between 1 and 0.
 		if (Equip == 0)
 				Equip = 1;

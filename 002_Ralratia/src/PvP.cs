@@ -190,7 +190,7 @@ public class PvP : MonoBehaviour {
 		My_ID.Text	= MyInfo.instance.UserID;
 		// The grade string id is Beginner plus the grade value, and GradeColors is indexed by the
 		// same value. Both depend on the grade enum and the string table keeping the same order.
-		My_Grade.Text = Settings.instance.GradeColors[(int)MyInfo.instance.PvPGrade] + StringManager.instance.GetString(StringNum.Beginner + MyInfo.instance.PvPGrade);
+		My_Grade.Text = Settings.instance.GradeColors[(int)MyInfo.instance.PvPGrade] + StringManager.instance.GetString(StringNum.User_Grade_Beginner + MyInfo.instance.PvPGrade);
 		My_Point.Text = StringManager.instance.GetString(StringNum.jum);
 
 		My_Record_Win.Number	= MyInfo.instance.PvPWin;
@@ -263,7 +263,7 @@ public class PvP : MonoBehaviour {
 		// flagged Delete.
 		if(ExitPopup!=null) {
 			if(ExitPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(ExitPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					Ralratia.Utils.LoadLevelAsync("Main");
 				}
 				else {
@@ -352,7 +352,7 @@ public class PvP : MonoBehaviour {
 
 		if(InputPopup!=null) {
 			if(InputPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(InputPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(InputPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					string str = InputPopup.GetComponentInChildren<Popup_Input>().InputText.Text;
 					// The input is rejected, in this order, for a banned word, for a space, and
 					// for more than 12 characters. Only input that passes all three starts the
@@ -410,7 +410,7 @@ public class PvP : MonoBehaviour {
 		// To buy cash
 		if(CashBuySelectPopup!=null) {
 			if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					_GoldCash.CreateIAPPopup(BuyPriceType.Cash);
 
 				}
@@ -436,7 +436,7 @@ public class PvP : MonoBehaviour {
 		// Refill inventory
 		if(BuyInevenPopup != null) {
 			if(BuyInevenPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(BuyInevenPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(BuyInevenPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					// Buys one more Etc inventory page with cash. AddBackPack applies it only
 					// after the server confirms in ReceiveDone.
 					NetworkManager.instance.CreateConnect(ReceiveDone, ErrorDone, NetworkProcess.CashIndex, UseCashType.Use_Inven, ItemManager.instance.CashValues[1].Index);
@@ -467,7 +467,7 @@ public class PvP : MonoBehaviour {
 					// Etc inventory full
 					CreateBuyInvenPopup();
 				}
-				else if(BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				else if(BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					
 					CreateTicketListPopup();
 				}
@@ -495,7 +495,7 @@ public class PvP : MonoBehaviour {
 
 		if(UseTicketSelectPopup) {
 			if(UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					// Confirms the match on the server. Tickets are deducted only in ReceiveDone
 					// for State_Match_Start, after the server accepts.
 					NetworkManager.instance.CreateConnect(ReceiveDone, ErrorDone, NetworkProcess.GetMatchUserConfirm);
@@ -512,7 +512,7 @@ public class PvP : MonoBehaviour {
 		
 		if(SelectAddFriendPopup) {
 			if(SelectAddFriendPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(SelectAddFriendPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(SelectAddFriendPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					NetworkManager.instance.CreateConnect(ReceiveDone, ErrorDone, NetworkProcess.PutMatchUser);
 					CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_Add_Friend));
 				}
@@ -546,7 +546,7 @@ public class PvP : MonoBehaviour {
 		
 		if(LoginPopup != null) {
 			if(LoginPopup.GetComponentInChildren<Popup_Global>().Delete) {
-				if(LoginPopup.GetComponentInChildren<Popup_Global>().Result == PopupResult.YES) {
+				if(LoginPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES) {
 					RalratiaADBinding.requestRalratiaLiveLogin(GameObject.Find("RalratiaADListener"));
 				}
 				BGPopup.SetActiveRecursively(false);
@@ -820,7 +820,7 @@ public class PvP : MonoBehaviour {
 
 		// setting the UI
 		My_ID.Text	= MyInfo.instance.UserID;
-		My_Grade.Text = Settings.instance.GradeColors[(int)MyInfo.instance.PvPGrade] + StringManager.instance.GetString(StringNum.Beginner + MyInfo.instance.PvPGrade);
+		My_Grade.Text = Settings.instance.GradeColors[(int)MyInfo.instance.PvPGrade] + StringManager.instance.GetString(StringNum.User_Grade_Beginner + MyInfo.instance.PvPGrade);
 		My_Point.Text = StringManager.instance.GetString(StringNum.jum);
 		
 		My_Record_Win.Number	= MyInfo.instance.PvPWin;
@@ -839,7 +839,7 @@ public class PvP : MonoBehaviour {
 		// setting the ui
 		Opposite_ID.Text = NetworkManager.instance._userInfo._user_id;
 		Opposite_Point.Text = StringManager.instance.GetString(StringNum.jum);
-		Opposite_Grade.Text = Settings.instance.GradeColors[NetworkManager.instance._userInfo._grade] + StringManager.instance.GetString(StringNum.Beginner + NetworkManager.instance._userInfo._grade);
+		Opposite_Grade.Text = Settings.instance.GradeColors[NetworkManager.instance._userInfo._grade] + StringManager.instance.GetString(StringNum.User_Grade_Beginner + NetworkManager.instance._userInfo._grade);
 		Opposite_Point.Text = StringManager.instance.GetString(StringNum.jum);
 		
 		Opposite_Record_Win.Number	= NetworkManager.instance._userInfo._win;
@@ -1183,7 +1183,7 @@ public class PvP : MonoBehaviour {
 	private void ConnectGradeList() {
 		NetworkManager.instance._userInfos = PvPInfos;
 
-		string grade = StringManager.instance.GetString(StringNum.Beginner+(int)SelGrade);					// Grade
+		string grade = StringManager.instance.GetString(StringNum.User_Grade_Beginner+(int)SelGrade);					// Grade
 		string str = string.Format(StringManager.instance.GetString(StringNum.Request_Ranker_List), grade);
 		
 		// The selected grade is sent as a byte, so the grade enum values must fit in a byte.
@@ -1770,7 +1770,7 @@ public class PvP : MonoBehaviour {
 	}
 
 	public void ErrorDone() {
-		if(NetworkManager.instance._lastProcess == NetworkProcess.CashIndex && NetworkManager.instance._ack == (int)ErrorNum.NOT_ENOUGH_COIN) {
+		if(NetworkManager.instance._lastProcess == NetworkProcess.CashIndex && NetworkManager.instance._ack == (int)Network.PU_Packet.ACK_CASH_GOLD_LIMIT) {
 			CreateBuyCashPopup();
 		} else if( NetworkManager.instance._ack <= -50 ) {
 			CreateExceptiionPopup( NetworkManager.instance.retMessage , NetworkManager.instance._exceptionExit);

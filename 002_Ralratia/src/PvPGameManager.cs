@@ -745,7 +745,7 @@ public class PvPGameManager : GameManager {
 		{
 			if(this.CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == PopupButtonType.OK)
+				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					CreateIAPPopup(BuyPriceType.Cash);
 				}
@@ -767,7 +767,7 @@ public class PvPGameManager : GameManager {
 			{
 				Time.timeScale = OldTimeScale;
 				
-				if(this.MenuPopup.GetComponentInChildren<Popup_Global>().Result == PopupButtonType.OK)
+				if(this.MenuPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					Utils.LoadLevelAsync("GameStart");
 				}	
@@ -789,7 +789,7 @@ public class PvPGameManager : GameManager {
 		{
 			if(this.BuyRebirthPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{	
-				if(this.BuyRebirthPopup.GetComponentInChildren<Popup_Global>().Result == PopupButtonType.OK)
+				if(this.BuyRebirthPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					// On the Android and iOS vendors the revive is bought with in-game cash by
 					// item index; other stores first fetch the store item list.
@@ -842,7 +842,7 @@ public class PvPGameManager : GameManager {
 		{
 			if(this.BuySelectRebirthPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{	
-				if(this.BuySelectRebirthPopup.GetComponentInChildren<Popup_Global>().Result == PopupButtonType.OK)
+				if(this.BuySelectRebirthPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					if(Settings.instance._vendor == Vendor.Android || Settings.instance._vendor == Vendor.iOS)
 					{
@@ -891,7 +891,7 @@ public class PvPGameManager : GameManager {
 		{
 			if(this.BuySelectRebirthConfirmPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{	
-				if(this.BuySelectRebirthConfirmPopup.GetComponentInChildren<Popup_Global>().Result == PopupButtonType.OK)
+				if(this.BuySelectRebirthConfirmPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					NetworkManager.instance.CreateConnect(
 							new NetworkManager.DoneDele(this.ReceiveDone), new NetworkManager.ErrorDele(this.ErrorDone),
@@ -945,7 +945,7 @@ public class PvPGameManager : GameManager {
 		{
 			if(this.UseRebirthPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				if(this.UseRebirthPopup.GetComponentInChildren<Popup_Global>().Result == PopupButtonType.OK)
+				if(this.UseRebirthPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{	
 					MyInfo.instance.UseItem((int)ItemCode.REBIRTH_STONE, 1);
 					ALVIVEXPlayerPrefs.instance.Save(MyInfo.instance.SlotNum);	

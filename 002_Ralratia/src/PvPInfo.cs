@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 
 using Ralratia;
-using Ralratia.Native;
 using Ralratia.StateMachine;
 
 public class PvPInfo : MonoBehaviour

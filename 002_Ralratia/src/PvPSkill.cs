@@ -25,8 +25,8 @@ public class PvPSkill : MonoBehaviour
 			for(int i = SkillIcons.Count - 1; i >= 0; i--)
 			{
 				CharacterSkillInfo skill = CharacterSkillManager.instance.GetCharacterSkill(character.ID, SkillIcons[i].SkillNum);
-				// Only NONE-type skills are handled here; other icons are left untouched.
-				if(skill.Type == SkillType.NONE)
+				// Only Active skills are handled here; other icons are left untouched.
+				if(skill.Type == CharacterSkillInfo.SkillType.Active)
 				{
 					if(character.IsUseableSkill(SkillIcons[i].SkillNum))
 					{

@@ -50,26 +50,26 @@ public class RalratiaiOSListener : MonoBehaviour
 	
 	public void OnPurchasesError(string strError)
 	{
-		if (int.Parse(strError) == (int)RalratiaiIAP.SKErrorPaymentCanceled)
+		if (int.Parse(strError) == (int)INAPP_ERROR.SKErrorPaymentCanceled)
 		{
 			SKErrorPaymentCanceled();
 		}
 		
 		switch (int.Parse(strError))
 		{
-		case (int)RalratiaiIAP.SKErrorUnknown:
+		case (int)INAPP_ERROR.SKErrorUnknown:
 			SKErrorUnknown();
 			break;
-		case (int)RalratiaiIAP.SKErrorClientInvalid:
+		case (int)INAPP_ERROR.SKErrorClientInvalid:
 			SKErrorClientInvalid();
 			break;
-		case (int)RalratiaiIAP.SKErrorPaymentCanceled:
+		case (int)INAPP_ERROR.SKErrorPaymentCanceled:
 			SKErrorPaymentCanceled();
 			break;
-		case (int)RalratiaiIAP.SKErrorPaymentInvalid:
+		case (int)INAPP_ERROR.SKErrorPaymentInvalid:
 			SKErrorPaymentInvalid();
 			break;
-		case (int)RalratiaiIAP.SKErrorPaymentNotAllowed:
+		case (int)INAPP_ERROR.SKErrorPaymentNotAllowed:
 			SKErrorPaymentNotAllowed();
 			break;
 		default:

@@ -139,7 +139,7 @@ public class Result : MonoBehaviour
     {
 		State = Result_State.Move;
         SlotScale = 0;
-        BGMManager.instance.Play((int)BGMNum.Result, false);
+        BGMManager.instance.Play((int)BGMList.BGM_Win, false);
         InputManager.instance.Locked = false;
     }
 
@@ -384,9 +384,9 @@ public class Result : MonoBehaviour
 		{
 			if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
-				// First means the player chose to buy cash. Any other answer gives up on the box
+				// YES means the player chose to buy cash. Any other answer gives up on the box
 				// and returns it to its slot.
-				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.First)
+				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					_GoldCash.CreateIAPPopup(BuyPriceType.Cash);
 					bBuyCash = true;
@@ -400,9 +400,9 @@ public class Result : MonoBehaviour
 		}
 		else if(BoxOpenPopup != null)
 		{
-			// The popup's First result is checked before Delete, so confirming is acted on
+			// The popup's YES result is checked before Delete, so confirming is acted on
 			// immediately, even before the popup reports that it closed.
-			if(BoxOpenPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.First)
+			if(BoxOpenPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 			{
 				Destroy(BoxOpenPopup);
 				BoxOpenPopup = null;
@@ -509,7 +509,7 @@ public class Result : MonoBehaviour
 					int convGold = Gold_Bonus + Gold_Get;
 					if(convGold > 0)
 					{
-						if(GameManager.instance._GameType == GameType.Game_Type_Normal)
+						if(GameManager.instance._GameType == GameType.Game_Type_Single)
 						{
 							StatisticsInfo.instance.Get_Gold_Stage(convGold);
 						}
@@ -520,7 +520,7 @@ public class Result : MonoBehaviour
 						else
 							StatisticsInfo.instance.Get_Gold_PvP(convGold);
 					}
-					if(GameManager.instance._GameType == GameType.Game_Type_Normal)
+					if(GameManager.instance._GameType == GameType.Game_Type_Single)
 					{
 						StatisticsInfo.instance.AddStageClearCnt();
 					}
@@ -544,9 +544,9 @@ public class Result : MonoBehaviour
                 break;
             case Result_State.BoxMove:
                 {
-                	// The box is skipped when any inventory type before ConsumeItem is full and
+                	// The box is skipped when any inventory type before Etc is full and
                 	// its backpack index is 10 or more. UpdateState checks again before opening.
-                	for(MyInfo.InventoryType invenType = MyInfo.InventoryType.Weapon; invenType < MyInfo.InventoryType.ConsumeItem; ++invenType)
+                	for(MyInfo.InventoryType invenType = MyInfo.InventoryType.Weapon; invenType < MyInfo.InventoryType.Etc; ++invenType)
 					{
 						if(MyInfo.instance.IsFullBackpack(invenType) && MyInfo.instance.GetBackpackIndex(invenType) >= 10)
 						{
@@ -740,9 +740,9 @@ public class Result : MonoBehaviour
 
                                     cp.level.Number = cp.character.CurrentLevel + 1;
                                     cp.level.Refresh();
-                                    cp.levelUpEffect.Play();
+                                    cp.levelUpEffect.Play(null, Effect.RefPosType.NoTarget);
 
-                                    SFXManager.instance.PlaySound((int)SFXNum.LevelUP);
+                                    SFXManager.instance.PlaySound((int)SFXList.SFX_LevelUp);
                                 }
 							
                                 cp.curGauge = (float)cp.character.Exp / cp.character.CurrentExpInfo;
@@ -929,9 +929,9 @@ public class Result : MonoBehaviour
 			{
             	if(BoxMove())
 				{
-					// Second check before opening, this time over all types up to Skill. Any full
+					// Second check before opening, this time over all types before RewardBox. Any full
 					// backpack skips opening.
-					for(MyInfo.InventoryType invenType = MyInfo.InventoryType.Weapon; invenType < MyInfo.InventoryType.Skill; ++invenType)
+					for(MyInfo.InventoryType invenType = MyInfo.InventoryType.Weapon; invenType < MyInfo.InventoryType.RewardBox; ++invenType)
 					{
 						if(MyInfo.instance.IsFullBackpack(invenType))
 						{
@@ -1338,7 +1338,7 @@ public class Result : MonoBehaviour
 
     void NextButton()
     {
-        SFXManager.instance.PlaySound((int)SFXNum.Button);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         InputManager.instance.Locked = true;
         
         //Dungeon에서 온거면
@@ -1370,7 +1370,7 @@ public class Result : MonoBehaviour
     
     void MenuButton()
     {
-        SFXManager.instance.PlaySound((int)SFXNum.Cancel);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
         InputManager.instance.Locked = true;
         GameManager.instance.MenuButton();
     }
@@ -1381,7 +1381,7 @@ public class Result : MonoBehaviour
 		// using the server's cash balance.
 		if(State == Result_State.BoxOpen)
 		{
-			SFXManager.instance.Play((int)SFXNum.BuyCash, false);
+			SFXManager.instance.Play((int)SFXList.SFX_Trade, false);
 			MyInfo.instance.Cash = (uint)NetworkManager.instance._cashInfo;
 			_GoldCash.Refresh();
 

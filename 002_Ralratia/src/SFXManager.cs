@@ -75,7 +75,7 @@ public class SFXManager : MonoBehaviour {
 		return (SFXList.Count - 1);
 	}
 	
-	public void Play(int i, bool loop)
+	public void Play(int i, bool loop = false)
 	{
 		if(Mute)
 		{

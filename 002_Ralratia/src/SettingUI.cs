@@ -221,7 +221,7 @@ public class SettingUI : MonoBehaviour
 		{
 			if( SelSavePopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( SelSavePopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.MID )
+				if( SelSavePopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.YES )
 				{
 					// GetSaveData fills the shared buffer and returns its used length, which is
 					// sent with the put request.
@@ -271,7 +271,7 @@ public class SettingUI : MonoBehaviour
 		{
 			if( SelLoadPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( SelLoadPopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.MID ) 
+				if( SelLoadPopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.YES ) 
 				{
 					// Local prefs are wiped before the download starts, so a failed download still
 					// leaves local data cleared.
@@ -317,7 +317,7 @@ public class SettingUI : MonoBehaviour
 		{
 			if( LoginPopup.GetComponentInChildren<Popup_Global>().Delete )
 			{
-				if( LoginPopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.MID ) 
+				if( LoginPopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.YES ) 
 					RalratiaADBinding.requestRalratiaLiveLogin( GameObject.Find("RalratiaADListener") );
 				
 				Destroy( LoginPopup );
@@ -361,7 +361,7 @@ public class SettingUI : MonoBehaviour
 	{
 		if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
 		{
-			GameObject target = ptr.targetObj;
+			IUIObject target = ptr.targetObj;
 			
 			// The option id comes from the first two characters of the tapped object's name, e.g.
 			// "03Speed" gives 3. Names must start with two digits, or int.Parse throws.
@@ -536,7 +536,7 @@ public class SettingUI : MonoBehaviour
 		if( tipCount < 1 )
 			return;
 		
-		if( Settings.instance._vendor == Ralratia.Vendor.iOS && Settings.instance._lenguage == Ralratia.Lenguage.Korean )
+		if( Settings.instance._vendor == Ralratia.Vendor.iOS && Settings.instance._lenguage == Ralratia.Lengauge.KOR )
 			tipCount--;
 		
 		m_CurTipIndex.Number = 1;

@@ -301,7 +301,7 @@ public class Shop : MonoBehaviour {
 						
 						CreateConnectPopup( StringManager.instance.GetString( StringNum.Request_Buy_Item ) );
 					} else {
-						SFXManager.instance.PlaySound(SFXName.Gold);
+						SFXManager.instance.PlaySound((int)SFXList.SFX_Trade);
 
 						// Gold is spent here before the equip or add runs, using the PriceNum
 						// captured in BuyButton rather than re-reading the item's price.
@@ -359,7 +359,7 @@ public class Shop : MonoBehaviour {
 						
 						CreateConnectPopup( StringManager.instance.GetString( StringNum.Request_Buy_Item ) );
 					} else {
-						SFXManager.instance.Play(SFXName.Gold, false);
+						SFXManager.instance.Play((int)SFXList.SFX_Trade, false);
 
 						Item buyitem = item.Copy();
 						
@@ -498,7 +498,7 @@ public class Shop : MonoBehaviour {
 		for ( int i = 0; i < MyInfo.instance.PartyCount; i++ ) {
 			if ( RayCast( PartySlots[i].collider, InputManager.instance.GetRay(fingerId) ) ) {
 				if ( SelCharacterNum != i ) {
-					SFXManager.instance.PlaySound( SFXName.Button );
+					SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 					ChangeCharacter(i);
 					InitArrow();
 					InitSelect();
@@ -511,7 +511,7 @@ public class Shop : MonoBehaviour {
 		
 		for ( int i = 0; i < ShopSlots.Length; i++ ) {
 			if ( RayCast( ShopSlots[i].collider, InputManager.instance.GetRay(fingerId) ) && ShopItems[i] != null ) {
-				SFXManager.instance.PlaySound( SFXName.Button );
+				SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 				// Tapping the already selected slot starts a purchase; tapping another slot only
 				// selects it.
 				if ( i == SelSlotNum ) {
@@ -600,10 +600,10 @@ public class Shop : MonoBehaviour {
 			// The grade color prefix is indexed by ItemGrade, so every grade value needs an entry
 			// in GradeColors.
 			string name = Settings.instance.GradeColors[(int)item.ItemGrade] + item.Name;
-			if ( item.ItemGrade > ItemManager.ItemGrade.Normal ) {
+			if ( item.ItemGrade > ItemGradeType.Normal ) {
 				// Grade suffix strings are laid out consecutively from SpecialGrade_Normal, one
 				// per grade value.
-				name += " "+StringManager.instance.GetString( StringNum.SpecialGrade_Normal+(int)item.ItemGrade );
+				name += " "+StringManager.instance.GetString( StringNum.Item_Grade_Normal+(int)item.ItemGrade );
 			}
 			Item_Name.GetComponent<SpriteText>().Text = name;
 
@@ -664,8 +664,8 @@ public class Shop : MonoBehaviour {
 			ItemInfo.GetComponent<UIStateToggleBtn>().SetToggleState(1);
 
 			string name = Settings.instance.GradeColors[(int)item.ItemGrade] + item.Name;
-			if ( item.ItemGrade > ItemManager.ItemGrade.Normal ) {
-				name += " "+StringManager.instance.GetString( StringNum.SpecialGrade_Normal+(int)item.ItemGrade );
+			if ( item.ItemGrade > ItemGradeType.Normal ) {
+				name += " "+StringManager.instance.GetString( StringNum.Item_Grade_Normal+(int)item.ItemGrade );
 			}
 			
 			Item_Name.GetComponent<SpriteText>().Text = name;
@@ -678,8 +678,8 @@ public class Shop : MonoBehaviour {
 			ItemInfo.GetComponent<UIStateToggleBtn>().SetToggleState(1);
 
 			string name = Settings.instance.GradeColors[(int)item.ItemGrade] + item.Name;
-			if ( item.ItemGrade > ItemManager.ItemGrade.Normal ) {
-				name += " "+StringManager.instance.GetString( StringNum.SpecialGrade_Normal+(int)item.ItemGrade );
+			if ( item.ItemGrade > ItemGradeType.Normal ) {
+				name += " "+StringManager.instance.GetString( StringNum.Item_Grade_Normal+(int)item.ItemGrade );
 			}
 
 			Item_Name.GetComponent<SpriteText>().Text = name;
@@ -841,18 +841,18 @@ public class Shop : MonoBehaviour {
 		Page_Max_Number.Refresh();
 		
 		if ( CurPageNum <= 0 ) {
-			Button_Back_Page.SetState(UIButton.State.Disabled);
+			Button_Back_Page.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			Button_Back_Page.controlIsEnabled = false;
 		} else {
-			Button_Back_Page.SetState(UIButton.State.Normal);
+			Button_Back_Page.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 			Button_Back_Page.controlIsEnabled = true;
 		}
 		
 		if ( CurPageNum >= MaxPageNum-1 ) {
-			Button_Next_Page.SetState(UIButton.State.Disabled);
+			Button_Next_Page.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			Button_Next_Page.controlIsEnabled = false;
 		} else {
-			Button_Next_Page.SetState(UIButton.State.Normal);
+			Button_Next_Page.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 			Button_Next_Page.controlIsEnabled = true;
 		}
 		
@@ -953,7 +953,7 @@ public class Shop : MonoBehaviour {
 	/// </summary>
 	void ItemEquip( EquipItem item )
 	{
-		SFXManager.instance.PlaySound(SFXName.View);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 		Character character = MyInfo.instance.GetPartyCharacter( SelCharacterNum );
 		string name = character.Name;
 
@@ -1070,7 +1070,7 @@ public class Shop : MonoBehaviour {
 	void SetTabButton()
 	{
 		if ( IsInit ) {
-			SFXManager.instance.PlaySound( SFXName.Button );
+			SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		}
 		
 		Vector3 pos = Button_Tabs[(int)SelTabType].transform.localPosition;
@@ -1133,18 +1133,18 @@ public class Shop : MonoBehaviour {
 	/// </summary>
 	public void PrePageButton()
 	{
-		SFXManager.instance.PlaySound( SFXName.Button );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		CurPageNum--;
 		Page_Cur_Number.Number = CurPageNum+1;
 		Page_Cur_Number.Refresh();
 		
 		if ( CurPageNum <= 0 ) {
-			Button_Back_Page.SetState(UIButton.State.Disabled);
+			Button_Back_Page.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			Button_Back_Page.controlIsEnabled = false;
 		}
 		// MaxPageNum-2 is the page just before the last, the only step that re-enables Next.
 		if ( CurPageNum == MaxPageNum-2 ) {
-			Button_Next_Page.SetState(UIButton.State.Over);
+			Button_Next_Page.SetState((int)UIButton.CONTROL_STATE.OVER);
 			Button_Next_Page.controlIsEnabled = true;
 		}
 		
@@ -1152,18 +1152,18 @@ public class Shop : MonoBehaviour {
 	}
 	public void NextPageButton()
 	{
-		SFXManager.instance.PlaySound( SFXName.Button );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		CurPageNum++;
 		Page_Cur_Number.Number = CurPageNum+1;
 		Page_Cur_Number.Refresh();
 		
 		if ( CurPageNum >= MaxPageNum-1 ) {
-			Button_Next_Page.SetState(UIButton.State.Disabled);
+			Button_Next_Page.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 			Button_Next_Page.controlIsEnabled = false;
 		}
 		// Moving onto the second page is the only step that re-enables Back.
 		if ( CurPageNum == 1 ) {
-			Button_Back_Page.SetState(UIButton.State.Normal);
+			Button_Back_Page.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 			Button_Back_Page.controlIsEnabled = true;
 		}
 		
@@ -1176,7 +1176,7 @@ public class Shop : MonoBehaviour {
 		if ( _GoldCash.IAPPopup != null ) {
 			_GoldCash.IAPPopup.GetComponentInChildren<Popup_IAP>().CancelButton();
 		} else {
-			SFXManager.instance.PlaySound( SFXName.Cancel );
+			SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 			ExitPopup = (GameObject)Instantiate( Popup_Exit_Prefab );
 			ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup( StringManager.instance.GetString( StringNum.Head_Notice ),
 			                                                          StringManager.instance.GetString( StringNum.Select_Menu ),
@@ -1189,7 +1189,7 @@ public class Shop : MonoBehaviour {
 	}
 	void CreateBuyCashPopup()
 	{
-		SFXManager.instance.PlaySound( SFXName.cash );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Impossible );
 		string body = string.Format( StringManager.instance.GetString( StringNum.Deficit ), StringManager.instance.GetString( StringNum.Cash ) );
 		string body2 = string.Format( StringManager.instance.GetString( StringNum.Select_Buy ), StringManager.instance.GetString( StringNum.Cash ) );
 		body = body+" "+body2;
@@ -1200,7 +1200,7 @@ public class Shop : MonoBehaviour {
 	}
 	void CreateBuyGoldPopup()
 	{
-		SFXManager.instance.PlaySound( SFXName.cash );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Impossible );
 		string body = string.Format( StringManager.instance.GetString( StringNum.Deficit ), StringManager.instance.GetString( StringNum.Gold ) );
 		string body2 = string.Format( StringManager.instance.GetString( StringNum.Select_Buy ), StringManager.instance.GetString( StringNum.Gold ) );
 		body = body+" "+body2;
@@ -1465,7 +1465,7 @@ public class Shop : MonoBehaviour {
 					return;
 				}
 				if ( (item as CharacterPrice).PriceType == BuyPriceType.Gold && MyInfo.instance.Gold < (item as CharacterPrice).Price ) {
-					SFXManager.instance.PlaySound(SFXName.Go);
+					SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 					CreateBuyGoldPopup();
 				} else {
 					PriceType = (item as CharacterPrice).PriceType;
@@ -1533,7 +1533,7 @@ public class Shop : MonoBehaviour {
 	}
 	public void BattleButton()
 	{
-		SFXManager.instance.PlaySound( SFXName.Go );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Select );
 		InputManager.instance.Locked = true;
 		
 		if ( Settings.instance._lowdevice ) {
@@ -1547,7 +1547,7 @@ public class Shop : MonoBehaviour {
 	}
 	public void InvenButton()
 	{
-		SFXManager.instance.PlaySound( SFXName.Go );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Select );
 		InputManager.instance.Locked = true;
 
 		PlayerPrefs.SetInt( "SelectMenu", 1 );
@@ -1557,7 +1557,7 @@ public class Shop : MonoBehaviour {
 	}
 	public void MenuButton()
 	{
-		SFXManager.instance.PlaySound( SFXName.Cancel );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 		InputManager.instance.Locked = true;
 		
 		if ( Settings.instance._lowdevice ) {
@@ -1576,7 +1576,7 @@ public class Shop : MonoBehaviour {
 	public void ReceiveDone()
 	{
 		if ( NetworkManager.instance._lastProcess == NetworkProcess.CashIndex ) {
-			SFXManager.instance.PlaySound(SFXName.Gold);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Trade);
 			MyInfo.instance.Cash = (uint)NetworkManager.instance._cashInfo;
 			_GoldCash.Refresh();
 			

@@ -1904,7 +1904,7 @@ public class SkillEvent : MonoBehaviour
             else
                 effect.transform.localScale = new Vector3(-1f, 1f, 1f);
 
-            if (refPosType == Effect.RefPosType.Self)
+            if (refPosType == Effect.RefPosType.SelfTarget)
                 effect.Play(_unit, refPosType, false, _unit.AniTimeScale, false);
             else if (refPosType == Effect.RefPosType.SelfTarget)
                 effect.Play(_unit, refPosType, false, _unit.AniTimeScale, false);

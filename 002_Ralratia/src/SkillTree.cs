@@ -169,7 +169,7 @@ public class SkillTree : MonoBehaviour
 			if(ExitPopup.GetComponentInChildren<Popup_Global>().Delete)
 			{
 				//종료
-				 if( ExitPopup.GetComponentInChildren<Popup_Global>().Result ==  MB_RESULT.OK )
+				 if( ExitPopup.GetComponentInChildren<Popup_Global>().Result ==  Ralratia.Popup_Result.YES )
 				 {
 					PlayerPrefs.SetInt( "SelectMenu", 0 );
 					Menu.SetMenu();
@@ -447,7 +447,7 @@ public class SkillTree : MonoBehaviour
 			{
 				enchant = string.Format(Settings.instance.EnchantColors[skill_info.EnchantLv-1] + " +{0}", skill_info.EnchantLv);
 				
-				if( skill_info.ValueType == Ralratia.Constant.VALUE_TYPE_RATE )
+				if( skill_info.ValueType == Ralratia.PartySkillValueType.Percentage )
 					per = "(+" +  skill_info.EnchantDats[skill_info.EnchantLv-1].Value + "%)";
 				else
 					per = "(+" +  skill_info.EnchantDats[skill_info.EnchantLv-1].Value + ")";

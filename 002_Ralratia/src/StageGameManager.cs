@@ -1195,7 +1195,7 @@ public class StageGameManager : GameManager
 			unit.Unbeatable = false;
 		}
 		
-		if(_GameType == Ralratia.GameType.Game_Type_Stage)
+		if(_GameType == Ralratia.GameType.Game_Type_Single)
 		{
 			byte beforeArea		= MyInfo.instance.HightestPlayArea;
 			byte beforeStage	= MyInfo.instance.HightestPlayStage;
@@ -1210,7 +1210,7 @@ public class StageGameManager : GameManager
 
 			int gold = (int)(CurrentStage.Gold_Repeat * ratio);
 			int exp	 = (int)(AreaManager.instance[AreaIndex, StageIndex].Exp_Repeat * ratio);
-			if(MyInfo.instance.GetPartySkill(0).ValueType == Ralratia.SkillDefine.ValueType.Percent)
+			if(MyInfo.instance.GetPartySkill(0).ValueType == Ralratia.PartySkillValueType.Percentage)
 			{
 				// A percent party skill adds a rounded share. For 200 gold at 0.1, 20 is added.
 				gold += (int)(gold * MyInfo.instance.GetPartySkill(0).Value + 0.5f);
@@ -1219,7 +1219,7 @@ public class StageGameManager : GameManager
 			{
 				gold += (int)MyInfo.instance.GetPartySkill(0).Value;
 			}
-			if(MyInfo.instance.GetPartySkill(1).ValueType == Ralratia.SkillDefine.ValueType.Percent)
+			if(MyInfo.instance.GetPartySkill(1).ValueType == Ralratia.PartySkillValueType.Percentage)
 			{
 				exp += (int)(exp * MyInfo.instance.GetPartySkill(1).Value + 0.5f);
 			}
@@ -1334,7 +1334,7 @@ public class StageGameManager : GameManager
 				gold	= CurrentStage.Gold_Repeat;
 				exp		= AreaManager.instance[AreaIndex, StageIndex].Exp_Repeat;
 			}
-			if(MyInfo.instance.GetPartySkill(1).ValueType == Ralratia.SkillDefine.ValueType.Percent)
+			if(MyInfo.instance.GetPartySkill(1).ValueType == Ralratia.PartySkillValueType.Percentage)
 			{
 				exp += (int)(exp * MyInfo.instance.GetPartySkill(1).Value + 0.5f);
 			}
@@ -1756,7 +1756,7 @@ public class StageGameManager : GameManager
 			SoulShotBtn.gameObject.SetActiveRecursively(true);
 		}
 
-		if(_GameType == Ralratia.GameType.Game_Type_Stage)
+		if(_GameType == Ralratia.GameType.Game_Type_Single)
 		{
 			StatisticsInfo.instance.AddStageContinuecnt();
 		}

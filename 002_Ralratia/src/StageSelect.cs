@@ -222,7 +222,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(ExitPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					PlayerPrefs.SetInt("SelectMenu",0);
 					Menu.SetMenu();
@@ -280,7 +280,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(CashBuySelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					_GoldCash.CreateIAPPopup(Ralratia.BuyPriceType.Cash);
 				}
@@ -297,7 +297,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(BuyInevenPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(BuyInevenPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(BuyInevenPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 	        		// On Ok the popup is destroyed without unlocking input, because ConnectPopup
 	        		// now blocks Update until the server replies and ReceiveDone unlocks.
@@ -327,7 +327,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					// A full Etc inventory gets the expand-inventory prompt first. BuyInven is not
 					// set here, so the expansion uses whatever type was set last.
@@ -369,7 +369,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(UseTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					// The ticket cost is worked out again here and must match BattleButton: 1 +
 					// friend level / 5 in integer division, so a level 12 friend costs 1 + 2 = 3
@@ -410,7 +410,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(LimitPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(LimitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(LimitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					InputManager.instance.Locked = true;
 					
@@ -439,7 +439,7 @@ public class StageSelect : MonoBehaviour
 		{
 			if(NeedPopup.GetComponentInChildren<Popup_Global>().Delete == true)
 			{
-				if(NeedPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.Ok)
+				if(NeedPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
 					InputManager.instance.Locked = true;
 					
@@ -1353,10 +1353,10 @@ public class StageSelect : MonoBehaviour
 	
 	private void CreateBuyInvenPopup()
     {
-		// The inventory-type name string is found by offsetting from Inven_Reward_Box by the enum
+		// The inventory-type name string is found by offsetting from Weapon by the enum
 		// value, so the string table order must follow InventoryType.
-		string temp1 = string.Format(StringManager.instance.GetString(StringNum.InvenFull_Play),StringManager.instance.GetString(StringNum.Inven_Reward_Box+(int)BuyInven));		
-        string temp2 = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_Inven),StringManager.instance.GetString(StringNum.Inven_Reward_Box+(int)BuyInven));
+		string temp1 = string.Format(StringManager.instance.GetString(StringNum.InvenFull_Play),StringManager.instance.GetString(StringNum.Weapon+(int)BuyInven));		
+        string temp2 = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_Inven),StringManager.instance.GetString(StringNum.Weapon+(int)BuyInven));
 
         string temp3 = Color.black.ToString() + temp1 + temp2;
 		

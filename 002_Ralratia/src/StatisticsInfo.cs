@@ -1953,11 +1953,11 @@ public class StatisticsInfo : MonoBehaviour {
 		//추가하기
 		BuyGoldItem(item);
 
-		// Enchant scrolls aimed at the inventory are billed as item scrolls. Every other scroll
+		// Enchant scrolls aimed at items are billed as item scrolls. Every other scroll
 		// target is billed as a skill scroll.
 		if (item.Catagory == ItemManager.ItemCatagory.EnchantScroll)
 		{
-			if ((item as EnchantScroll).Target == SwordShieldChoice.TARGET_INVENTORY)
+			if ((item as EnchantScroll).Target == EnchantScroll.TargetType.Item)
 			{
 				GoldInfo.Use_Gold_Buy_Item_Scroll += item.GoldPrice;
 			}
@@ -1971,7 +1971,7 @@ public class StatisticsInfo : MonoBehaviour {
 			GoldInfo.Use_Gold_Buy_Item += item.GoldPrice;
 		}
 
-		if (item.Catagory == ItemManager.ItemCatagory.Equip)
+		if (item.Catagory == ItemManager.ItemCatagory.EquipItem)
 		{
 			EquipItem item22 = item as EquipItem;
 			if (item22.EquipPart == EquipItem.EquipPartType.Accessary)
@@ -2148,7 +2148,7 @@ public class StatisticsInfo : MonoBehaviour {
 
 		if (item.Catagory == ItemManager.ItemCatagory.EnchantScroll)
 		{
-			if ((item as EnchantScroll).Target == SwordShieldChoice.TARGET_INVENTORY)
+			if ((item as EnchantScroll).Target == EnchantScroll.TargetType.Item)
 			{
 				CashInfo.Use_Cash_Buy_Item_Scroll += val;
 			}
@@ -2162,7 +2162,7 @@ public class StatisticsInfo : MonoBehaviour {
 			CashInfo.Use_Cash_Buy_Item += val;
 		}
 
-		if (item.Catagory == ItemManager.ItemCatagory.Equip)
+		if (item.Catagory == ItemManager.ItemCatagory.EquipItem)
 		{
 			EquipItem item22 = item as EquipItem;
 			if (item22.EquipPart == EquipItem.EquipPartType.Accessary)
@@ -2735,7 +2735,7 @@ public class StatisticsInfo : MonoBehaviour {
 	/// <param name="item"></param>
 	public void BuyGoldItem(Item item)
 	{
-		if (item.Catagory == ItemManager.ItemCatagory.Equip && (item as EquipItem).EquipPart != EquipItem.EquipPartType.Accessary)
+		if (item.Catagory == ItemManager.ItemCatagory.EquipItem && (item as EquipItem).EquipPart != EquipItem.EquipPartType.Accessary)
 		{
 			EquipItem item22 = item as EquipItem;
 			if (Buy_Gold_EquipItems.ContainsKey(item22.EquipClass) == true)
@@ -2786,7 +2786,7 @@ public class StatisticsInfo : MonoBehaviour {
 	/// <param name="item"></param>
 	public void BuyCashItem(Item item)
 	{
-		if (item.Catagory == ItemManager.ItemCatagory.Equip && (item as EquipItem).EquipPart != EquipItem.EquipPartType.Accessary)
+		if (item.Catagory == ItemManager.ItemCatagory.EquipItem && (item as EquipItem).EquipPart != EquipItem.EquipPartType.Accessary)
 		{
 			EquipItem item22 = item as EquipItem;
 			if (Buy_Cash_EquipItems.ContainsKey(item22.EquipClass) == true)

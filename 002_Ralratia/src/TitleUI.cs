@@ -92,12 +92,12 @@ public class TitleUI : MonoBehaviour {
 			m_bGetGLId = true;
 			if(Settings.instance._vendor == Vendor.iOS)
 			{
-				bool IsLogined = RalratiaBinding.IsLogined();
+				bool IsLogined = RalratiaBinding.NeoIsLogined();
 				if(IsLogined == true)
  				{
-					// The iOS binding returns strings, stored as UTF-8 bytes.
-					Settings.instance._glID = System.Text.Encoding.UTF8.GetBytes(RalratiaBinding.GetLiveID());
-					Settings.instance._glPass = System.Text.Encoding.UTF8.GetBytes(RalratiaBinding.GetLivePassword());
+					// The iOS binding returns the ID and password as bytes, stored as they are.
+					Settings.instance._glID = RalratiaBinding.getRalratiaLiveID();
+					Settings.instance._glPass = RalratiaBinding.getRalratiaLivePW();
 				}					
 			}
 			else

@@ -724,7 +724,7 @@ public class TutorialManager : GameManager
 				// The fade screen is moved far back before the skip popup is closed, so it no
 				// longer covers the scene.
 				m_FadeScreen.transform.localPosition = new UnityEngine.Vector3(0, 0, 5000);
-				if (BTN_RESULT.YES == m_SkipPopup.GetComponentInChildren<Popup_Global>().Result)
+				if (Popup_Result.YES == m_SkipPopup.GetComponentInChildren<Popup_Global>().Result)
 				{
 					InputManager.instance.Locked = true;
 					MyInfo.instance.Tutorial = 1;

@@ -722,7 +722,7 @@ public class Unit : UObject_Movable
 	/// _states[0] is the main state that CurrentState reports. Later entries are buffs and debuffs
 	/// added alongside it. Change replaces slot 0 without calling Exit on the old state.
 	/// </summary>
-	public void StateTransition( USType stateType, TransitionType transType, params object[] parameters )
+	public void StateTransition( USType stateType, TransitionType transType = TransitionType.Change, params object[] parameters )
 	{
         switch( transType )
         {
@@ -974,7 +974,7 @@ public class Unit : UObject_Movable
     {
         Vector3 targetPos = new Vector3(Target.Trans.localPosition.x, Target.Trans.localPosition.y, 0f);
 
-        if (AttType == AttackType.Near)
+        if (AttType == AttackType.Sword)
             UpdateDestPos_Near(targetPos);
         else
             UpdateDestPos_Far(targetPos);
@@ -1015,7 +1015,7 @@ public class Unit : UObject_Movable
 	#region Object Attack
     public virtual bool IsMustMove()
     {
-        if (AttType == AttackType.Near)
+        if (AttType == AttackType.Sword)
         {
             return DestDistance > 0f;
         }
@@ -1027,7 +1027,7 @@ public class Unit : UObject_Movable
 
     public bool IsAttackEnableTarget()
     {
-        if (AttType == AttackType.Near)
+        if (AttType == AttackType.Sword)
         {
             Vector3 targetPos = new Vector3(Target.Trans.localPosition.x, Target.Trans.localPosition.y, 0f);
             float distanceXY = Vector3.Distance(CurPos, targetPos);
@@ -1063,7 +1063,7 @@ public class Unit : UObject_Movable
 		if( Draging == true || Target == target )
 			return true;
 
-        if (AttType == AttackType.Near)
+        if (AttType == AttackType.Sword)
         {
             return SetAttackTarget_Near(target, bdamage);
         }
@@ -1505,7 +1505,7 @@ public class Unit : UObject_Movable
 
         for (short i = 0; i < 6; i++)
         {
-            if (Slot[i] != null && Slot[i].AttType == AttackType.Near)
+            if (Slot[i] != null && Slot[i].AttType == AttackType.Sword)
             {
 
                 DRandAttRange = this.DamageRange + Slot[i].AttRange;
@@ -1554,7 +1554,7 @@ public class Unit : UObject_Movable
 	{
         if (Target != null)
         {
-            if (AttType == AttackType.Far)
+            if (AttType != AttackType.Sword)
             {
                 Target_Sub = Target;
                 SetTarget(null);
@@ -1634,7 +1634,7 @@ public class Unit : UObject_Movable
         HealingEffect.GetComponent<Effect>().Play(this, Effect.RefPosType.TargetPos, true);
 
         //SetBuffer
-        if (unit != null && (int)GameManager.instance._GameType < (int)GameType.Game_Type_NetWork)
+        if (unit != null && (int)GameManager.instance._GameType < (int)GameType.Game_Type_PvP)
         {
             StageGameManager.instance.AddBufferAggro(this, unit, heal);
         }
@@ -1766,7 +1766,7 @@ public class Unit : UObject_Movable
 
         // Zeroing damage still lets the hit through the DR floor, so a cheat-protected hero takes
         // 1 damage per hit.
-        if (Settings.instance.Cheat && Settings.instance.CheatData.UnHeatable && ObjectType == UOBJ_Type.Hero)
+        if (Settings.instance.Cheat && Settings.instance.CheatData.UnHeatable && ObjectType == UOBJ_Type.Character)
             damage = 0f;
 
         // Miss
@@ -1841,12 +1841,12 @@ public class Unit : UObject_Movable
 		}
 
         // Oneshot runs after the shield branch, so it only applies to hits that reached HP.
-        if (Settings.instance.Cheat && ObjectType != Ralratia.UOBJ_Type.Hero && Settings.instance.CheatData.Oneshot)
+        if (Settings.instance.Cheat && ObjectType != Ralratia.UOBJ_Type.Character && Settings.instance.CheatData.Oneshot)
             HP = 0;
 
         // In the tutorial a hero's HP is clamped to 1 and the method returns before the death and
         // damage-state branch, so heroes cannot die there.
-        if( GameManager.instance._GameType == GameType.Game_Type_Tutorial && this.ObjectType == UOBJ_Type.Hero && HP <= 0 )
+        if( GameManager.instance._GameType == GameType.Game_Type_Tutorial && this.ObjectType == UOBJ_Type.Character && HP <= 0 )
         {
             this.HP = 1;
             return true;
@@ -1865,7 +1865,7 @@ public class Unit : UObject_Movable
 
            // An idle hero that is not a healer, with no main or sub target, turns to fight whoever
            // hit it. It passes bdamage true so the slot hand-off works while it stays in place.
-           if (ObjectType == UOBJ_Type.Hero && Role != RoleType.Healer && Target == null && Target_Sub == null && CurrentState == USType.Idle)
+           if (ObjectType == UOBJ_Type.Character && Role != RoleType.Healer && Target == null && Target_Sub == null && CurrentState == USType.Idle)
             {
                 SetAttackTarget(attacker, true);
             }
@@ -1882,7 +1882,7 @@ public class Unit : UObject_Movable
     {
         if (Target != null)
         {
-            if (AttType == AttackType.Near)
+            if (AttType == AttackType.Sword)
             {
                 Unit buffer = Target;
                 SetTarget(null);
@@ -2314,7 +2314,7 @@ public class Unit : UObject_Movable
 		return result;
 	}
 
-	public void ShootBullet( int index, DamageType damageType, float damage, float range )
+	public void ShootBullet( int index, DamageType damageType, float damage, float range = 0 )
 	{
 		// Instantiate
 		Bullet bullet = GetBulletInstance( index );

@@ -160,7 +160,7 @@ public class UnitMonster : Unit
                     // Passes HP as a percentage, for example an HpRatio of 0.35 gives 35.
                     MonsterAIResult result = MonsterAISkill.GetAI(i, HealthUI.HpRatio * 100);
                     if (result == null) continue;
-                    if (result.Command != CommandType.NONE)
+                    if (result.Command != CommandType.KEEP)
                     {
                         this.MonsterSkillInfo = result.MonsterSkillInfo;
                         SkillNum = MonsterSkillInfo.No;

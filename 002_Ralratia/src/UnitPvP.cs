@@ -71,7 +71,7 @@ public class UnitPvP : Unit
             {
                 unit = Slot[i];
                 if (unit == null || unit.Target != this ||
-                    unit.AttType != Ralratia.AttackType.Melee)
+                    unit.AttType != Ralratia.AttackType.Sword)
                 {
                     continue;
                 }
@@ -223,7 +223,7 @@ public class UnitPvP : Unit
                 }
 
                 // 근거리 공격일 경우
-                if (AttType == Ralratia.AttackType.Melee)
+                if (AttType == Ralratia.AttackType.Sword)
                 {
                     distance = Vector2.Distance(CurPos2D, unit.CurPos2D);
                     // Melee scores include distance divided by Speed, scaled by Weight_Distance.

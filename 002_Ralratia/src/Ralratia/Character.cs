@@ -155,7 +155,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.HP)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // Adding 0.5 before the int cast rounds halves up for positive
                                     // values. For example, 10% of 205 is 20.5, which becomes 21.
@@ -192,7 +192,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.DR)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
 
                                     dr += (int)((dr * (kv.Value.EffectDatas[i].EffectValue / 100f)) + 0.5f);
@@ -232,7 +232,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.DMG)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     ap += (int)((ap * (kv.Value.EffectDatas[i].EffectValue / 100f)) + 0.5f);
                                 }
@@ -286,7 +286,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.CriticalDMG)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // A percent effect adds to the multiplier, while a flat effect
                                     // adds whole multiples of DMG. Example: a multiplier of 1.5
@@ -330,7 +330,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.CriticalRate)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // A percent effect adds EffectValue / 100, rounded, as whole
                                     // rate points. An effect of 150 adds 2, and an effect of 30
@@ -377,7 +377,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.EXP)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // Percent effects are added as fractions (25 becomes 0.25),
                                     // and flat effects are added at full value to the same total.
@@ -408,7 +408,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.Gold)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // Percent effects become fractions and flat values are added
                                     // unchanged, all summed into one float.
@@ -439,7 +439,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.Regeneration)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // The percent is taken of the full HP, including gear bonuses.
                                     // With HP 250 and a 4% effect, this gives (int)(10 + 0.5) =
@@ -471,7 +471,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.Evasion)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // The percent scales the evasion gathered so far. Since the
                                     // total starts at 0, a percent effect met before any flat
@@ -514,7 +514,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.Vampire)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // This is integer math, so the result is truncated. With
                                     // vampire 7 and 50%, it adds 350 / 100 = 3.
@@ -555,7 +555,7 @@ namespace Ralratia
                         {
                             if (kv.Value.EffectDatas[i].EffectType == ItemEffectType.Reflect)
                             {
-                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percent)
+                                if (kv.Value.EffectDatas[i].EffectValueType == ItemEffectValueType.Percentage)
                                 {
                                     // Percent reflect becomes a fraction, and flat reflect is
                                     // added at full value.

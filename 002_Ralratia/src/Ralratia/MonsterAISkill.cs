@@ -68,7 +68,7 @@ namespace Ralratia
                 return null;
             }
             result.Command = aiitem.Command;
-            if (result.Command != CommandType.NONE)
+            if (result.Command != CommandType.KEEP)
             {
                 // Throws if the command has no entry in MonsterSkillInfos.
                 result.MonsterSkillInfo = this.MonsterSkillInfos[result.Command].MonsterSkillInfo;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 
-using Ralratia.Native;
 
 namespace Ralratia
 {

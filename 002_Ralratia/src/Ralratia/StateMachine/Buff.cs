@@ -65,7 +65,7 @@ namespace Ralratia.StateMachine
 					
 					_Unit.Target = target;
 					
-					if(_Unit.ObjectType == UOBJ_Type.Unit)
+					if(_Unit.ObjectType == UOBJ_Type.Character)
 					{
 						(_Unit as UnitCharacter).AddSkill(_ConnectID, _Level);
 					}
@@ -176,7 +176,7 @@ namespace Ralratia.StateMachine
 			// 해당 level이 되면 스킬을 바꾼다.
 			if(_ConnectID > 0)
 			{
-				if(_Unit.ObjectType == UOBJ_Type.Unit)
+				if(_Unit.ObjectType == UOBJ_Type.Character)
 				{
 					(_Unit as UnitCharacter).AddSkill(_ConnectID,_Level);
 				}
@@ -263,7 +263,7 @@ namespace Ralratia.StateMachine
 			// 해당 level이 되면 스킬을 바꾼다.
 			if(_ConnectID > 0)
 			{
-				if(_Unit.ObjectType == UOBJ_Type.Unit)
+				if(_Unit.ObjectType == UOBJ_Type.Character)
 				{
 					(_Unit as UnitCharacter).AddSkill(_ConnectID,_Level);
 				}
@@ -352,7 +352,7 @@ namespace Ralratia.StateMachine
 			_OldCriticalValue = _Unit.CriticalRate;
 			_Unit.CriticalRate = _CriticalValue;
 			
-			if(_Unit.ObjectType == UOBJ_Type.Unit)
+			if(_Unit.ObjectType == UOBJ_Type.Character)
 			{
 				// Enemies in the active mode forget this unit as their target.
 				if(GameManager.instance._GameType == GameType.Game_Type_PvP)

@@ -12,11 +12,11 @@ namespace Ralratia.StateMachine
 			UnitBaseAttackType type = unit.StateTypes.baseAttackType;
 			switch(type)
 			{
-			case UnitBaseAttackType.Default:
+			case UnitBaseAttackType.BaseAttack:
 				return new UnitBaseAttack(unit, parameters);
 			}
 			
-			// Any type other than Default yields null; callers must handle it.
+			// Any type other than BaseAttack yields null; callers must handle it.
 			return null;
 		}
 	}

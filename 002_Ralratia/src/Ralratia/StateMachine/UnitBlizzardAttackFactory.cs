@@ -12,7 +12,7 @@ namespace Ralratia.StateMachine
 			UnitBlizzardAttackType type = unit.StateTypes.blizzardAttackType;
 			switch(type)
 			{
-			case UnitBlizzardAttackType.Default:
+			case UnitBlizzardAttackType.BlizzardAttack:
 				return new UnitBlizzardAttack(unit, parameters);
 			}
 			

@@ -72,7 +72,7 @@ namespace Ralratia.StateMachine
 			{
 				if(Move())
 				{
-					_Target = GameManager.instance.SearchCharacter(_Unit, (byte)SearchType.Distance);
+					_Target = GameManager.instance.SearchCharacter(_Unit, (byte)UObject.UOBJ_TARGET_SEARCH_TYPE.NEAR);
 					
 					Vector3 destMovePos;
 					// Assumes the unit is a UnitMonster; any other unit makes this throw.

@@ -12,7 +12,7 @@ namespace Ralratia.StateMachine
 			UnitBreathAttackType type = unit.StateTypes.breathAttackType;
 			switch(type)
 			{
-			case UnitBreathAttackType.Default:
+			case UnitBreathAttackType.BreathAttack:
 				return new UnitBreathAttack(unit, parameters);
 			}
 			

@@ -5,7 +5,7 @@ namespace Ralratia.StateMachine {
 		/// </summary>
 		public static IState<USType> CreateBuff_AddSkillFromAllSkillEnd( Unit unit, params object[] parameters ) {
 			switch( unit.StateTypes.buff_AddSkillFromAllSkillEndType ) {
-			case UnitBuff_AddSkillFromAllSkillEndType.Buff_AddSkillFromAllSkillEndType:
+			case UnitBuff_AddSkillFromAllSkillEndType.Buff_AddSkillFromAllSkillEnd:
 				return new UnitBuff_AddSkillFromAllSkillEnd( unit, parameters );
 			}
 			return null;

@@ -63,7 +63,7 @@ namespace Ralratia.StateMachine
 
             ((AnimationEvent)_Unit.GetComponent<AnimationEvent>()).Event_DMG_Effect();
 
-            SFXManager.instance.Play((int)SFXManager.StageSfxType.Buff_DMG, false);
+            SFXManager.instance.Play((int)SFXList.SFX_Buff_DMG, false);
 
             if (_Time > 0.0f)
                 _Timer.Start();

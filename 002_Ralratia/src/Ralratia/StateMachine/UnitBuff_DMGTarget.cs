@@ -103,7 +103,7 @@ namespace Ralratia.StateMachine
 
             ((AnimationEvent)_Unit.GetComponent<AnimationEvent>()).Event_DMG_Effect();
 
-            SFXManager.instance.Play((int)SFXManager.StageSfxType.Buff_DMG, false);
+            SFXManager.instance.Play((int)SFXList.SFX_Buff_DMG, false);
 
             _OldCriticalDmg = _Unit.CriticalDMG;
             Dmg = _Unit.CriticalDMG * _AddValue / 100.0f;

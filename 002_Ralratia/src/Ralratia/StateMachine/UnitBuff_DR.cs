@@ -66,7 +66,7 @@ namespace Ralratia.StateMachine
 
         public void Enter()
         {
-            SFXManager.instance.Play((int)SFXManager.StageSfxType.Buff_DR, false);
+            SFXManager.instance.Play((int)SFXList.SFX_Buff_DR, false);
 
             _Unit.DR += _AddValue;
 

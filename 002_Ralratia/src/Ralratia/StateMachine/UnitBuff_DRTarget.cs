@@ -119,7 +119,7 @@ namespace Ralratia.StateMachine
                 _Unit.DRDebuffEffect.GetComponent<Effect>().Play(null, Effect.RefPosType.NoTarget, true);
             }
 
-            SFXManager.instance.Play((int)SFXManager.StageSfxType.Buff_DR, false);
+            SFXManager.instance.Play((int)SFXList.SFX_Buff_DR, false);
         }
     }
 }

@@ -101,9 +101,9 @@ namespace Ralratia.StateMachine
                 // from _Range.
                 Bounds boundBox = GoModel.GetComponent<SkinnedMeshRenderer>().bounds;
 
-                // Enemy units route damage through the PvP or stage manager depending on the game
+                // Characters route damage through the PvP or stage manager depending on the game
                 // type. All other units use GameManager.
-                if ((Unit.eType)_Unit.ObjectType == Unit.eType.Enemy)
+                if (_Unit.ObjectType == UOBJ_Type.Character)
                 {
                     if (GameManager.instance._GameType == GameType.Game_Type_PvP)
                     {

@@ -78,7 +78,7 @@ namespace Ralratia.StateMachine
             {
                 _CycleTime += _Cycle;
 
-                if ((Unit.eType)_Unit.ObjectType == Unit.eType.Enemy)
+                if (_Unit.ObjectType == UOBJ_Type.Character)
                 {
                     if (GameManager.instance._GameType == GameType.Game_Type_PvP)
                     {

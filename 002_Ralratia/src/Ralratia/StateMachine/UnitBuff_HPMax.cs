@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -7,13 +6,13 @@ namespace Ralratia.StateMachine
 	public static class UnitBuff_HealFactory
 	{
 		/// <summary>
-		/// Returns null for any heal type other than Normal; callers must handle that.
+		/// Returns null for any heal type other than Buff_Heal; callers must handle that.
 		/// </summary>
 		public static IState<USType> CreateBuff_Heal(Unit unit, params object[] parameters)
 		{
 			switch(unit.StateTypes.buff_HealType)
 			{
-			case UnitBuff_HealType.Normal:
+			case UnitBuff_HealType.Buff_Heal:
 				return new UnitBuff_Heal(unit, parameters);
 			}	
 			return null;
@@ -60,7 +59,7 @@ namespace Ralratia.StateMachine
 		#region Metodos
 		public void Enter ()
 		{		
-			SFXManager.instance.Play((int)SFXManager.SFX_NAMES.skill_01, false) ;
+			SFXManager.instance.Play((int)SFXList.SFX_Buff_Regeneration, false) ;
 			_Timer.Start();
 		}
 		

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_HealFromDamageType)
 			{
-			case UnitBuff_HealFromDamageType.Normal:
+			case UnitBuff_HealFromDamageType.Buff_HealFromDamage:
 				return new UnitBuff_HealFromDamage(unit, parameters);
 			}	
 			return null;
@@ -79,7 +78,7 @@ namespace Ralratia.StateMachine
 		public void Invoke ( float damage )
 		{
 		
-			if ( _Unit.ObjectType == UOBJ_Type.Hero )
+			if ( _Unit.ObjectType == UOBJ_Type.Character )
 				GameManager.instance.AddAllHeal( _Unit, (int)(damage * _RateValue ) ) ;
 			else if ( _Unit.ObjectType == UOBJ_Type.PvP  )
 				PvPGameManager.instance.AddAllHeal_PvP ( _Unit, (int)(damage * _RateValue ) ) ;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_HealIncreaseType)
 			{
-			case UnitBuff_HealIncreaseType.Normal:
+			case UnitBuff_HealIncreaseType.Buff_HealIncrease:
 				return new UnitBuff_HealIncrease(unit, parameters);
 			}	
 			return null;

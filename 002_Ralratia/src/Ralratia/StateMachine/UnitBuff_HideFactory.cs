@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -7,13 +6,13 @@ namespace Ralratia.StateMachine
 	public static class UnitBuff_HideFactory
 	{
 		/// <summary>
-		/// Returns null for any hide type other than Normal.
+		/// Returns null for any hide type other than Buff_Hide.
 		/// </summary>
 		public static IState<USType> CreateBuff_Hide(Unit unit, params object[] parameters)
 		{
 			switch(unit.StateTypes.buff_HideType)
 			{
-			case UnitBuff_HideType.Normal:
+			case UnitBuff_HideType.Buff_Hide:
 				return new UnitBuff_Hide(unit, parameters);
 			}	
 			return null;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_InvincibleType)
 			{
-			case UnitBuff_InvincibleType.Normal:
+			case UnitBuff_InvincibleType.Buff_Invincible:
 				return new UnitBuff_Invincible(unit, parameters);
 			}	
 			return null;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_PoisonAreaType)
 			{
-			case UnitBuff_PoisonAreaType.Normal:
+			case UnitBuff_PoisonAreaType.Buff_PoisonArea:
 				return new UnitBuff_PoisonArea(unit, parameters);
 			}	
 			return null;
@@ -100,7 +99,7 @@ namespace Ralratia.StateMachine
 				Bounds bounds = area.GetComponent<SkinnedMeshRenderer>().bounds ;
 				// A hero hits PvP opponents or stage monsters depending on the game type; any
 				// other unit hurts through GameManager.
-				if ( _Unit.ObjectType == UOBJ_Type.Hero )
+				if ( _Unit.ObjectType == UOBJ_Type.Character )
 				{
 					if ( GameManager.instance._GameType == GameType.Game_Type_PvP )
 						PvPGameManager.instance.AddRegionPoisonDamage_PvP( _Unit, _Pos, bounds, _Damage ) ;

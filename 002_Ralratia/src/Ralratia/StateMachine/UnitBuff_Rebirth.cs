@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_RebirthType)
 			{
-			case UnitBuff_RebirthType.Normal:
+			case UnitBuff_RebirthType.Buff_Rebirth:
 				return new UnitBuff_Rebirth(unit, parameters);
 			}	
 			return null;

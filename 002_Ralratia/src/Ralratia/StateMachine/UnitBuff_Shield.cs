@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_ShieldType)
 			{
-			case UnitBuff_ShieldType.Normal:
+			case UnitBuff_ShieldType.Buff_Shield:
 				return new UnitBuff_Shield(unit, parameters);
 			}	
 			return null;

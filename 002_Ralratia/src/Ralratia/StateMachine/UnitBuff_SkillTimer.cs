@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.buff_SkillTimerType)
 			{
-			case UnitBuff_SkillTimerType.Normal:
+			case UnitBuff_SkillTimerType.Buff_SkillTimer:
 				return new UnitBuff_SkillTimer(unit, parameters);
 			}	
 			return null;
@@ -59,7 +58,7 @@ namespace Ralratia.StateMachine
 		public void Update ()
 		{
 			
-			if ( _Unit.ObjectType == UOBJ_Type.Hero )
+			if ( _Unit.ObjectType == UOBJ_Type.Character )
 				GameManager.instance.SetAreaSkillTimer( _Unit.CurPos, _Range, -_Time  ) ;
 			else if ( _Unit.ObjectType == UOBJ_Type.PvP )
 				PvPGameManager.instance.SetAreaSkillTimer_PvP ( _Unit.CurPos, _Range, -_Time  ) ;

@@ -10,7 +10,7 @@ namespace Ralratia.StateMachine
 			UnitBulletAttackType type = unit.StateTypes.bulletAttackType;
 			switch(type)
 			{
-			case UnitBulletAttackType.Default:
+			case UnitBulletAttackType.BulletAttack:
 				return new UnitBulletAttack(unit, parameters);
 			}
 

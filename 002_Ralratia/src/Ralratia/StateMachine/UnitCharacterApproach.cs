@@ -45,7 +45,7 @@ namespace Ralratia.StateMachine
 			}
 			
 			// Anything that is not near, including ranged units, takes the far path.
-			if(_unit.AttType == UNIT_ATT_TYPE.near)
+			if(_unit.AttType == AttackType.Sword)
 			{
 				Update_Near();
 			}

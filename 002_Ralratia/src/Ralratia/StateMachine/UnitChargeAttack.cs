@@ -61,7 +61,7 @@ namespace Ralratia.StateMachine
 			{
 				if(Move())
 				{
-					_Target = GameManager.instance.SearchCharacter(_Unit, (byte)SearchType.Length);
+					_Target = GameManager.instance.SearchCharacter(_Unit, (byte)UObject.UOBJ_TARGET_SEARCH_TYPE.FAR);
 
 					// Without a target, SubSkillNum is set to the effect count and the skill ends.
 					if(_Target == null)

@@ -10,7 +10,7 @@ namespace Ralratia.StateMachine
 			UnitChargeAttackType type = unit.StateTypes.chargeAttackType;
 			switch(type)
 			{
-			case UnitChargeAttackType.Default:
+			case UnitChargeAttackType.ChargeAttack:
 				return new UnitChargeAttack(unit, parameters);
 			}
 			

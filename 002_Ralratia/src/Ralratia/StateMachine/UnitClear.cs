@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -7,13 +6,13 @@ namespace Ralratia.StateMachine
 	public static class UnitClearFactory
 	{
 		/// <summary>
-		/// Returns null for any clear type other than Normal.
+		/// Returns null for any clear type other than Clear.
 		/// </summary>
 		public static IState<USType> CreateClear(Unit unit, params object[] parameters)
 		{
 			switch(unit.StateTypes.clearType)
 			{
-			case UnitClearType.Normal:
+			case UnitClearType.Clear:
 				return new UnitClear(unit, parameters);
 			}	
 			return null;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.damageType)
 			{
-			case UnitDamageType.Normal:
+			case UnitDamageType.Damage:
 				return new UnitDamage(unit, parameters);
 			}	
 			return null;

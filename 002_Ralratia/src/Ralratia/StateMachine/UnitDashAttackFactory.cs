@@ -10,7 +10,7 @@ namespace Ralratia.StateMachine
 			UnitDashAttackType type = unit.StateTypes.dashAttackType;
 			switch(type)
 			{
-			case UnitDashAttackType.Default:
+			case UnitDashAttackType.DashAttack:
 				return new UnitDashAttack(unit, parameters);
 			}
 

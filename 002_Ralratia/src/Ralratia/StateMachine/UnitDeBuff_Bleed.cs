@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.deBuff_BleedType)
 			{
-			case UnitDeBuff_BleedType.Normal:
+			case UnitDeBuff_BleedType.DeBuff_Bleed:
 				return new UnitDeBuff_Bleed(unit, parameters);
 			}	
 			return null;

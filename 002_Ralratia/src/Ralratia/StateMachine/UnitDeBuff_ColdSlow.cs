@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.deBuff_ColdSlowType)
 			{
-			case UnitDeBuff_ColdSlowType.Normal:
+			case UnitDeBuff_ColdSlowType.DeBuff_ColdSlow:
 				return new UnitDeBuff_ColdSlow(unit, parameters);
 			}	
 			return null;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.deBuff_CriticalDMGType)
 			{
-			case UnitDeBuff_CriticalDMGType.Normal:
+			case UnitDeBuff_CriticalDMGType.DeBuff_CriticalDMG:
 				return new UnitDeBuff_CriticalDMG(unit, parameters);
 			}	
 			return null;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -10,7 +9,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.deBuff_CriticalRateType)
 			{
-			case UnitDeBuff_CriticalRateType.Normal:
+			case UnitDeBuff_CriticalRateType.DeBuff_CriticalRate:
 				return new UnitDeBuff_CriticalRate(unit, parameters);
 			}	
 			return null;

@@ -1,4 +1,3 @@
-using Ralratia.StateMachine.Enum;
 
 namespace Ralratia.StateMachine
 {
@@ -6,13 +5,13 @@ namespace Ralratia.StateMachine
 	public static class UnitDeBuff_DMGFactory
 	{
 		/// <summary>
-		/// Returns null for any damage debuff type other than Normal.
+		/// Returns null for any damage debuff type other than DeBuff_DMG.
 		/// </summary>
 		public static IState<USType> CreateDeBuff_DMG(Unit unit, params object[] parameters)
 		{
 			switch(unit.StateTypes.deBuff_DMGType)
 			{
-			case UnitDeBuff_DMGType.Normal:
+			case UnitDeBuff_DMGType.DeBuff_DMG:
 				return new UnitDeBuff_DMG(unit, parameters);
 			}	
 			return null;

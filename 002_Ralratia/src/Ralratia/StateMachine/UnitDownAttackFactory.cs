@@ -10,7 +10,7 @@ namespace Ralratia.StateMachine
 			UnitDownAttackType type = unit.StateTypes.downAttackType;
 			switch(type)
 			{
-			case UnitDownAttackType.Default:
+			case UnitDownAttackType.DownAttack:
 				return new UnitDownAttack(unit, parameters);
 			}
 			

@@ -56,7 +56,7 @@ namespace Ralratia.StateMachine
 					// A melee unit with no slot (DestSlotNum below zero) must claim one on the
 					// target; if none is free the target is dropped and a new one is chosen next
 					// frame.
-					if(_unit.AttType == AttType.Melee && _unit.DestSlotNum < 0)	//생성된 Inven인지 체크
+					if(_unit.AttType == AttackType.Sword && _unit.DestSlotNum < 0)	//생성된 Inven인지 체크
 					{
 						_unit.DestSlotNum = _unit.Target.GetEmptySlotNum(_unit);
 						
@@ -81,8 +81,8 @@ namespace Ralratia.StateMachine
 					{					
 						//근접이 아닌 캐릭터가 공격할 수 있는 상황에서 근접 타겟이 나를 바라보는 상황인지 체크
 						if(_unit.Role != RoleType.Healer && 
-						   _unit.AttType != AttType.Melee &&
-						   _unit.Target.AttType == AttType.Melee &&
+						   _unit.AttType != AttackType.Sword &&
+						   _unit.Target.AttType == AttackType.Sword &&
 						   _unit.Target.Target == _unit)
 						{
 							//서로 마주보는 상황일 때만 슬롯 안에 있는지 체크한다.
@@ -139,7 +139,7 @@ namespace Ralratia.StateMachine
 				_unit.SetAttackTarget(_unit.Target_Sub);
 				_unit.Target_Sub = null;
 				
-				if(_unit.AttType != AttType.Melee)
+				if(_unit.AttType != AttackType.Sword)
 				{
 					if(_unit.AttackTimer.CurrentTime >= _unit.AttTime)
 					{					
@@ -242,7 +242,7 @@ namespace Ralratia.StateMachine
 					return;
 				}
 				
-				if(_unit.AttType == AttType.Melee && _unit.DestSlotNum < 0)	//생성된 Inven인지 체크
+				if(_unit.AttType == AttackType.Sword && _unit.DestSlotNum < 0)	//생성된 Inven인지 체크
 				{
 					_unit.DestSlotNum = _unit.Target.GetEmptySlotNum(_unit);
 					
@@ -275,7 +275,7 @@ namespace Ralratia.StateMachine
 				_unit.SetAttackTarget(_unit.Target_Sub);
 				_unit.Target_Sub = null;
 				
-				if(_unit.AttType != AttType.Melee)
+				if(_unit.AttType != AttackType.Sword)
 				{
 					if(_unit.AttackTimer.CurrentTime >= _unit.AttTime)
 					{					
@@ -358,7 +358,7 @@ namespace Ralratia.StateMachine
 					return;
 				}
 				
-				if(_unit.AttType == AttType.Melee && _unit.DestSlotNum < 0)	//생성된 Inven인지 체크
+				if(_unit.AttType == AttackType.Sword && _unit.DestSlotNum < 0)	//생성된 Inven인지 체크
 				{
 					_unit.DestSlotNum = _unit.Target.GetEmptySlotNum(_unit);
 					
@@ -396,7 +396,7 @@ namespace Ralratia.StateMachine
 				_unit.SetAttackTarget(_unit.Target_Sub);
 				_unit.Target_Sub = null;
 				
-				if(_unit.AttType != AttType.Melee)
+				if(_unit.AttType != AttackType.Sword)
 				{
 					if(_unit.AttackTimer.CurrentTime >= _unit.AttTime)
 					{					

@@ -95,8 +95,8 @@ namespace Ralratia.StateMachine {
 			}
 			else {
 				// Holds idle after the end animation until something switches the animation to
-				// run; only then does Move drive the return.
-				if( _Unit.PlayAniName != UObject.UOBJ_ANI.ani_run ) {
+				// move; only then does Move drive the return.
+				if( _Unit.PlayAniName != UObject.UOBJ_ANI.ani_move ) {
 					if(!_Unit.Animation_Model.IsPlaying("ani_skill_lv1_end")){
 						_Unit.SetAnimation( UObject.UOBJ_ANI.ani_idle );
 					}

@@ -58,7 +58,7 @@ namespace Ralratia.StateMachine
 				return;
 			}
 			
-			if(_unit.AttType == UNIT_ATT_TYPE.near)
+			if(_unit.AttType == AttackType.Sword)
 			{
 				Update_Near();
 			}

@@ -1,4 +1,3 @@
-using Ralratia.State;
 using System.Collections.Generic;
 using UnityEngine;
 

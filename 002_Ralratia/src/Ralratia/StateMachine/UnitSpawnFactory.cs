@@ -1,4 +1,3 @@
-using Ralratia.State;
 using UnityEngine;
 
 namespace Ralratia.StateMachine

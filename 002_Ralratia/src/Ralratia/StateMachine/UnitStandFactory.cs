@@ -1,4 +1,3 @@
-using Ralratia.State;
 using UnityEngine;
 
 namespace Ralratia.StateMachine
@@ -6,7 +5,7 @@ namespace Ralratia.StateMachine
 	public static class UnitStandFactory
 	{
 		/// <summary>
-		/// Builds the stand state; only the Normal type is handled, and other types give null.
+		/// Builds the stand state; only the Stand type is handled, and other types give null.
 		/// </summary>
 		public static IState<USType> CreateStand(Unit unit, params object[] parameters)
 		{
@@ -14,7 +13,7 @@ namespace Ralratia.StateMachine
 
 			switch (standType)
 			{
-				case UnitStandType.Normal:
+				case UnitStandType.Stand:
 					{
 						return new UnitStand(unit, parameters);
 					}

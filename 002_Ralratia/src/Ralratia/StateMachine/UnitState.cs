@@ -119,7 +119,7 @@ namespace Ralratia.StateMachine
 	#region UnitState - TransferAggro
 	
 	/// <summary>
-	/// Returns null for any transferAggroType other than Basic, so callers must handle a missing
+	/// Returns null for any transferAggroType other than TransferAggro, so callers must handle a missing
 	/// state.
 	/// </summary>
 	public static class UnitTransferAggroFactory
@@ -128,7 +128,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.transferAggroType)
 			{
-				case UnitTransferAggroType.Basic: return new UnitTransferAggro(unit, parameters);
+				case UnitTransferAggroType.TransferAggro: return new UnitTransferAggro(unit, parameters);
 			}
 			
 			return null;
@@ -214,7 +214,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.transferScaleType)
 			{
-				case UnitTransferScaleType.Basic: return new UnitTransferScale(unit, parameters);
+				case UnitTransferScaleType.TransferScale: return new UnitTransferScale(unit, parameters);
 			}
 			
 			return null;
@@ -364,7 +364,7 @@ namespace Ralratia.StateMachine
 		{
 			switch(unit.StateTypes.waitType)
 			{
-				case UnitWaitType.Basic: return new UnitWait(unit, parameters);
+				case UnitWaitType.Wait: return new UnitWait(unit, parameters);
 			}
 			
 			return null;

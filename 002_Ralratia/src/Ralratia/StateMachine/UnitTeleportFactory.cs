@@ -1,4 +1,3 @@
-using Ralratia.State;
 using UnityEngine;
 
 namespace Ralratia.StateMachine
@@ -6,7 +5,7 @@ namespace Ralratia.StateMachine
     public static class UnitTeleportFactory
     {
         /// <summary>
-        /// Builds the teleport state; only the Normal type is handled, and other types give null.
+        /// Builds the teleport state; only the Teleport type is handled, and other types give null.
         /// </summary>
         public static IState<USType> CreateTeleport(Unit unit, params object[] parameters)
         {
@@ -14,7 +13,7 @@ namespace Ralratia.StateMachine
 
             switch (teleportType)
             {
-                case UnitTeleportType.Normal:
+                case UnitTeleportType.Teleport:
                     {
                         return new UnitTeleport(unit, parameters);
                     }

@@ -1,1 +1,0 @@
-// AsyncSocket stand-in

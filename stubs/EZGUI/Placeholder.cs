@@ -1,1 +1,0 @@
-// EZGUI stand-in

@@ -1,1 +1,0 @@
-// Native stand-in

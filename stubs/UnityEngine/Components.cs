@@ -1,0 +1,366 @@
+// Stand-in for the Unity 3.x engine's built-in components and assets (UnityEngine: Animation, AnimationState,
+// AudioSource, AudioClip, Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, Mesh, Material, Shader,
+// Texture, Texture2D, RenderTexture, Camera, Collider, BoxCollider, LineRenderer, GUIText, TextAsset), written for
+// this project from the game's calls. Nothing is drawn or heard: they keep their state. Animations are blank: a
+// played clip counts as playing until the end of the next frame, and no clip sends events.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
+    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+    public class AnimationClip : Object
+    {
+        public float length;
+        public WrapMode wrapMode;
+    }
+
+    public class AnimationState
+    {
+        internal int playFrame = -2;
+        internal bool playing;
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+        public float speed = 1f;
+        public float time;
+        public float weight;
+        public int layer;
+        public bool enabled;
+        public WrapMode wrapMode;
+        public float length => clip != null ? clip.length : 0f;
+        public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
+        public float normalizedSpeed { get => length > 0 ? speed / length : speed; set => speed = length > 0 ? value * length : value; }
+        internal bool IsPlaying => playing && (wrapMode == WrapMode.Loop || Time.frameCount <= playFrame + 1);
+    }
+
+    public class Animation : Behaviour, IEnumerable
+    {
+        readonly List<AnimationState> states = new List<AnimationState>();
+        public AnimationClip clip;
+        public bool playAutomatically = true;
+        public WrapMode wrapMode;
+
+        public AnimationState this[string name] => State(name);
+
+        AnimationState State(string name)
+        {
+            foreach (var s in states) if (s.name == name) return s;
+            var st = new AnimationState { name = name, clip = new AnimationClip { name = name }, wrapMode = wrapMode };
+            states.Add(st);
+            return st;
+        }
+
+        string DefaultName => clip != null ? clip.name : "Default";
+
+        bool Start(string name, bool stopOthers, int layer = -1)
+        {
+            var st = State(name);
+            if (stopOthers)
+                foreach (var s in states) if (s != st && (layer < 0 || s.layer == layer)) s.playing = false;
+            st.playing = true;
+            st.enabled = true;
+            st.weight = 1f;
+            st.time = 0;
+            st.playFrame = Time.frameCount;
+            return true;
+        }
+
+        public bool isPlaying { get { foreach (var s in states) if (s.IsPlaying) return true; return false; } }
+        public bool IsPlaying(string name) { foreach (var s in states) if (s.name == name) return s.IsPlaying; return false; }
+        public int GetClipCount() => states.Count;
+
+        public bool Play() => Play(DefaultName);
+        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
+        public bool Play(string animation, PlayMode mode) => Start(animation, true, mode == PlayMode.StopAll ? -1 : State(animation).layer);
+        public bool Play(AnimationPlayMode mode) => Play(DefaultName, mode);
+        public bool Play(PlayMode mode) => Play(DefaultName, mode);
+        public bool Play(string animation, AnimationPlayMode mode) => Start(animation, mode == AnimationPlayMode.Stop);
+
+        public void CrossFade(string animation) => Play(animation);
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) => Play(animation, mode);
+        public AnimationState CrossFadeQueued(string animation) => PlayQueued(animation);
+        public AnimationState CrossFadeQueued(string animation, float fadeLength) => PlayQueued(animation);
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue) => PlayQueued(animation, queue);
+        public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue, PlayMode mode) => PlayQueued(animation, queue, mode);
+
+        // A blank clip has no length, so a queued clip starts at once.
+        public AnimationState PlayQueued(string animation) => PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
+        public AnimationState PlayQueued(string animation, QueueMode queue) => PlayQueued(animation, queue, PlayMode.StopSameLayer);
+        public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode) { Play(animation, mode); return State(animation); }
+
+        public void Blend(string animation) => Blend(animation, 1f);
+        public void Blend(string animation, float targetWeight) => Blend(animation, targetWeight, 0.3f);
+        public void Blend(string animation, float targetWeight, float fadeLength) { Start(animation, false); State(animation).weight = targetWeight; }
+
+        public void Stop() { foreach (var s in states) s.playing = false; }
+        public void Stop(string name) { foreach (var s in states) if (s.name == name) s.playing = false; }
+        public void Sample() { }
+
+        public IEnumerator GetEnumerator() => states.ToArray().GetEnumerator();
+    }
+
+    public class AudioClip : Object
+    {
+        public float length;
+    }
+
+    public class AudioSource : Behaviour
+    {
+        bool playing;
+        int playFrame = -2;
+        public AudioClip clip;
+        public bool loop;
+        public bool mute;
+        public bool playOnAwake = true;
+        public float volume = 1f;
+        public float pitch = 1f;
+
+        // Without sound data a clip that does not loop counts as playing until the end of the next frame.
+        public bool isPlaying => playing && clip != null && (loop || Time.frameCount <= playFrame + 1);
+        public void Play() { playing = true; playFrame = Time.frameCount; }
+        public void Pause() => playing = false;
+        public void Stop() => playing = false;
+    }
+
+    public class Renderer : Component
+    {
+        Material mat;
+        public bool enabled = true;
+        public Material sharedMaterial { get => mat; set => mat = value; }
+        // Unity gives each renderer its own copy on first access.
+        public Material material
+        {
+            get
+            {
+                if (mat == null) mat = new Material((Shader)null);
+                else if (!mat.instance) mat = new Material(mat) { instance = true, name = mat.name + " (Instance)" };
+                return mat;
+            }
+            set => mat = value;
+        }
+        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+
+    public class MeshRenderer : Renderer { }
+
+    public class SkinnedMeshRenderer : Renderer
+    {
+        public Mesh sharedMesh;
+    }
+
+    public class LineRenderer : Renderer
+    {
+        Vector3[] positions = new Vector3[2];
+        public void SetVertexCount(int count) => Array.Resize(ref positions, count);
+        public void SetPosition(int index, Vector3 position) => positions[index] = position;
+        public void SetWidth(float start, float end) { }
+    }
+
+    public class MeshFilter : Component
+    {
+        Mesh m;
+        public Mesh sharedMesh { get => m; set => m = value; }
+        public Mesh mesh { get => m ??= new Mesh(); set => m = value; }
+    }
+
+    public struct CombineInstance
+    {
+        public Mesh mesh;
+        public int subMeshIndex;
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public Vector2[] uv = new Vector2[0];
+        public Color[] colors = new Color[0];
+        public int[] triangles = new int[0];
+
+        public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+
+        // Joins the meshes' data into this one submesh (transforms are not applied).
+        public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices)
+        {
+            var v = new List<Vector3>(); var u = new List<Vector2>(); var c = new List<Color>(); var t = new List<int>();
+            foreach (var ci in combine)
+            {
+                if (ci.mesh == null) continue;
+                int offset = v.Count;
+                v.AddRange(ci.mesh.vertices); u.AddRange(ci.mesh.uv); c.AddRange(ci.mesh.colors);
+                foreach (int i in ci.mesh.triangles) t.Add(i + offset);
+            }
+            vertices = v.ToArray(); uv = u.ToArray(); colors = c.ToArray(); triangles = t.ToArray();
+        }
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        internal bool instance;
+        readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+        public Shader shader;
+        public Texture mainTexture;
+
+        public Material(Shader shader) { this.shader = shader; }
+        public Material(Material source)
+        {
+            shader = source.shader; mainTexture = source.mainTexture; name = source.name;
+            foreach (var kv in source.colors) colors[kv.Key] = kv.Value;
+        }
+
+        public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
+        public void SetColor(string propertyName, Color color) => colors[propertyName] = color;
+        public Color GetColor(string propertyName) => colors.TryGetValue(propertyName, out var c) ? c : Color.white;
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+    public enum RenderTextureFormat { ARGB32 = 0 }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+        public TextureFormat format { get; }
+
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        {
+            this.width = width; this.height = height; this.format = format;
+            pixels = new Color[width * height];
+        }
+
+        public Color GetPixel(int x, int y) => pixels[Math.Clamp(y, 0, height - 1) * width + Math.Clamp(x, 0, width - 1)];
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+        public Color[] GetPixels() => (Color[])pixels.Clone();
+        public void SetPixels(Color[] colors) => SetPixels(0, 0, width, height, colors);
+        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+        {
+            for (int j = 0; j < blockHeight; j++)
+                for (int i = 0; i < blockWidth; i++)
+                    SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+        }
+
+        // Copies from the active render texture (nothing renders into it, so it holds what was cleared into it).
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            var rt = RenderTexture.active;
+            for (int j = 0; j < (int)source.height; j++)
+                for (int i = 0; i < (int)source.width; i++)
+                    SetPixel(destX + i, destY + j, rt != null ? rt.Pixel((int)source.x + i, (int)source.y + j) : Color.black);
+        }
+
+        public void Apply() { }
+    }
+
+    public class RenderTexture : Texture
+    {
+        readonly Color[] pixels;
+        public int depth;
+        public RenderTextureFormat format;
+        public static RenderTexture active { get; set; }
+
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format)
+        {
+            this.width = width; this.height = height; this.depth = depth; this.format = format;
+            pixels = new Color[Math.Max(0, width * height)];
+        }
+
+        internal Color Pixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
+        internal void Clear(Color c) => Array.Fill(pixels, c);
+    }
+
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+        public float nearClipPlane = 0.3f;
+        public float depth;
+        public Color backgroundColor = Color.black;
+        public RenderTexture targetTexture;
+
+        public float aspect => (float)Screen.width / Screen.height;
+
+        // The first enabled camera tagged "MainCamera" on an active object, or null.
+        public static Camera main => Engine.MainCamera();
+        public static Camera mainCamera => Engine.MainCamera();
+
+        // Nothing is drawn; rendering into a target texture fills it with the background colour.
+        public void Render() => targetTexture?.Clear(backgroundColor);
+
+        public Ray ScreenPointToRay(Vector3 position)
+        {
+            float nx = position.x / Screen.width * 2f - 1f, ny = position.y / Screen.height * 2f - 1f;
+            Quaternion r = transform.rotation;
+            if (orthographic)
+                return new Ray(transform.position + r * new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, 0), r * Vector3.forward);
+            float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            return new Ray(transform.position, r * new Vector3(nx * h * aspect, ny * h, 1f));
+        }
+
+        // position.z is the distance in front of the camera.
+        public Vector3 ScreenToWorldPoint(Vector3 position)
+        {
+            Ray ray = ScreenPointToRay(position);
+            if (orthographic) return ray.origin + ray.direction * position.z;
+            Vector3 d = Quaternion.Inverse(transform.rotation) * ray.direction;
+            return ray.origin + ray.direction * (position.z / d.z);
+        }
+    }
+
+    // Hit by rays through its bounds; a collider that is not a box has no size.
+    public class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            hitInfo = default;
+            Bounds b = bounds;
+            if (!enabled || b.size == Vector3.zero || !b.IntersectRay(ray, out float d) || d > distance) return false;
+            hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this, normal = -ray.direction };
+            return true;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale)));
+        static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
+    }
+
+    public class GUIText : Behaviour
+    {
+        public string text = "";
+        public Material material;
+        public int fontSize;
+    }
+
+    public class TextAsset : Object
+    {
+        internal byte[] data = new byte[0];
+        public byte[] bytes => data;
+        public string text => Encoding.UTF8.GetString(data);
+        public override string ToString() => text;
+    }
+}
