@@ -311,14 +311,13 @@ namespace UnityEngine
 
         static readonly Dictionary<(Type, string), MethodInfo> plainCache = new Dictionary<(Type, string), MethodInfo>();
 
-        // Runs one script callback; an exception is printed and counted, and the caller goes on.
-        internal static object Call(MonoBehaviour mb, string name, bool hasArg = false, object arg = null)
+        // Runs one of the engine's own messages (they take no parameters); an exception in a script callback is
+        // printed and counted, and the caller goes on.
+        static void Call(MonoBehaviour mb, string name)
         {
-            MethodInfo m;
-            if (hasArg) m = Pick(mb.GetType(), name, true, arg);
-            else if (!plainCache.TryGetValue((mb.GetType(), name), out m)) plainCache[(mb.GetType(), name)] = m = Pick(mb.GetType(), name, false, null);
-            if (m == null) return null;
-            return Run(mb, m, hasArg, arg);
+            var key = (mb.GetType(), name);
+            if (!plainCache.TryGetValue(key, out var m)) plainCache[key] = m = Methods(mb.GetType(), name).FirstOrDefault(x => x.GetParameters().Length == 0);
+            if (m != null) Run(mb, m, false, null);
         }
 
         static object Run(MonoBehaviour mb, MethodInfo m, bool hasArg, object arg)
