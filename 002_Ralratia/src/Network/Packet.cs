@@ -36,29 +36,18 @@ namespace Network.Packet
 
         public static short GetCommandFromHeader(byte[] packet)
         {
-            return BitConverter.ToInt16(packet, 2);
+            return PU_Packet.GetCommandFromHeader(packet);
         }
 
         public static sbyte GetAckFromHeader(byte[] packet)
         {
-            return (sbyte)packet[4];
+            return PU_Packet.GetAckFromHeader(packet);
         }
 
-        // KT form: 0x02, int16 length of the base64 text, int16 command, base64 of the body, 03 03 04.
+        // KT form, as the game server's: PU_Packet.EncodeBase64.
         public static byte[] EncodeBase64(byte[] srcPacket)
         {
-            short command = GetCommandFromHeader(srcPacket);
-            byte[] bytes = Encoding.ASCII.GetBytes(Convert.ToBase64String(srcPacket, CS_HEADER_SIZE, srcPacket.Length - CS_HEADER_SIZE));
-
-            byte[] toSend = new byte[5 + bytes.Length + 3];
-            toSend[0] = 2;
-            BitConverter.GetBytes((short)bytes.Length).CopyTo(toSend, 1);
-            BitConverter.GetBytes(command).CopyTo(toSend, 3);
-            bytes.CopyTo(toSend, 5);
-            toSend[toSend.Length - 3] = 3;
-            toSend[toSend.Length - 2] = 3;
-            toSend[toSend.Length - 1] = 4;
-            return toSend;
+            return PU_Packet.EncodeBase64(srcPacket);
         }
 
         // Starts a request of the given body length; ptr is left at the body.
