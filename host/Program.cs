@@ -1,0 +1,136 @@
+// The host: does the Unity player's part. It fills the engine stand-in's level table (Scenes.cs), loads Init
+// as the first scene, then reads commands from standard input, one a line, and runs frames only when a command
+// says so. It prints each level as it loads and, at the end, the number of exceptions (exit code 1 if any).
+// Settings come from the environment and are read by the stand-ins: RALRATIA_DEVICE (the device folder,
+// default ./device), RALRATIA_DEVICE_MODEL, RALRATIA_DEVICE_ID, RALRATIA_ANDROID_ID, RALRATIA_LANGUAGE, ...
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main()
+        {
+            Start();
+            string line;
+            while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
+                if (!Shell.Run(line)) break;
+            Console.Out.WriteLine("Exceptions: " + Player.Exceptions);
+            return Player.Exceptions > 0 ? 1 : 0;
+        }
+
+        // Fills the level table, then loads the first level.
+        public static void Start()
+        {
+            Scenes.Register();
+            Player.LevelLoaded += Shell.OnLevelLoaded;
+            Player.Start("Init");
+        }
+    }
+
+    // The commands: frames N, send SCRIPT METHOD [ARG], press NAME, tap X Y, key NAME, show, quit.
+    public static class Shell
+    {
+        static readonly List<string> levels = new List<string>();
+
+        public static IReadOnlyList<string> Levels => levels;
+
+        internal static void OnLevelLoaded(string name)
+        {
+            if (name == Application.loadedLevelName) levels.Clear();
+            levels.Add(name);
+            Console.Out.WriteLine("Level: " + name);
+        }
+
+        // Runs one command line; false for quit.
+        public static bool Run(string line)
+        {
+            var w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            if (w.Length == 0) return true;
+            try
+            {
+                switch (w[0])
+                {
+                    case "frames": Frames(w.Length > 1 ? int.Parse(w[1], CultureInfo.InvariantCulture) : 1); break;
+                    case "send" when w.Length >= 3: Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+                    case "press" when w.Length >= 2: Press(string.Join(" ", w.Skip(1))); break;
+                    case "tap" when w.Length == 3:
+                        Player.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
+                        Frames(1);
+                        break;
+                    case "key" when w.Length == 2:
+                        Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
+                        Frames(1);
+                        break;
+                    case "show": Show(); break;
+                    case "quit": return false;
+                    default: Console.Out.WriteLine("Unknown command: " + line); break;
+                }
+            }
+            catch (FormatException) { Console.Out.WriteLine("Bad command: " + line); }
+            catch (ArgumentException) { Console.Out.WriteLine("Bad command: " + line); }
+            return true;
+        }
+
+        public static void Frames(int n)
+        {
+            for (int i = 0; i < n && !Player.QuitRequested; i++)
+            {
+                try { Player.Frame(); }
+                catch (Exception e) { Player.Report(e); }
+            }
+        }
+
+        // Active in the scene: its own flag and those of all its parents are on.
+        static bool Shown(GameObject go)
+        {
+            for (var t = go.transform; t != null; t = t.parent)
+                if (!t.gameObject.active) return false;
+            return true;
+        }
+
+        static bool Carries(Component c, string script)
+        {
+            for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                if (t.Name == script) return true;
+            return false;
+        }
+
+        // SendMessage to each active object that carries a component of that script (or a subclass of it).
+        public static void Send(string script, string method, string arg)
+        {
+            var targets = Player.Objects.Where(go => Shown(go) && go.GetComponents<Component>().Any(c => Carries(c, script))).ToArray();
+            if (targets.Length == 0) Console.Out.WriteLine("No active object carries " + script);
+            foreach (var go in targets)
+            {
+                if (arg == null) go.SendMessage(method);
+                else go.SendMessage(method, arg);
+            }
+        }
+
+        // Press() on the kit control of the active object of that name.
+        public static void Press(string name)
+        {
+            var control = Player.Objects.Where(go => go.name == name && Shown(go))
+                .Select(go => go.GetComponent<UIControl>()).FirstOrDefault(c => c != null);
+            if (control == null) Console.Out.WriteLine("No active control named " + name);
+            else if (!control.Press()) Console.Out.WriteLine("Control " + name + " is disabled");
+        }
+
+        public static void Show()
+        {
+            Console.Out.WriteLine("Loaded: " + string.Join(", ", levels));
+            foreach (var go in Player.Objects)
+            {
+                if (!Shown(go)) continue;
+                foreach (var t in go.GetComponents<SpriteText>())
+                    if (t.enabled && !string.IsNullOrEmpty(t.Text)) Console.Out.WriteLine("  " + go.name + ": " + t.Text.Replace("\n", "\\n"));
+            }
+        }
+    }
+}

@@ -1,0 +1,365 @@
+// The scene table: for each level that the game loads, the named objects that its scripts look up, the scripts
+// on them and the inspector values that the code reads. Nothing visual: every other field the inspector would
+// have linked is filled by the engine stand-in with a blank placeholder when the level is built.
+// Which script sits in which scene is read from the code (../shared/scenes.md, section 2): the persistent
+// managers (DontDestroyOnLoad) are in Init, the data managers each in a scene of its own name that
+// DataLoading.Scene lists. The "_Pad" twins are not here: a normal run never loads them.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Ralratia;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Scenes
+    {
+        // The data managers, each in its own scene of that name, loaded by DataLoading in this order
+        // (MonsterManager before AreaManager, MonsterSkillManager before MonsterAIManager: the second reads the first's data).
+        static readonly Type[] DataManagers =
+        {
+            typeof(BGMManager), typeof(SFXManager), typeof(ItemManager), typeof(CharacterManager), typeof(CharacterSkillManager),
+            typeof(MonsterManager), typeof(MonsterSkillManager), typeof(MonsterAIManager), typeof(AreaManager),
+            typeof(PvPSkillManager), typeof(PvPAIManager), typeof(BuffManager), typeof(TutorialStringManager),
+            typeof(ShopManager), typeof(UserInfo), typeof(PvPInfo), typeof(DynamicIconImageCapture),
+        };
+
+        // The menu's tabs, each a scene that Loading adds to Menu: its root "Parent_<X>" holds "Root_<X>/<X>".
+        static readonly (string scene, Type script)[] MenuTabs =
+        {
+            ("Main", typeof(Main)), ("Inventory", typeof(Inventory)), ("Shop", typeof(Shop)),
+            ("SkillTree", typeof(SkillTree)), ("Party", typeof(Party)), ("SelectStage", typeof(StageSelect)),
+        };
+
+        // A table whose file is not named after its field (field name minus "Asset").
+        static readonly Dictionary<string, string> TableNames = new Dictionary<string, string>
+        {
+            ["MonsterManager.Asset"] = "Monster",
+        };
+
+        public static void Register()
+        {
+            Level("Init", () =>
+            {
+                Obj("Settings", typeof(Settings)).Set<Settings>(s =>
+                {
+                    s._vendor = Vendor.Android;
+                    s._selCode = SelCode.SALE_CODE_ANDROID;
+                    s._market = Market.ANDROID;
+                    s._trialCode = TrialCode.TRIAL_PAY_REGISTER_ANDROID;
+                    s._pid = Pid.Plus;
+                    s._gameID = 1001;   // ALVIVEXPlayerPrefs.Start takes its last four digits
+                    s._emulater = false;
+                    s._testServer = false;
+                    s._userdata = false;
+                    s.Cheat = false;
+                    // Text colours by item grade (Normal..Legendary) and by enchant level.
+                    s.GradeColors = new[] { Color.white, Color.green, new Color(0.3f, 0.5f, 1f, 1f), new Color(0.7f, 0.3f, 1f, 1f), new Color(1f, 0.6f, 0f, 1f) };
+                    s.EnchantColors = Enumerable.Range(0, 16).Select(i => Color.Lerp(Color.white, Color.yellow, i / 15f)).ToArray();
+                });
+                Obj("ALVIVEXPlayerPrefs", typeof(ALVIVEXPlayerPrefs));   // its Start sets the save path before MyInfo.Start reads it
+                Obj("FileManager", typeof(FileManager));
+                Obj("VibraterManager", typeof(VibraterManager));
+                Obj("MyInfo", typeof(MyInfo));
+                Obj("StatisticsInfo", typeof(StatisticsInfo));
+                Obj("InputManager", typeof(InputManager));
+                Obj("StringManager", typeof(StringManager));
+                Obj("TipStringManager", typeof(TipStringManager));
+                Obj("NetworkManager", typeof(NetworkManager));
+                Obj("RalratiaADListener", typeof(RalratiaADListener));
+                Obj("Init", typeof(Init));
+            });
+
+            Level("Logo", () =>
+            {
+                MainCamera();
+                var logo = Obj("Logo", typeof(Logo));
+                var clip = Obj("Logo/logo", typeof(Logo_Ani), typeof(Animation));   // the clip that sends Event_End
+                logo.Set<Logo>(l => l.logo = clip);
+            });
+
+            Level("Title", () =>
+            {
+                MainCamera();
+                var bgm = Obj("BGM", typeof(AudioSource));
+                Obj("Title", typeof(TitleUI), typeof(Animation)).Set<TitleUI>(t => t.BGM = bgm.GetComponent<AudioSource>());
+            });
+
+            Level("DataLoading", () =>
+            {
+                MainCamera();
+                Obj("DataLoading", typeof(DataLoading)).Set<DataLoading>(d => d.Scene = DataManagers.Select(t => t.Name).ToArray());
+            });
+            foreach (var t in DataManagers)
+                Level(t.Name, () => Obj(t.Name, t));
+            // The music by BGMList number ("Musics/<name>"), the sound effects by SFXList number.
+            Level(nameof(BGMManager), () => Obj(nameof(BGMManager), typeof(BGMManager))
+                .Set<BGMManager>(b => b.MusicList = Enum.GetNames(typeof(BGMList)).Where(n => n != nameof(BGMList.BGM_Max)).ToArray()));
+            Level(nameof(SFXManager), () => Obj(nameof(SFXManager), typeof(SFXManager))
+                .Set<SFXManager>(m => m.Sounds = Enum.GetNames(typeof(SFXList)).Where(n => n != nameof(SFXList.SFX_Max)).Select(n => new AudioClip { name = n }).ToArray()));
+            Level(nameof(DynamicIconImageCapture), () => Obj(nameof(DynamicIconImageCapture), typeof(DynamicIconImageCapture))
+                .Set<DynamicIconImageCapture>(d => d.RenderMaterial = new Material((Shader)null)));
+
+            Level("GameStart", () =>
+            {
+                MainCamera();
+                var ui = Obj("GameStart", typeof(GameStartUI));
+                // Slot i: the slot button "0i_Slot" (its number from the name), then its mode and info texts and the
+                // delete button "Button_Delete_S0i" (the fourth object of the slot's tree, its number at 15-16).
+                var slots = Enumerable.Range(1, 3).Select(i =>
+                {
+                    string slot = "GameStart/SelectSlot/0" + i + "_Slot";
+                    var s = Obj(slot, typeof(UIButton));
+                    Obj(slot + "/Mode", typeof(SpriteText));
+                    Obj(slot + "/Info", typeof(SpriteText));
+                    Obj(slot + "/Button_Delete_S0" + i, typeof(UIButton));
+                    return s;
+                }).ToArray();
+                ui.Set<GameStartUI>(g =>
+                {
+                    g.m_SelectSlotFrame = Get("GameStart/SelectSlot");
+                    g.m_SlotList = slots;
+                    g.m_ModeText = slots.Select(s => s.transform.FindChild("Mode").GetComponent<SpriteText>()).ToArray();
+                    g.m_InfoText = slots.Select(s => s.transform.FindChild("Info").GetComponent<SpriteText>()).ToArray();
+                    g.m_DeleteButton = slots.Select(s => s.transform.GetChild(2).GetComponent<UIButton>()).ToArray();
+                });
+                // The settings panel: a child of the GameStart screen (GameStartUI looks it up in its children).
+                var setting = Obj("GameStart/Setting", typeof(SettingUI));
+                // Option toggles in pairs, in this order: BGM, SFX, speed, vibration, push.
+                foreach (var name in new[] { "BGM", "SFX", "Speed", "Vibration", "Push" })
+                    for (int i = 0; i < 2; i++) Obj("GameStart/Setting/Option/" + name + i, typeof(UIStateToggleBtn));
+                Obj("GameStart/Setting/Tip/List", typeof(UIScrollList));
+                Obj("GameStart/Setting/Tip/Index", typeof(SpriteNumber));
+                Obj("GameStart/Setting/Tip/Count", typeof(SpriteNumber));
+                Obj("GameStart/Setting/About/Text", typeof(SpriteText));
+                Obj("GameStart/Setting/Data/Head", typeof(SpriteText));
+                Obj("GameStart/Setting/Data/Body", typeof(SpriteText));
+                setting.Set<SettingUI>(s =>
+                {
+                    s.m_OptionFrame = Get("GameStart/Setting/Option");
+                    s.m_TipFrame = Get("GameStart/Setting/Tip");
+                    s.m_AboutFrame = Get("GameStart/Setting/About");
+                    s.m_DataFrame = Get("GameStart/Setting/Data");
+                });
+                Obj("AppInfo", typeof(AppInfo));
+            });
+
+            Level("Loading", () =>
+            {
+                MainCamera();
+                Obj("Loading", typeof(Loading)).Set<Loading>(l => l.strSubMenu = MenuTabs.Select(m => m.scene).ToArray());
+            });
+
+            Level("Menu", () =>
+            {
+                var camera = MainCamera();
+                Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
+                // The party's four slots, each with the children that PartySlot looks up.
+                var slots = Enumerable.Range(1, 4).Select(i =>
+                {
+                    string slot = "Menu/PartySlot/PartySlot" + i;
+                    var s = Obj(slot, typeof(PartySlot)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
+                    return s;
+                }).ToArray();
+                Obj("Menu", typeof(Menu)).Set<Menu>(m =>
+                {
+                    m.MainCamera = camera;
+                    m.Parent_PartySlot = Get("Menu/PartySlot");
+                    m.PartySlots = slots;
+                });
+            });
+            foreach (var (scene, script) in MenuTabs)
+                Level(scene, () => Tab(scene, script));
+            // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts.
+            Level("SelectStage", () =>
+            {
+                var tab = Tab("SelectStage", typeof(StageSelect));
+                var areas = Enumerable.Range(1, 5).Select(i =>
+                {
+                    string area = "Parent_SelectStage/Root_SelectStage/StageSelect/Areas/Area" + i;
+                    var go = Obj(area, typeof(StageSelectBG), typeof(BoxCollider));
+                    Obj(area + "/Name", typeof(SpriteText));
+                    Obj(area + "/Name2", typeof(SpriteText));
+                    return go;
+                }).ToArray();
+                Get("Parent_SelectStage/Root_SelectStage/StageSelect/Areas").AddComponent<Animation>();
+                tab.Set<StageSelect>(t => t.Areas = areas);
+            });
+
+            Level("SelectDungeon", () =>
+            {
+                MainCamera();
+                Obj("SelectDungeon", typeof(DungeonSelect), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+            });
+
+            Level("PvP", () =>
+            {
+                MainCamera();
+                Obj("PvP", typeof(PvP), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                Obj("PvP/Effect", typeof(PvP_Effect));
+            });
+
+            Level("PartyFriend", () =>
+            {
+                MainCamera();
+                Obj("PartyFriend", typeof(PartyFriend), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                Obj("DynamicIconImageCaptureUser", typeof(DynamicIconImageCaptureUser))
+                    .Set<DynamicIconImageCaptureUser>(d => d.RenderMaterial = new Material((Shader)null));
+            });
+
+            Level("NetworkMail", () =>
+            {
+                MainCamera();
+                Obj("NetworkMail", typeof(NetworkMailUI));
+            });
+
+            Level("PlayStage", () => Battle("GameManager", typeof(StageGameManager)));
+            Level("PlayPvP", () => Battle("PvPGameManager", typeof(PvPGameManager)).Set<PvPGameManager>(g => g.PvPSpawnPositions = SpawnPositions(1)));
+            Level("Tutorial", () => Battle("TutorialManager", typeof(TutorialManager)));
+
+            Level("Opening", () =>
+            {
+                MainCamera();
+                Obj("Opening", typeof(OpeningManager), typeof(Animation));
+                Obj("Opening/Event", typeof(OpeningAniEvent), typeof(Animation));
+                Obj("Opening/dragon", typeof(dragon), typeof(Animation));
+            });
+
+            Level("Ending", () =>
+            {
+                MainCamera();
+                Obj("Ending", typeof(EndingManager), typeof(Animation));
+            });
+        }
+
+        // A menu tab: its script under "Parent_<X>/Root_<X>", with its animation and its touch area.
+        static GameObject Tab(string scene, Type script) =>
+            Obj("Parent_" + scene + "/Root_" + scene + "/" + scene, script, typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+
+        // A battle scene: its manager (a GameManager) with the party's spawn points, the roots found by tag,
+        // the drag lines and the scene's sound effects.
+        static GameObject Battle(string name, Type manager)
+        {
+            MainCamera();
+            Obj("Root - Game").Tag("Root - Game");
+            Obj("Root - Effect").Tag("Root - Effect");
+            Obj("DragLineManager", typeof(DragLineManager));
+            Obj("PlaySFXManager", typeof(PlaySFXManager));
+            return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
+                .Set<GameManager>(g => g.CharacterSpawnPositions = SpawnPositions(-1));
+        }
+
+        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the screen.
+        static Vector3[] SpawnPositions(int side) =>
+            Enumerable.Range(0, 4).Select(i => new Vector3(side * (150f + 60f * (i % 2)), 120f - 80f * i, 0f)).ToArray();
+
+        // The area of a script that raycasts its own collider for touches: the whole screen.
+        static void TouchArea(BoxCollider c) => c.size = new Vector3(Screen.width, Screen.height, 10f);
+
+        // The UI camera: orthographic, one world unit a screen pixel, looking at the scene from the front.
+        static Camera MainCamera()
+        {
+            var go = Obj("Main Camera", typeof(Camera)).Tag("MainCamera");
+            go.transform.localPosition = new Vector3(0f, 0f, -1000f);
+            var c = go.GetComponent<Camera>();
+            c.orthographic = true;
+            c.orthographicSize = Screen.height / 2f;
+            c.nearClipPlane = 0.3f;
+            return c;
+        }
+
+        // ---------- the table's helpers ----------
+
+        static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();   // objects of the level being built, by path
+
+        static void Level(string name, Action build) => Player.Levels[name] = () => { made.Clear(); build(); };
+
+        // The object at path "a/b/c" (made if it is not there yet, missing parents as plain objects) with these
+        // components. Each game script gets what Unity's scene file gives a field the inspector left alone (below),
+        // and its tables.
+        static GameObject Obj(string path, params Type[] components)
+        {
+            var go = Get(path);
+            if (go == null)
+            {
+                int cut = path.LastIndexOf('/');
+                go = new GameObject(path.Substring(cut + 1));
+                if (cut >= 0) go.transform.parent = Obj(path.Substring(0, cut)).transform;
+                made[path] = go;
+            }
+            foreach (var t in components)
+            {
+                var c = go.GetComponent(t) ?? go.AddComponent(t);   // RequireComponent may have added it already
+                if (c != null && c.GetType().Assembly == typeof(Settings).Assembly) { Defaults(c); Tables(c); }
+            }
+            return go;
+        }
+
+        static GameObject Get(string path) => made.TryGetValue(path, out var go) ? go : null;
+
+        static GameObject Set<T>(this GameObject go, Action<T> set) where T : Component
+        {
+            set(go.GetComponent<T>());
+            return go;
+        }
+
+        static GameObject Tag(this GameObject go, string tag)
+        {
+            go.tag = tag;
+            return go;
+        }
+
+        // Each null TextAsset field of a script gets its table: Resources/<field name minus "Asset">, or the name
+        // in TableNames. A table that is not there leaves the field null.
+        static void Tables(Component c)
+        {
+            foreach (var f in SerializedFields(c.GetType()).Where(f => f.FieldType == typeof(TextAsset) && f.GetValue(c) == null))
+            {
+                if (!TableNames.TryGetValue(c.GetType().Name + "." + f.Name, out var table))
+                    table = f.Name.EndsWith("Asset") ? f.Name.Substring(0, f.Name.Length - "Asset".Length) : f.Name;
+                f.SetValue(c, Resources.Load(table) as TextAsset);
+            }
+        }
+
+        // What a scene file holds for a serialized field that the inspector left as it was: an empty string, an
+        // empty array or list, a new instance of a [Serializable] class (its own fields likewise). Fields of
+        // GameObject/Component types (and arrays of them) are left to the engine's blank placeholders.
+        static void Defaults(object o)
+        {
+            foreach (var f in SerializedFields(o.GetType()))
+            {
+                if (f.GetValue(o) != null) continue;
+                Type t = f.FieldType;
+                if (t == typeof(string)) f.SetValue(o, "");
+                else if (t.IsArray && t.GetArrayRank() == 1 && Serialized(t.GetElementType()) && !Linked(t.GetElementType()))
+                    f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]))
+                    f.SetValue(o, Activator.CreateInstance(t));
+                else if (t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t) && Serialized(t) && t.GetConstructor(Type.EmptyTypes) != null)
+                {
+                    var v = Activator.CreateInstance(t);
+                    f.SetValue(o, v);
+                    Defaults(v);
+                }
+            }
+        }
+
+        static bool Linked(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
+
+        // The types Unity serializes in a field.
+        static bool Serialized(Type t) =>
+            t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) ||
+            t.Assembly == typeof(GameObject).Assembly ||
+            (t.Assembly == typeof(Settings).Assembly && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType);
+
+        static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
+                        yield return f;
+        }
+    }
+}

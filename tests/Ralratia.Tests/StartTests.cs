@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps its scenes in static state: tests that run the program share the "Engine" collection,
+// so they never run at the same time.
+[Collection("Engine")]
+public class StartTests
+{
+	// The start as the host runs it: Init, then the Logo, whose clip sends Event_End, then the Title.
+	[Fact]
+	public void StartReachesTitle()
+	{
+		string device = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
+		string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
+		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", device);
+		try
+		{
+			Program.Start();
+			Assert.Equal("Init", Application.loadedLevelName);
+
+			Shell.Run("frames 1");
+			Assert.Equal("Logo", Application.loadedLevelName);
+
+			Shell.Run("send Logo_Ani Event_End");
+			Shell.Run("frames 1");
+			Assert.Equal("Title", Application.loadedLevelName);
+			Assert.Equal(0, Player.Exceptions);
+		}
+		finally
+		{
+			Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
+			if (Directory.Exists(device))
+				Directory.Delete(device, true);
+		}
+	}
+}
