@@ -52,6 +52,7 @@ namespace Host
                     s._gameID = 1001;   // ALVIVEXPlayerPrefs.Start takes its last four digits
                     s._emulater = false;
                     s._testServer = false;
+                    s._serverIP = Environment.GetEnvironmentVariable("RALRATIA_SERVER") ?? "127.0.0.1";   // the server stand-in on this machine
                     s._userdata = false;
                     s.Cheat = false;
                     // Text colours by item grade (Normal..Legendary) and by enchant level.

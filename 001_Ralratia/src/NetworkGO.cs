@@ -114,7 +114,9 @@ public class NetworkGO : MonoBehaviour {
 	            break;
 	        }
 
-			if( testServer ) {
+			if( !string.IsNullOrEmpty(Settings.instance._serverIP) ) {
+	        _sock.Connect(_appID, Settings.instance._serverIP, port);
+			} else if( testServer ) {
 	        _sock.Connect(_appID, TestIP, port);
 			} else {
 	        _sock.Connect(_appID, RealIP, port);

@@ -175,6 +175,8 @@ public class NetworkManager : MonoBehaviour
 		{
 			ip = RealIP;
 		}
+		if (!string.IsNullOrEmpty(Settings.instance._serverIP))
+			ip = Settings.instance._serverIP;
 		
 		Debug.Log("_aid : " + _aid + ", IP : " + ip + ", port : " + port);
 

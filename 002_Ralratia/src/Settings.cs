@@ -35,6 +35,7 @@ public class Settings : MonoBehaviour {
     public int _gameID;
 
     public bool _testServer;
+    public string _serverIP;    // when set, the server address that NetworkManager and NetworkGO dial
     public bool _emulater;
     public bool _userdata;
     public bool _lowdevice;
