@@ -16,6 +16,7 @@ namespace Host
     {
         public static int Main()
         {
+            Shell.RealTime = true;
             Start();
             string line;
             while (!Player.QuitRequested && (line = Console.In.ReadLine()) != null)
@@ -33,7 +34,7 @@ namespace Host
         }
     }
 
-    // The commands: frames N, send SCRIPT METHOD [ARG], press NAME, tap X Y, key NAME, show, quit.
+    // The commands: frames N, send SCRIPT METHOD [ARG], press NAME, text NAME VALUE, tap X Y, key NAME, show, quit.
     public static class Shell
     {
         static readonly List<string> levels = new List<string>();
@@ -59,6 +60,7 @@ namespace Host
                     case "frames": Frames(w.Length > 1 ? int.Parse(w[1], CultureInfo.InvariantCulture) : 1); break;
                     case "send" when w.Length >= 3: Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
                     case "press" when w.Length >= 2: Press(string.Join(" ", w.Skip(1))); break;
+                    case "text" when w.Length >= 2: Text(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : ""); break;
                     case "tap" when w.Length == 3:
                         Player.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
                         Frames(1);
@@ -68,6 +70,7 @@ namespace Host
                         Frames(1);
                         break;
                     case "show": Show(); break;
+                    case "dbg": foreach (var go in Player.Objects) foreach (var u in go.GetComponents<Popup_Global>()) Console.Out.WriteLine("DBG " + go.name + " " + u.GetType().Name + " create=" + u.Create + " delete=" + u.Delete + " result=" + u.Result + " body=" + u.Body?.Text + " shown=" + Shown(go) + " parent=" + go.transform.parent?.name); break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("Unknown command: " + line); break;
                 }
@@ -77,10 +80,22 @@ namespace Host
             return true;
         }
 
+        // When set, a frame takes at least its step of real time (1/30 s), as on the phone: the server's replies and
+        // the game's timers then keep the same pace.
+        public static bool RealTime;
+        static readonly System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+        static TimeSpan nextFrame;
+
         public static void Frames(int n)
         {
             for (int i = 0; i < n && !Player.QuitRequested; i++)
             {
+                if (RealTime)
+                {
+                    var wait = nextFrame - clock.Elapsed;
+                    if (wait > TimeSpan.Zero) System.Threading.Thread.Sleep(wait);
+                    nextFrame = clock.Elapsed + TimeSpan.FromSeconds(Time.FrameStep);
+                }
                 try { Player.Frame(); }
                 catch (Exception e) { Player.Report(e); }
             }
@@ -120,6 +135,17 @@ namespace Host
                 .Select(go => go.GetComponent<UIControl>()).FirstOrDefault(c => c != null);
             if (control == null) Console.Out.WriteLine("No active control named " + name);
             else if (!control.Press()) Console.Out.WriteLine("Control " + name + " is disabled");
+        }
+
+        // Types VALUE into the kit's text field on the active object of that name: its text is set, then the
+        // typing is committed (Press), as the phone's keyboard does.
+        public static void Text(string name, string value)
+        {
+            var field = Player.Objects.Where(go => go.name == name && Shown(go))
+                .Select(go => go.GetComponent<UITextField>()).FirstOrDefault(c => c != null);
+            if (field == null) { Console.Out.WriteLine("No active text field named " + name); return; }
+            field.Text = value;
+            if (!field.Press()) Console.Out.WriteLine("Text field " + name + " is disabled");
         }
 
         public static void Show()

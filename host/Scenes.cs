@@ -38,8 +38,22 @@ namespace Host
             ["MonsterManager.Asset"] = "Monster",
         };
 
+        // The playable classes, in the Char table's order.
+        static readonly string[] Classes = { "Knight", "Temple Knight", "Assassin", "Barbarian", "Archer", "Hunter", "Mage", "Saint" };
+
+        // The scripts' fields that hold what their code instantiates at run time (popups): None in the scenes.
+        static readonly string[] Unlinked =
+        {
+            "GameManager.UseRebirthPopup", "GameManager.BuyRebirthPopup", "GameManager.BuySelectRebirthPopup",
+            "GameManager.BuySelectRebirthConfirmPopup", "GameManager.PhasePopup", "GameManager.CashBuySelectPopup",
+            "GameManager.BuyInevenPopup", "GameManager.ConnectPopup", "GameManager.NetErrorPopup", "GameManager.ExcptionPopup",
+            "GameManager.MenuPopup", "GameManager.IAPPopup", "GameManager.BuyResultPoupup", "GoldCash.IAPPopup",
+            "Popup_IAP.ConnectPopup", "Popup_Scroll_Buy.ConnectPopup", "Popup_Enchant.ItemListBuyPopup", "GameOver.ConnectPopup",
+        };
+
         public static void Register()
         {
+            Player.Unlinked.UnionWith(Unlinked);
             Level("Init", () =>
             {
                 Obj("Settings", typeof(Settings)).Set<Settings>(s =>
@@ -119,6 +133,7 @@ namespace Host
                 }).ToArray();
                 ui.Set<GameStartUI>(g =>
                 {
+                    g.Popup_Input_Prefab = Asset("Popup_Input", typeof(Popup_Input));
                     g.m_SelectSlotFrame = Get("GameStart/SelectSlot");
                     g.m_SlotList = slots;
                     g.m_ModeText = slots.Select(s => s.transform.FindChild("Mode").GetComponent<SpriteText>()).ToArray();
@@ -173,6 +188,19 @@ namespace Host
             });
             foreach (var (scene, script) in MenuTabs)
                 Level(scene, () => Tab(scene, script));
+            // The hero carousel: a holder "Character/<class>" for each class (Char table order), with its level
+            // badge, its exp gauge and its lock icon; Party puts the hero's model in it under the class name.
+            Level("Party", () =>
+            {
+                Tab("Party", typeof(Party));
+                foreach (var name in Classes)
+                {
+                    string holder = "Parent_Party/Root_Party/Character/" + name;
+                    Obj(holder + "/Level/LevelNumber", typeof(SpriteNumber));
+                    Obj(holder + "/EXP/Gauge");
+                    Obj(holder + "/Lock_Icon");
+                }
+            });
             // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts.
             Level("SelectStage", () =>
             {
@@ -217,8 +245,23 @@ namespace Host
             });
 
             Level("PlayStage", () => Battle("GameManager", typeof(StageGameManager)));
-            Level("PlayPvP", () => Battle("PvPGameManager", typeof(PvPGameManager)).Set<PvPGameManager>(g => g.PvPSpawnPositions = SpawnPositions(1)));
-            Level("Tutorial", () => Battle("TutorialManager", typeof(TutorialManager)));
+            Level("PlayPvP", () => Battle("PvPGameManager", typeof(PvPGameManager)).Set<PvPGameManager>(g =>
+            {
+                g._GameType = GameType.Game_Type_PvP;
+                g.PvPSpawnPositions = SpawnPositions(1);
+            }));
+            Level("Tutorial", () =>
+            {
+                var tutorial = Battle("TutorialManager", typeof(TutorialManager));
+                // The hint box: its text, in a frame whose animation brings each hint in.
+                Obj("TutorialUI/TextFrame", typeof(Animation));
+                Obj("TutorialUI/TextFrame/TextBox/Text", typeof(SpriteText));
+                tutorial.Set<TutorialManager>(t =>
+                {
+                    t._GameType = GameType.Game_Type_Tutorial;
+                    t.m_TextBox = Get("TutorialUI/TextFrame/TextBox");
+                });
+            });
 
             Level("Opening", () =>
             {
@@ -226,6 +269,16 @@ namespace Host
                 Obj("Opening", typeof(OpeningManager), typeof(Animation));
                 Obj("Opening/Event", typeof(OpeningAniEvent), typeof(Animation));
                 Obj("Opening/dragon", typeof(dragon), typeof(Animation));
+            });
+
+            // The prefabs that the screens load by path, with the parts that their code looks up.
+            // A tip page (SettingUI.TipInit): a list item with its heading and its text, in that order.
+            Prefab("UI/Tip/Tip", () =>
+            {
+                var tip = new GameObject("Tip", typeof(UIListItemContainer));
+                Part(tip, "Head", typeof(SpriteText));
+                Part(tip, "Text", typeof(SpriteText));
+                return tip;
             });
 
             Level("Ending", () =>
@@ -278,8 +331,8 @@ namespace Host
         static void Level(string name, Action build) => Player.Levels[name] = () => { made.Clear(); build(); };
 
         // The object at path "a/b/c" (made if it is not there yet, missing parents as plain objects) with these
-        // components. Each game script gets what Unity's scene file gives a field the inspector left alone (below),
-        // and its tables.
+        // components. Each game script gets its tables (the engine gives its other fields what a scene file holds
+        // for a field the inspector left alone).
         static GameObject Obj(string path, params Type[] components)
         {
             var go = Get(path);
@@ -293,8 +346,34 @@ namespace Host
             foreach (var t in components)
             {
                 var c = go.GetComponent(t) ?? go.AddComponent(t);   // RequireComponent may have added it already
-                if (c != null && c.GetType().Assembly == typeof(Settings).Assembly) { Defaults(c); Tables(c); }
+                if (c != null && c.GetType().Assembly == typeof(Settings).Assembly) Tables(c);
             }
+            return go;
+        }
+
+        static void Prefab(string path, Func<GameObject> build) => Player.Prefabs[path] = build;
+
+        // The prefab that inspector fields link by this name: made once, with these scripts on its root (every
+        // other part of it a blank), and kept for the whole run as an asset is.
+        static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
+        static GameObject Asset(string name, params Type[] components)
+        {
+            if (!assets.TryGetValue(name, out var go) || !go)
+                assets[name] = go = Player.BuildPrefab(() =>
+                {
+                    var root = new GameObject(name);
+                    foreach (var t in components) Tables(root.GetComponent(t) ?? root.AddComponent(t));
+                    return root;
+                });
+            return go;
+        }
+
+        // A prefab's child object of that name with these components.
+        static GameObject Part(GameObject parent, string name, params Type[] components)
+        {
+            var go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            foreach (var t in components) Tables(go.GetComponent(t) ?? go.AddComponent(t));
             return go;
         }
 
@@ -323,37 +402,6 @@ namespace Host
                 f.SetValue(c, Resources.Load(table) as TextAsset);
             }
         }
-
-        // What a scene file holds for a serialized field that the inspector left as it was: an empty string, an
-        // empty array or list, a new instance of a [Serializable] class (its own fields likewise). Fields of
-        // GameObject/Component types (and arrays of them) are left to the engine's blank placeholders.
-        static void Defaults(object o)
-        {
-            foreach (var f in SerializedFields(o.GetType()))
-            {
-                if (f.GetValue(o) != null) continue;
-                Type t = f.FieldType;
-                if (t == typeof(string)) f.SetValue(o, "");
-                else if (t.IsArray && t.GetArrayRank() == 1 && Serialized(t.GetElementType()) && !Linked(t.GetElementType()))
-                    f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
-                else if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>) && Serialized(t.GetGenericArguments()[0]))
-                    f.SetValue(o, Activator.CreateInstance(t));
-                else if (t.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(t) && Serialized(t) && t.GetConstructor(Type.EmptyTypes) != null)
-                {
-                    var v = Activator.CreateInstance(t);
-                    f.SetValue(o, v);
-                    Defaults(v);
-                }
-            }
-        }
-
-        static bool Linked(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
-
-        // The types Unity serializes in a field.
-        static bool Serialized(Type t) =>
-            t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(UnityEngine.Object).IsAssignableFrom(t) ||
-            t.Assembly == typeof(GameObject).Assembly ||
-            (t.Assembly == typeof(Settings).Assembly && t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !t.IsGenericType);
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
         {

@@ -14,6 +14,18 @@ namespace UnityEngine
         // Level name -> builds that level's objects.
         public static readonly Dictionary<string, Action> Levels = new Dictionary<string, Action>();
 
+        // Resources path -> builds that prefab (an asset: its objects are in no scene). Resources.Load builds it once,
+        // on first use; a path not here that has no file gives a blank.
+        public static readonly Dictionary<string, Func<GameObject>> Prefabs = new Dictionary<string, Func<GameObject>>();
+
+        // "Script.field" of the fields that the inspector leaves empty (None) in every scene and prefab, because the
+        // script's code fills them at run time (a popup it instantiates): they get no blank placeholder.
+        public static readonly HashSet<string> Unlinked = new HashSet<string>();
+
+        // Builds a prefab for an inspector field that links one: the objects made by build are an asset (in no
+        // scene, kept for the whole run), and the parts that it does not describe are blanks.
+        public static GameObject BuildPrefab(Func<GameObject> build) => Engine.BuildAsset(build);
+
         // Loads the first level as Unity's first scene (synchronously), then returns.
         public static void Start(string firstLevel)
         {

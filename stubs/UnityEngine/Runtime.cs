@@ -31,7 +31,27 @@ namespace UnityEngine
 
         // ---------- objects ----------
 
-        internal static void Register(GameObject go) => objects.Add(go);
+        // An object made while the host builds a prefab (BuildAsset) is a blank asset: in no scene, never updated,
+        // its parts that the host did not describe made on demand.
+        internal static void Register(GameObject go)
+        {
+            if (assetBuilt != null) go.asset = go.blank = true;
+            else objects.Add(go);
+        }
+
+        static List<Component> assetBuilt;   // components made by the prefab being built
+
+        // Builds a prefab that the host describes, then fills the blank fields of its scripts within the prefab.
+        internal static GameObject BuildAsset(Func<GameObject> build)
+        {
+            var previous = assetBuilt;
+            var made = assetBuilt = new List<Component>();
+            GameObject root;
+            try { root = build(); }
+            finally { assetBuilt = previous; }
+            foreach (var c in made) if (Alive(c)) FillBlanks(c);
+            return root;
+        }
         internal static IEnumerable<GameObject> Objects => objects.Where(o => !o.destroyed).ToArray();
         static bool Alive(Object o) => (object)o != null && !o.destroyed;
 
@@ -55,7 +75,15 @@ namespace UnityEngine
                 foreach (var rt in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
                     if (rt != null && FirstComponent(go, rt) == null) AddComponent(go, rt);
             var c = Create(go, t);
-            if (c == null || c is Transform || go.asset) return c;
+            if (c == null || c is Transform) return c;
+            // A blank stands for art that does not exist: its renderer draws with a blank material.
+            if (go.blank && c is Renderer r && r.sharedMaterial == null) r.sharedMaterial = new Material((Shader)null) { name = go.name };
+            if (go.asset)
+            {
+                if (assetBuilt != null) assetBuilt.Add(c);
+                else if (go.blank) FillBlanks(c);
+                return c;
+            }
             if (built != null) { c.pendingBuild = true; built.Add(c); return c; }
             if (go.blank) FillBlanks(c);
             if (go.activeSelf && Alive(c)) Awaken(c);
@@ -72,8 +100,35 @@ namespace UnityEngine
             finally { constructingOwner = previous; }
             c.go = go;
             go.components.Add(c);
+            if (IsGameScript(t)) Defaults(c, 0);
             if (c is MonoBehaviour mb && !go.asset) scripts.Add(mb);
             return c;
+        }
+
+        // What Unity's serializer gives a game script's serialized field that no scene or prefab set: an empty
+        // string, an empty array or list, a new instance of a [Serializable] class (its own fields likewise).
+        // Fields of GameObject/Component types (and arrays of them) are left to the blank placeholders.
+        static void Defaults(object o, int depth)
+        {
+            if (depth > 8) return;
+            for (var t = o.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!IsSerialized(f) || f.GetValue(o) != null) continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string)) f.SetValue(o, "");
+                    else if (ft.IsArray && ft.GetArrayRank() == 1 && Serializable(ft.GetElementType()) && !IsLinkType(ft.GetElementType()) && !IsArtType(ft.GetElementType()))
+                        f.SetValue(o, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && Serializable(ft.GetGenericArguments()[0]))
+                        f.SetValue(o, Activator.CreateInstance(ft));
+                    else if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && !ft.IsArray && !ft.IsGenericType && Serializable(ft) &&
+                             (ft.Assembly == t.Assembly || ft.Assembly == typeof(Engine).Assembly) && ft.GetConstructor(Type.EmptyTypes) != null)
+                    {
+                        var v = Activator.CreateInstance(ft);
+                        f.SetValue(o, v);
+                        Defaults(v, depth + 1);
+                    }
+                }
         }
 
         static Component FirstComponent(GameObject go, Type t)
@@ -580,8 +635,16 @@ namespace UnityEngine
                 if (IsStandIn(t.Assembly)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
+                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false) || Player.Unlinked.Contains(t.Name + "." + f.Name)) continue;
                     Type ft = f.FieldType;
+                    // A field of the script's own kind (a unit's Unit[] of attackers) links other objects of the
+                    // scene, never a part of its own: the inspector leaves it empty.
+                    Type kind = ft.IsArray ? ft.GetElementType() : ft;
+                    if (IsGameScript(kind) && (kind.IsAssignableFrom(c.GetType()) || c.GetType().IsAssignableFrom(kind)))
+                    {
+                        if (ft.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(kind, 0));
+                        continue;
+                    }
                     if (ft.IsArray && ft.GetArrayRank() == 1 && IsLinkType(ft.GetElementType()))
                     {
                         var arr = (Array)f.GetValue(c);
@@ -591,18 +654,40 @@ namespace UnityEngine
                     }
                     else if (IsLinkType(ft) && !(f.GetValue(c) is Object o && o))
                         f.SetValue(c, Link(c, ft, f.Name, true));
+                    else if (ft.IsArray && ft.GetArrayRank() == 1 && IsArtType(ft.GetElementType()) && f.GetValue(c) == null)
+                    {
+                        var arr = Array.CreateInstance(ft.GetElementType(), BlankArrayLength);
+                        for (int i = 0; i < arr.Length; i++) arr.SetValue(BlankArt(ft.GetElementType(), f.Name + i), i);
+                        f.SetValue(c, arr);
+                    }
                 }
             }
         }
 
         static bool IsLinkType(Type t) => t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t);
 
+        // The art that a script's array lists (materials, textures, sounds, meshes): blank assets, as many as the
+        // code indexes.
+        static bool IsArtType(Type t) => t == typeof(Material) || t == typeof(Texture) || t == typeof(Texture2D) || t == typeof(AudioClip) || t == typeof(Mesh);
+
+        static Object BlankArt(Type t, string name)
+        {
+            Object o = t == typeof(Material) ? new Material((Shader)null)
+                : t == typeof(Texture) || t == typeof(Texture2D) ? (Object)new Texture2D(1, 1)
+                : (Object)Activator.CreateInstance(t);
+            o.name = name;
+            return o;
+        }
+
+        // A field named for a prefab ("..._Prefab", "m_PopupPrefeb") links an asset, as in Unity: a blank that is in
+        // no scene and outlives every level. A prefab's own fields link only within the prefab.
         static Object Link(Component owner, Type t, string name, bool live)
         {
-            if (live && IsGameScript(t))
+            if (live && IsGameScript(t) && !owner.go.asset)
                 foreach (var mb in scripts) if (Alive(mb) && t.IsInstanceOfType(mb)) return mb;
             if (t != typeof(GameObject) && t != typeof(Transform) && t.IsAbstract) return null;
-            var go = NewBlank(name, owner.transform, false);
+            bool prefab = name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("Prefeb", StringComparison.OrdinalIgnoreCase) >= 0;
+            var go = prefab ? NewBlank(name, null, true) : NewBlank(name, owner.transform, false);
             if (t == typeof(GameObject)) return go;
             if (t == typeof(Transform)) return go.tr;
             return AddComponent(go, t);

@@ -160,7 +160,8 @@ namespace UnityEngine
     }
 
     // Reads the output's Resources folder: a file named path with any extension is a TextAsset of its bytes.
-    // Anything else that is missing gives a blank asset (a blank GameObject, or a new object of the asked type).
+    // A prefab the host describes (Player.Prefabs) is built; anything else that is missing gives a blank asset (a blank
+    // GameObject, or a new object of the asked type).
     public static class Resources
     {
         static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
@@ -191,6 +192,12 @@ namespace UnityEngine
         static Object Blank(string path, Type type)
         {
             string name = Path.GetFileName(path);
+            if ((type == typeof(Object) || type == typeof(GameObject)) && Player.Prefabs.TryGetValue(path, out var build))
+            {
+                var prefab = Engine.BuildAsset(build);
+                prefab.name = name;
+                return prefab;
+            }
             if (type == typeof(Object) || type == typeof(GameObject)) return Engine.NewBlank(name, null, true);
             if (type.IsAbstract || !typeof(Object).IsAssignableFrom(type) || typeof(Component).IsAssignableFrom(type)) return null;
             try

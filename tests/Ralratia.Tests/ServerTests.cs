@@ -1,0 +1,84 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Host;
+using Ralratia;
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class ServerTests
+{
+	// GameStart's first request, as GameStartUI makes it: NetworkManager dials the server stand-in (started here, on
+	// the Android port that the host's vendor picks) through AsyncSocket, sends CSConnect, and the server answers
+	// from the account that it creates for this device (with its welcome mail, its ticket and day reward due).
+	[Fact]
+	public void InitUserInfoCreatesTheAccount()
+	{
+		string device = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
+		string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
+		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", device);
+		Process server = StartServer(NetworkManager.Android_Port);
+		try
+		{
+			Program.Start();
+			Shell.Frames(1);
+			Settings.instance._serverIP = "127.0.0.1";
+			int exceptions = Player.Exceptions;
+
+			bool done = false;
+			string error = null;
+			NetworkManager.instance.CreateConnect(() => done = true, () => error = NetworkManager.instance.retMessage ?? "error",
+				new object[] { NetworkProcess.InitUserInfo });
+			var clock = Stopwatch.StartNew();
+			while (!done && error == null && clock.Elapsed < TimeSpan.FromSeconds(30))
+			{
+				Shell.Frames(1);
+				Thread.Sleep(10);
+			}
+
+			Assert.Null(error);
+			Assert.True(done);
+			Assert.Equal(exceptions, Player.Exceptions);
+			ConnectInfo info = NetworkManager.instance._connectInfo;
+			Assert.Equal(1, info._mail);
+			Assert.Equal(1, info._entrance_Ticket);
+			Assert.Equal(1, info._day_Reward);
+		}
+		finally
+		{
+			server.Kill(true);
+			server.WaitForExit();
+			Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
+			if (Directory.Exists(device))
+				Directory.Delete(device, true);
+		}
+	}
+
+	// The server stand-in (built beside the tests) on this game port and a free billing port; returns once it listens.
+	static Process StartServer(int port)
+	{
+		var free = new TcpListener(IPAddress.Loopback, 0);
+		free.Start();
+		int billing = ((IPEndPoint)free.LocalEndpoint).Port;
+		free.Stop();
+
+		var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+		{
+			WorkingDirectory = AppContext.BaseDirectory,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), port.ToString(), billing.ToString() })
+			start.ArgumentList.Add(a);
+		Process server = Process.Start(start);
+		string line;
+		while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("GameServer: game on")) { }
+		if (line == null)
+			Assert.Fail("The server stand-in did not start on port " + port + ": " + server.StandardError.ReadToEnd());
+		return server;
+	}
+}
