@@ -70,7 +70,6 @@ namespace Host
                         Frames(1);
                         break;
                     case "show": Show(); break;
-                    case "dbg": foreach (var go in Player.Objects) foreach (var u in go.GetComponents<Popup_Global>()) Console.Out.WriteLine("DBG " + go.name + " " + u.GetType().Name + " create=" + u.Create + " delete=" + u.Delete + " result=" + u.Result + " body=" + u.Body?.Text + " shown=" + Shown(go) + " parent=" + go.transform.parent?.name); break;
                     case "quit": return false;
                     default: Console.Out.WriteLine("Unknown command: " + line); break;
                 }

@@ -25,7 +25,8 @@ namespace Host
             typeof(ShopManager), typeof(UserInfo), typeof(PvPInfo), typeof(DynamicIconImageCapture),
         };
 
-        // The menu's tabs, each a scene that Loading adds to Menu: its root "Parent_<X>" holds "Root_<X>/<X>".
+        // The menu's tabs, each a scene that Loading adds to Menu: its root "Parent_<X>" holds "Root_<X>/<X>", X the
+        // name of its script (Menu looks them up by these names).
         static readonly (string scene, Type script)[] MenuTabs =
         {
             ("Main", typeof(Main)), ("Inventory", typeof(Inventory)), ("Shop", typeof(Shop)),
@@ -187,12 +188,12 @@ namespace Host
                 });
             });
             foreach (var (scene, script) in MenuTabs)
-                Level(scene, () => Tab(scene, script));
+                Level(scene, () => Tab(script));
             // The hero carousel: a holder "Character/<class>" for each class (Char table order), with its level
             // badge, its exp gauge and its lock icon; Party puts the hero's model in it under the class name.
             Level("Party", () =>
             {
-                Tab("Party", typeof(Party));
+                Tab(typeof(Party));
                 foreach (var name in Classes)
                 {
                     string holder = "Parent_Party/Root_Party/Character/" + name;
@@ -204,16 +205,16 @@ namespace Host
             // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts.
             Level("SelectStage", () =>
             {
-                var tab = Tab("SelectStage", typeof(StageSelect));
+                var tab = Tab(typeof(StageSelect));
                 var areas = Enumerable.Range(1, 5).Select(i =>
                 {
-                    string area = "Parent_SelectStage/Root_SelectStage/StageSelect/Areas/Area" + i;
+                    string area = "Parent_StageSelect/Root_StageSelect/StageSelect/Areas/Area" + i;
                     var go = Obj(area, typeof(StageSelectBG), typeof(BoxCollider));
                     Obj(area + "/Name", typeof(SpriteText));
                     Obj(area + "/Name2", typeof(SpriteText));
                     return go;
                 }).ToArray();
-                Get("Parent_SelectStage/Root_SelectStage/StageSelect/Areas").AddComponent<Animation>();
+                Get("Parent_StageSelect/Root_StageSelect/StageSelect/Areas").AddComponent<Animation>();
                 tab.Set<StageSelect>(t => t.Areas = areas);
             });
 
@@ -288,9 +289,9 @@ namespace Host
             });
         }
 
-        // A menu tab: its script under "Parent_<X>/Root_<X>", with its animation and its touch area.
-        static GameObject Tab(string scene, Type script) =>
-            Obj("Parent_" + scene + "/Root_" + scene + "/" + scene, script, typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+        // A menu tab: its script on "Parent_<X>/Root_<X>/<X>" (X the script's name), with its animation and its touch area.
+        static GameObject Tab(Type script) =>
+            Obj("Parent_" + script.Name + "/Root_" + script.Name + "/" + script.Name, script, typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
 
         // A battle scene: its manager (a GameManager) with the party's spawn points, the roots found by tag,
         // the drag lines and the scene's sound effects.

@@ -451,6 +451,11 @@ public class Main : MonoBehaviour
 				ConnectPopup.GetComponentInChildren<Popup_Connect>().SetPopup(string.Empty);
 				SetPopupTransform(ConnectPopup);
 			}
+			// Once the list has been asked for, the startup chain below goes on, as on the other vendors.
+			else
+			{
+				IsRequestItemList = true;
+			}
 		}
 		else
 		{
