@@ -29,6 +29,7 @@ namespace Host
         public static void Start()
         {
             Scenes.Register();
+            Player.LevelLoaded -= Shell.OnLevelLoaded;   // once, also when a test starts the program again
             Player.LevelLoaded += Shell.OnLevelLoaded;
             Player.Start("Init");
         }

@@ -29,6 +29,7 @@ namespace UnityEngine
         // Loads the first level as Unity's first scene (synchronously), then returns.
         public static void Start(string firstLevel)
         {
+            Application.quitRequested = false;   // a new first scene starts a new run
             Engine.LoadLevel(firstLevel, false);
         }
 

@@ -18,9 +18,7 @@ public class ServerTests
 	[Fact]
 	public void InitUserInfoCreatesTheAccount()
 	{
-		string device = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
-		string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
-		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", device);
+		using var device = new TempDevice();
 		Process server = StartServer(NetworkManager.Android_Port);
 		try
 		{
@@ -29,19 +27,7 @@ public class ServerTests
 			Settings.instance._serverIP = "127.0.0.1";
 			int exceptions = Player.Exceptions;
 
-			bool done = false;
-			string error = null;
-			NetworkManager.instance.CreateConnect(() => done = true, () => error = NetworkManager.instance.retMessage ?? "error",
-				new object[] { NetworkProcess.InitUserInfo });
-			var clock = Stopwatch.StartNew();
-			while (!done && error == null && clock.Elapsed < TimeSpan.FromSeconds(30))
-			{
-				Shell.Frames(1);
-				Thread.Sleep(10);
-			}
-
-			Assert.Null(error);
-			Assert.True(done);
+			Assert.Null(Request(NetworkProcess.InitUserInfo));
 			Assert.Equal(exceptions, Player.Exceptions);
 			ConnectInfo info = NetworkManager.instance._connectInfo;
 			Assert.Equal(1, info._mail);
@@ -52,10 +38,57 @@ public class ServerTests
 		{
 			server.Kill(true);
 			server.WaitForExit();
-			Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
-			if (Directory.Exists(device))
-				Directory.Delete(device, true);
 		}
+	}
+
+	// GameStart's name step, as GameStartUI sends it (CreateUserID with the typed name): a free name is given to this
+	// phone's account; the same name from another phone (another android id) is refused with -16, which the client
+	// reports through the error callback with the game's "already used" text.
+	[Fact]
+	public void CreateUserIDRefusesATakenName()
+	{
+		using var device = new TempDevice();
+		string previous = Environment.GetEnvironmentVariable("RALRATIA_ANDROID_ID");
+		Process server = StartServer(NetworkManager.Android_Port);
+		try
+		{
+			Start("android-one");
+			Assert.Null(Request(NetworkProcess.CreateUserID, "hero1"));
+
+			Start("android-two");
+			Assert.Equal(Color.black + StringManager.instance.GetString(StringNum.Already_Use_ID) + "(-16)",
+				Request(NetworkProcess.CreateUserID, "hero1"));
+		}
+		finally
+		{
+			server.Kill(true);
+			server.WaitForExit();
+			Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", previous);
+		}
+
+		static void Start(string androidId)
+		{
+			Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", androidId);
+			Program.Start();
+			Shell.Frames(1);
+		}
+	}
+
+	// One request as the game's screens make it, with frames run until it ends: null when the done callback ran, the
+	// client's message (retMessage) when the error callback ran.
+	static string Request(params object[] request)
+	{
+		bool done = false;
+		string error = null;
+		NetworkManager.instance.CreateConnect(() => done = true, () => error = NetworkManager.instance.retMessage ?? "error", request);
+		var clock = Stopwatch.StartNew();
+		while (!done && error == null && clock.Elapsed < TimeSpan.FromSeconds(30))
+		{
+			Shell.Frames(1);
+			Thread.Sleep(10);
+		}
+		Assert.True(done || error != null, "no answer to " + request[0]);
+		return error;
 	}
 
 	// The server stand-in (built beside the tests) on this game port and a free billing port; returns once it listens.

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -13,27 +11,16 @@ public class StartTests
 	[Fact]
 	public void StartReachesTitle()
 	{
-		string device = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
-		string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
-		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", device);
-		try
-		{
-			Program.Start();
-			Assert.Equal("Init", Application.loadedLevelName);
+		using var device = new TempDevice();
+		Program.Start();
+		Assert.Equal("Init", Application.loadedLevelName);
 
-			Shell.Run("frames 1");
-			Assert.Equal("Logo", Application.loadedLevelName);
+		Shell.Run("frames 1");
+		Assert.Equal("Logo", Application.loadedLevelName);
 
-			Shell.Run("send Logo_Ani Event_End");
-			Shell.Run("frames 1");
-			Assert.Equal("Title", Application.loadedLevelName);
-			Assert.Equal(0, Player.Exceptions);
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
-			if (Directory.Exists(device))
-				Directory.Delete(device, true);
-		}
+		Shell.Run("send Logo_Ani Event_End");
+		Shell.Run("frames 1");
+		Assert.Equal("Title", Application.loadedLevelName);
+		Assert.Equal(0, Player.Exceptions);
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Host;
 using Ralratia;
 using UnityEngine;
@@ -14,45 +12,34 @@ public class TableTests
 	[Fact]
 	public void DataLoadingLoadsEveryTable()
 	{
-		string device = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
-		string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
-		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", device);
-		try
-		{
-			Program.Start();
+		using var device = new TempDevice();
+		Program.Start();
+		Shell.Frames(1);
+		int exceptions = Player.Exceptions;
+
+		Utils.LoadDataAsync("BGMManager");
+		for (int i = 0; i < 100 && Application.loadedLevelName != "GameStart"; i++)
 			Shell.Frames(1);
-			int exceptions = Player.Exceptions;
 
-			Utils.LoadDataAsync("BGMManager");
-			for (int i = 0; i < 100 && Application.loadedLevelName != "GameStart"; i++)
-				Shell.Frames(1);
+		Assert.Equal("GameStart", Application.loadedLevelName);
+		Assert.Equal(exceptions, Player.Exceptions);
+		Assert.True(ItemManager.instance.Load());
+		Assert.True(CharacterManager.instance.Load());
+		Assert.True(CharacterSkillManager.instance.Load());
+		Assert.True(MonsterManager.instance.Load());
+		Assert.True(MonsterSkillManager.instance.Load());
+		Assert.True(MonsterAIManager.instance.Load());
+		Assert.True(AreaManager.instance.Load());
+		Assert.True(PvPSkillManager.instance.Load());
+		Assert.True(PvPAIManager.instance.Load());
+		Assert.True(StringManager.instance.Load());
+		Assert.True(TipStringManager.instance.Load());
+		Assert.True(TutorialStringManager.instance.Load());
+		Assert.True(BuffManager.instance.Load());
 
-			Assert.Equal("GameStart", Application.loadedLevelName);
-			Assert.Equal(exceptions, Player.Exceptions);
-			Assert.True(ItemManager.instance.Load());
-			Assert.True(CharacterManager.instance.Load());
-			Assert.True(CharacterSkillManager.instance.Load());
-			Assert.True(MonsterManager.instance.Load());
-			Assert.True(MonsterSkillManager.instance.Load());
-			Assert.True(MonsterAIManager.instance.Load());
-			Assert.True(AreaManager.instance.Load());
-			Assert.True(PvPSkillManager.instance.Load());
-			Assert.True(PvPAIManager.instance.Load());
-			Assert.True(StringManager.instance.Load());
-			Assert.True(TipStringManager.instance.Load());
-			Assert.True(TutorialStringManager.instance.Load());
-			Assert.True(BuffManager.instance.Load());
-
-			Assert.NotNull(ItemManager.instance.GetItem(200));   // the ticket
-			Assert.Contains(ItemManager.instance.GetItemFromCatagory(ItemManager.ItemCatagory.EquipItem).Values,
-				i => ((EquipItem)i).InitialEquip == ClassType.Knight && ((EquipItem)i).EquipPart == EquipItem.EquipPartType.Weapon);
-			Assert.False(string.IsNullOrEmpty(StringManager.instance.GetString(StringNum.Request_UserInfo)));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
-			if (Directory.Exists(device))
-				Directory.Delete(device, true);
-		}
+		Assert.NotNull(ItemManager.instance.GetItem(200));   // the ticket
+		Assert.Contains(ItemManager.instance.GetItemFromCatagory(ItemManager.ItemCatagory.EquipItem).Values,
+			i => ((EquipItem)i).InitialEquip == ClassType.Knight && ((EquipItem)i).EquipPart == EquipItem.EquipPartType.Weapon);
+		Assert.False(string.IsNullOrEmpty(StringManager.instance.GetString(StringNum.Request_UserInfo)));
 	}
 }
