@@ -344,12 +344,14 @@ namespace Host
                 if (cut >= 0) go.transform.parent = Obj(path.Substring(0, cut)).transform;
                 made[path] = go;
             }
-            foreach (var t in components)
-            {
-                var c = go.GetComponent(t) ?? go.AddComponent(t);   // RequireComponent may have added it already
-                if (c != null && c.GetType().Assembly == typeof(Settings).Assembly) Tables(c);
-            }
+            Add(go, components);
             return go;
+        }
+
+        // Adds these scripts (unless RequireComponent added one already), each given its tables.
+        static void Add(GameObject go, Type[] components)
+        {
+            foreach (var t in components) Tables(go.GetComponent(t) ?? go.AddComponent(t));
         }
 
         static void Prefab(string path, Func<GameObject> build) => Player.Prefabs[path] = build;
@@ -363,7 +365,7 @@ namespace Host
                 assets[name] = go = Player.BuildPrefab(() =>
                 {
                     var root = new GameObject(name);
-                    foreach (var t in components) Tables(root.GetComponent(t) ?? root.AddComponent(t));
+                    Add(root, components);
                     return root;
                 });
             return go;
@@ -374,7 +376,7 @@ namespace Host
         {
             var go = new GameObject(name);
             go.transform.parent = parent.transform;
-            foreach (var t in components) Tables(go.GetComponent(t) ?? go.AddComponent(t));
+            Add(go, components);
             return go;
         }
 
@@ -392,24 +394,17 @@ namespace Host
             return go;
         }
 
-        // Each null TextAsset field of a script gets its table: Resources/<field name minus "Asset">, or the name
-        // in TableNames. A table that is not there leaves the field null.
+        // Each null TextAsset field of a game script (all of them public) gets its table: Resources/<field name minus
+        // "Asset">, or the name in TableNames. A table that is not there leaves the field null.
         static void Tables(Component c)
         {
-            foreach (var f in SerializedFields(c.GetType()).Where(f => f.FieldType == typeof(TextAsset) && f.GetValue(c) == null))
+            if (c == null || c.GetType().Assembly != typeof(Settings).Assembly) return;
+            foreach (var f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Where(f => f.FieldType == typeof(TextAsset) && f.GetValue(c) == null))
             {
                 if (!TableNames.TryGetValue(c.GetType().Name + "." + f.Name, out var table))
                     table = f.Name.EndsWith("Asset") ? f.Name.Substring(0, f.Name.Length - "Asset".Length) : f.Name;
                 f.SetValue(c, Resources.Load(table) as TextAsset);
             }
-        }
-
-        static IEnumerable<FieldInfo> SerializedFields(Type type)
-        {
-            for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
-                foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)))
-                        yield return f;
         }
     }
 }
