@@ -35,7 +35,8 @@ namespace Host
         }
     }
 
-    // The commands: frames N, send SCRIPT METHOD [ARG], press NAME, text NAME VALUE, tap X Y, key NAME, show, quit.
+    // The commands: frames N, send SCRIPT METHOD [ARG], press NAME, text NAME VALUE, tap X Y, touch NAME,
+    // drag NAME TARGET, drag NAME X Y, key NAME, show, quit.
     public static class Shell
     {
         static readonly List<string> levels = new List<string>();
@@ -49,34 +50,76 @@ namespace Host
             Console.Out.WriteLine("Level: " + name);
         }
 
-        // Runs one command line; false for quit.
+        // Runs one command line; false for quit. Only the command's own words may be "Bad command"; an exception from
+        // the game's code while the command runs is printed and counted, as one in a frame is.
         public static bool Run(string line)
         {
             var w = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
             if (w.Length == 0) return true;
+            Action command;
             try
             {
                 switch (w[0])
                 {
-                    case "frames": Frames(w.Length > 1 ? int.Parse(w[1], CultureInfo.InvariantCulture) : 1); break;
-                    case "send" when w.Length >= 3: Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
-                    case "press" when w.Length >= 2: Press(string.Join(" ", w.Skip(1))); break;
-                    case "text" when w.Length >= 2: Text(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : ""); break;
+                    case "frames":
+                        int n = w.Length > 1 ? int.Parse(w[1], CultureInfo.InvariantCulture) : 1;
+                        command = () => Frames(n);
+                        break;
+                    case "send" when w.Length >= 3: command = () => Send(w[1], w[2], w.Length > 3 ? string.Join(" ", w.Skip(3)) : null); break;
+                    case "press" when w.Length >= 2: command = () => Press(string.Join(" ", w.Skip(1))); break;
+                    case "text" when w.Length >= 2: command = () => Text(w[1], w.Length > 2 ? string.Join(" ", w.Skip(2)) : ""); break;
                     case "tap" when w.Length == 3:
-                        Player.Tap(float.Parse(w[1], CultureInfo.InvariantCulture), float.Parse(w[2], CultureInfo.InvariantCulture));
-                        Frames(1);
+                        float x = Number(w[1]), y = Number(w[2]);
+                        command = () => { Player.Tap(x, y); Frames(1); };
+                        break;
+                    case "touch" when w.Length == 2: command = () => Gesture(w[1], w[1], null); break;
+                    case "drag" when w.Length == 3: command = () => Gesture(w[1], w[2], null); break;
+                    case "drag" when w.Length == 4:
+                        var to = new Vector2(Number(w[2]), Number(w[3]));
+                        command = () => Gesture(w[1], null, to);
                         break;
                     case "key" when w.Length == 2:
-                        Player.Key((KeyCode)Enum.Parse(typeof(KeyCode), w[1], true));
-                        Frames(1);
+                        var key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
+                        command = () => { Player.Key(key); Frames(1); };
                         break;
-                    case "show": Show(); break;
+                    case "show": command = Show; break;
                     case "quit": return false;
-                    default: Console.Out.WriteLine("Unknown command: " + line); break;
+                    default: Console.Out.WriteLine("Unknown command: " + line); return true;
                 }
             }
-            catch (FormatException) { Console.Out.WriteLine("Bad command: " + line); }
-            catch (ArgumentException) { Console.Out.WriteLine("Bad command: " + line); }
+            catch (FormatException) { Console.Out.WriteLine("Bad command: " + line); return true; }
+            catch (ArgumentException) { Console.Out.WriteLine("Bad command: " + line); return true; }
+            catch (OverflowException) { Console.Out.WriteLine("Bad command: " + line); return true; }
+            try { command(); }
+            catch (Exception e) { Player.Report(e); }
+            return true;
+        }
+
+        static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+
+        // touch NAME, drag NAME TARGET, drag NAME X Y: a finger down on the active object of that name (or path "a/b"),
+        // up on the target object or at the screen point, with the frames that the gesture takes.
+        static void Gesture(string name, string target, Vector2? point)
+        {
+            var from = Find(name);
+            var to = target == null ? null : target == name ? from : Find(target);
+            if (from == null || (target != null && to == null)) return;
+            Player.Drag(from, to, point);
+            Frames(Player.GestureFrames);
+        }
+
+        static GameObject Find(string path)
+        {
+            var parts = path.Split('/');
+            var go = Player.Objects.FirstOrDefault(g => Shown(g) && PathEnds(g.transform, parts));
+            if (go == null) Console.Out.WriteLine("No active object named " + path);
+            return go;
+        }
+
+        static bool PathEnds(Transform t, string[] parts)
+        {
+            for (int i = parts.Length - 1; i >= 0; i--, t = t.parent)
+                if (t == null || t.name != parts[i]) return false;
             return true;
         }
 
@@ -148,6 +191,7 @@ namespace Host
             if (!field.Press()) Console.Out.WriteLine("Text field " + name + " is disabled");
         }
 
+        // The loaded levels, then the texts and numbers (SpriteNumber) that the active objects show.
         public static void Show()
         {
             Console.Out.WriteLine("Loaded: " + string.Join(", ", levels));
@@ -156,6 +200,8 @@ namespace Host
                 if (!Shown(go)) continue;
                 foreach (var t in go.GetComponents<SpriteText>())
                     if (t.enabled && !string.IsNullOrEmpty(t.Text)) Console.Out.WriteLine("  " + go.name + ": " + t.Text.Replace("\n", "\\n"));
+                foreach (var n in go.GetComponents<SpriteNumber>())
+                    if (n.Number >= 0) Console.Out.WriteLine("  " + go.name + ": " + n.Number);
             }
         }
     }

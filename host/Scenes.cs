@@ -50,6 +50,9 @@ namespace Host
             "GameManager.BuyInevenPopup", "GameManager.ConnectPopup", "GameManager.NetErrorPopup", "GameManager.ExcptionPopup",
             "GameManager.MenuPopup", "GameManager.IAPPopup", "GameManager.BuyResultPoupup", "GoldCash.IAPPopup",
             "Popup_IAP.ConnectPopup", "Popup_Scroll_Buy.ConnectPopup", "Popup_Enchant.ItemListBuyPopup", "GameOver.ConnectPopup",
+            // The menu's tabs are scenes of their own: Menu hands each tab itself and its gold and cash bar (Menu.Init*).
+            "Main.Menu", "Inventory.Menu", "Shop.Menu", "SkillTree.Menu", "Party.Menu", "StageSelect.Menu",
+            "Main._GoldCash", "Inventory._GoldCash", "Shop._GoldCash", "SkillTree._GoldCash", "Party._GoldCash", "StageSelect._GoldCash",
         };
 
         public static void Register()
@@ -93,6 +96,7 @@ namespace Host
                 var logo = Obj("Logo", typeof(Logo));
                 var clip = Obj("Logo/logo", typeof(Logo_Ani), typeof(Animation));   // the clip that sends Event_End
                 logo.Set<Logo>(l => l.logo = clip);
+                clip.Set<Logo_Ani>(a => a.logo = logo.GetComponent<Logo>());
             });
 
             Level("Title", () =>
@@ -171,25 +175,26 @@ namespace Host
             Level("Menu", () =>
             {
                 var camera = MainCamera();
-                Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
-                // The party's four slots, each with the children that PartySlot looks up.
+                var bar = Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
+                // The party's four slots, each with the children that PartySlot looks up, and the collider that touches hit.
                 var slots = Enumerable.Range(1, 4).Select(i =>
                 {
                     string slot = "Menu/PartySlot/PartySlot" + i;
-                    var s = Obj(slot, typeof(PartySlot)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                    var s = Obj(slot, typeof(PartySlot), typeof(BoxCollider)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
                     foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
                     return s;
                 }).ToArray();
                 Obj("Menu", typeof(Menu)).Set<Menu>(m =>
                 {
                     m.MainCamera = camera;
+                    m._GoldCash = bar.GetComponent<GoldCash>();
                     m.Parent_PartySlot = Get("Menu/PartySlot");
                     m.PartySlots = slots;
                 });
             });
             foreach (var (scene, script) in MenuTabs)
                 Level(scene, () => Tab(script));
-            // The hero carousel: a holder "Character/<class>" for each class (Char table order), with its level
+            // The hero carousel: a holder "Character/<class>" for each class (Char table order), touched by its collider, with its level
             // badge, its exp gauge and its lock icon; Party puts the hero's model in it under the class name.
             Level("Party", () =>
             {
@@ -197,6 +202,7 @@ namespace Host
                 foreach (var name in Classes)
                 {
                     string holder = "Parent_Party/Root_Party/Character/" + name;
+                    Obj(holder, typeof(BoxCollider));
                     Obj(holder + "/Level/LevelNumber", typeof(SpriteNumber));
                     Obj(holder + "/EXP/Gauge");
                     Obj(holder + "/Lock_Icon");

@@ -308,10 +308,30 @@ namespace UnityEngine
         {
             float nx = position.x / Screen.width * 2f - 1f, ny = position.y / Screen.height * 2f - 1f;
             Quaternion r = transform.rotation;
+            Ray ray;
             if (orthographic)
-                return new Ray(transform.position + r * new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, 0), r * Vector3.forward);
-            float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-            return new Ray(transform.position, r * new Vector3(nx * h * aspect, ny * h, 1f));
+                ray = new Ray(transform.position + r * new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, 0), r * Vector3.forward);
+            else
+            {
+                float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+                ray = new Ray(transform.position, r * new Vector3(nx * h * aspect, ny * h, 1f));
+            }
+            ray.target = Input.TargetAt(position);
+            return ray;
+        }
+
+        // The screen point (pixels) of a world position; z is its distance in front of the camera.
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            Vector3 p = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+            float sx, sy;
+            if (orthographic) { sx = p.x / (orthographicSize * aspect); sy = p.y / orthographicSize; }
+            else
+            {
+                float h = (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+                sx = p.z != 0 ? p.x / (p.z * h * aspect) : 0; sy = p.z != 0 ? p.y / (p.z * h) : 0;
+            }
+            return new Vector3((sx + 1f) * 0.5f * Screen.width, (sy + 1f) * 0.5f * Screen.height, p.z);
         }
 
         // position.z is the distance in front of the camera.
@@ -324,18 +344,28 @@ namespace UnityEngine
         }
     }
 
-    // Hit by rays through its bounds; a collider that is not a box has no size.
+    // Hit by rays through its bounds (a unit box where the collider's kind is not known). A ray through a touch on an
+    // object hits that object's collider, and a parent's only where it passes through the parent's bounds.
     public class Collider : Component
     {
         public bool enabled = true;
         public bool isTrigger;
-        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+        public virtual Bounds bounds => new Bounds(transform.position, Abs(transform.lossyScale));
+        protected static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
 
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
             hitInfo = default;
             Bounds b = bounds;
-            if (!enabled || b.size == Vector3.zero || !b.IntersectRay(ray, out float d) || d > distance) return false;
+            if (!enabled) return false;
+            if (ray.target == gameObject)
+            {
+                float at = Math.Max(0f, Vector3.Dot(transform.position - ray.origin, ray.direction));
+                hitInfo = new RaycastHit { point = ray.GetPoint(at), distance = at, collider = this, normal = -ray.direction };
+                return at <= distance;
+            }
+            if (ray.target != null && !ray.target.transform.IsChildOf(transform)) return false;
+            if (b.size == Vector3.zero || !b.IntersectRay(ray, out float d) || d > distance) return false;
             hitInfo = new RaycastHit { point = ray.GetPoint(d), distance = d, collider = this, normal = -ray.direction };
             return true;
         }
@@ -346,7 +376,6 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = Vector3.one;
         public override Bounds bounds => new Bounds(transform.TransformPoint(center), Abs(Vector3.Scale(size, transform.lossyScale)));
-        static Vector3 Abs(Vector3 v) => new Vector3(Math.Abs(v.x), Math.Abs(v.y), Math.Abs(v.z));
     }
 
     public class GUIText : Behaviour

@@ -117,6 +117,7 @@ namespace UnityEngine
     {
         internal GameObject go;
         internal bool pendingBuild;   // made while a level is built: no messages until the build is done
+        internal bool onDemand;       // made on a blank because the code asked for it
 
         public Component() { go = Engine.constructingOwner; }
 
@@ -231,6 +232,7 @@ namespace UnityEngine
             localScl = p == null ? ws : Divide(ws, p.lossyScale);
         }
 
+        public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t.parentTr) if (t == parent) return true; return false; }
         public Transform root { get { var t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
         public int childCount => children.Count;
         public int GetChildCount() => children.Count;

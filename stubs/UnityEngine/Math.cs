@@ -261,7 +261,8 @@ namespace UnityEngine
     public struct Ray
     {
         Vector3 o, d;
-        public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
+        internal GameObject target;   // a ray through a touch on this object (Player.Touch, Player.Drag)
+        public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; target = null; }
         public Vector3 origin { get => o; set => o = value; }
         public Vector3 direction { get => d; set => d = value.normalized; }
         public Vector3 GetPoint(float distance) => o + d * distance;

@@ -10,6 +10,8 @@ namespace UnityEngine
     {
         static readonly List<(float x, float y)> taps = new List<(float, float)>();
         static readonly List<KeyCode> keys = new List<KeyCode>();
+        // A gesture (touch or drag): one touch a frame, each at a point and, when it is on an object, that object.
+        static readonly Queue<(Vector2 point, TouchPhase phase, GameObject target)> gesture = new Queue<(Vector2, TouchPhase, GameObject)>();
 
         // Level name -> builds that level's objects.
         public static readonly Dictionary<string, Action> Levels = new Dictionary<string, Action>();
@@ -45,6 +47,15 @@ namespace UnityEngine
                 Input.mousePosition = new Vector3(x, y, 0);
                 Input.mouseClicked = true;
             }
+            if (gesture.Count > 0)
+            {
+                var (p, phase, target) = gesture.Dequeue();
+                Input.touchList.Add(new Touch { fingerId = 0, position = p, tapCount = 1, phase = phase });
+                if (target != null) Input.touchTargets.Add((p, target));
+                Input.mousePosition = new Vector3(p.x, p.y, 0);
+                Input.mouseClicked = phase != TouchPhase.Moved;
+            }
+            else Input.touchTargets.Clear();
             foreach (var k in keys) Input.keys.Add(k);
             taps.Clear();
             keys.Clear();
@@ -60,6 +71,32 @@ namespace UnityEngine
         // A tap at a screen point (pixels, origin bottom left) in the next frame: touch began then ended, mouse button 0
         // down and up.
         public static void Tap(float x, float y) => taps.Add((x, y));
+
+        // A finger down on the object in the next frame and up in the frame after, at its point on the screen: the
+        // game's raycasts of that touch hit the object's collider (and its parents' where the point lies in them),
+        // and no other object's.
+        public static void Touch(GameObject target) => Drag(target, target, null);
+
+        // A finger down on the object, moving for a few frames, then up on the object "to" (or at the screen point):
+        // one touch a frame.
+        public static void Drag(GameObject from, GameObject to, Vector2? toPoint)
+        {
+            Vector2 a = PointOf(from), b = to != null ? PointOf(to) : toPoint.Value;
+            gesture.Enqueue((a, TouchPhase.Began, from));
+            const int steps = 4;
+            for (int i = 1; i < steps && from != to; i++) gesture.Enqueue((Vector2.Lerp(a, b, (float)i / steps), TouchPhase.Moved, null));
+            gesture.Enqueue((b, TouchPhase.Ended, to));
+        }
+
+        // The frames that the queued gestures take.
+        public static int GestureFrames => gesture.Count;
+
+        static Vector2 PointOf(GameObject go)
+        {
+            var cam = Camera.main;
+            Vector3 p = cam != null ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0);
+            return new Vector2(p.x, p.y);
+        }
 
         // A key pressed in the next frame: GetKeyDown, GetKeyUp and anyKeyDown.
         public static void Key(KeyCode key) => keys.Add(key);

@@ -13,9 +13,8 @@ namespace UnityEngine
 {
     internal static class Engine
     {
-        // Element count of a blank-filled array field, and how deep blanks fill the fields of blanks.
+        // Element count of a blank-filled array field.
         internal const int BlankArrayLength = 8;
-        const int MaxBlankDepth = 4;
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> scripts = new List<MonoBehaviour>();
@@ -137,11 +136,28 @@ namespace UnityEngine
             return null;
         }
 
-        // A blank object makes the asked component when it has none (concrete types only).
+        // A blank object makes the asked component when it has none (concrete types only). Where the code asked it
+        // first for a base script (a popup's Popup_Global) and now asks for a script derived from it, the derived
+        // one takes the base one's place with its state, as the prefab would have carried the derived one only.
         internal static Component GetComponent(GameObject go, Type t)
         {
             var c = FirstComponent(go, t);
-            if (c == null && go.blank && !t.IsAbstract && typeof(Component).IsAssignableFrom(t)) c = AddComponent(go, t);
+            if (c != null || !go.blank || t.IsAbstract || !typeof(Component).IsAssignableFrom(t)) return c;
+            var b = go.components.FirstOrDefault(x => Alive(x) && x.onDemand && IsGameScript(x.GetType()) && x.GetType().IsAssignableFrom(t));
+            if (b == null) c = AddComponent(go, t);
+            else if ((c = Create(go, t)) != null)
+            {
+                for (var k = b.GetType(); k != typeof(MonoBehaviour); k = k.BaseType)
+                    foreach (var f in k.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        f.SetValue(c, f.GetValue(b));
+                go.components.Remove(c);
+                go.components[go.components.IndexOf(b)] = c;
+                b.destroyed = true;
+                scripts.Remove((MonoBehaviour)b);
+                FillBlanks(c);
+                if (go.activeSelf && !go.asset) Awaken(c);
+            }
+            if (c != null) c.onDemand = true;
             return c;
         }
 
@@ -626,10 +642,12 @@ namespace UnityEngine
             (f.IsPublic || f.IsDefined(typeof(SerializeField), false));
 
         // Fields of the game's own script types that the inspector would have linked: null GameObject, Component or
-        // array-of-those fields (and null elements of such arrays) get the live instance of a game script, or blanks.
+        // array-of-those fields (and null elements of such arrays) get blanks of their own, at any depth.
         static void FillBlanks(Component c)
         {
-            if (c.go.blankDepth >= MaxBlankDepth) return;
+            // A blank made for a field of a blank of the same script closes a loop of fields: it links nothing more.
+            for (var t = c.go.tr.parentTr; t != null && t.gameObject.blank; t = t.parentTr)
+                if (FirstComponent(t.gameObject, c.GetType()) != null) return;
             for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Component); t = t.BaseType)
             {
                 if (IsStandIn(t.Assembly)) continue;
@@ -650,10 +668,10 @@ namespace UnityEngine
                         var arr = (Array)f.GetValue(c);
                         if (arr == null) { arr = Array.CreateInstance(ft.GetElementType(), BlankArrayLength); f.SetValue(c, arr); }
                         for (int i = 0; i < arr.Length; i++)
-                            if (!(arr.GetValue(i) is Object o && o)) arr.SetValue(Link(c, ft.GetElementType(), f.Name + i, false), i);
+                            if (!(arr.GetValue(i) is Object o && o)) arr.SetValue(Link(c, ft.GetElementType(), f.Name + i), i);
                     }
                     else if (IsLinkType(ft) && !(f.GetValue(c) is Object o && o))
-                        f.SetValue(c, Link(c, ft, f.Name, true));
+                        f.SetValue(c, Link(c, ft, f.Name));
                     else if (ft.IsArray && ft.GetArrayRank() == 1 && IsArtType(ft.GetElementType()) && f.GetValue(c) == null)
                     {
                         var arr = Array.CreateInstance(ft.GetElementType(), BlankArrayLength);
@@ -681,10 +699,8 @@ namespace UnityEngine
 
         // A field named for a prefab ("..._Prefab", "m_PopupPrefeb") links an asset, as in Unity: a blank that is in
         // no scene and outlives every level. A prefab's own fields link only within the prefab.
-        static Object Link(Component owner, Type t, string name, bool live)
+        static Object Link(Component owner, Type t, string name)
         {
-            if (live && IsGameScript(t) && !owner.go.asset)
-                foreach (var mb in scripts) if (Alive(mb) && t.IsInstanceOfType(mb)) return mb;
             if (t != typeof(GameObject) && t != typeof(Transform) && t.IsAbstract) return null;
             bool prefab = name.IndexOf("Prefab", StringComparison.OrdinalIgnoreCase) >= 0 || name.IndexOf("Prefeb", StringComparison.OrdinalIgnoreCase) >= 0;
             var go = prefab ? NewBlank(name, null, true) : NewBlank(name, owner.transform, false);

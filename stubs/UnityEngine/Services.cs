@@ -60,6 +60,15 @@ namespace UnityEngine
         internal static readonly List<Touch> touchList = new List<Touch>();
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         internal static bool mouseClicked;
+        internal static readonly List<(Vector2 point, GameObject target)> touchTargets = new List<(Vector2, GameObject)>();   // the gesture's touches on objects
+
+        // The object touched at that screen point in the current gesture, if any.
+        internal static GameObject TargetAt(Vector3 position)
+        {
+            foreach (var (p, target) in touchTargets)
+                if (Math.Abs(p.x - position.x) < 0.5f && Math.Abs(p.y - position.y) < 0.5f) return target;
+            return null;
+        }
 
         public static bool multiTouchEnabled { get; set; } = true;
         public static Vector3 mousePosition { get; internal set; }
