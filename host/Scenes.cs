@@ -77,7 +77,7 @@ namespace Host
                 Obj("ALVIVEXPlayerPrefs", typeof(ALVIVEXPlayerPrefs));   // its Start sets the save path before MyInfo.Start reads it
                 Obj("FileManager", typeof(FileManager));
                 Obj("VibraterManager", typeof(VibraterManager));
-                Obj("MyInfo", typeof(MyInfo));
+                Obj("MyInfo", typeof(MyInfo)).Set<MyInfo>(m => { m.m_fSlowSpeed = 0.5f; m.m_fFastSpeed = 1.5f; });   // the option's slow and fast game speeds
                 Obj("StatisticsInfo", typeof(StatisticsInfo));
                 Obj("InputManager", typeof(InputManager));
                 Obj("StringManager", typeof(StringManager));
@@ -143,9 +143,11 @@ namespace Host
                 });
                 // The settings panel: a child of the GameStart screen (GameStartUI looks it up in its children).
                 var setting = Obj("GameStart/Setting", typeof(SettingUI));
-                // Option toggles in pairs, in this order: BGM, SFX, speed, vibration, push.
-                foreach (var name in new[] { "BGM", "SFX", "Speed", "Vibration", "Push" })
-                    for (int i = 0; i < 2; i++) Obj("GameStart/Setting/Option/" + name + i, typeof(UIStateToggleBtn));
+                // Option toggles in pairs, in this order: BGM, SFX, speed, vibration, push; each name starts with the
+                // option's number, 01 to 05 (SettingUI reads it from the first two characters).
+                var options = new[] { "BGM", "SFX", "Speed", "Vibration", "Push" };
+                for (int n = 0; n < options.Length; n++)
+                    for (int i = 0; i < 2; i++) Obj("GameStart/Setting/Option/0" + (n + 1) + options[n] + i, typeof(UIStateToggleBtn));
                 Obj("GameStart/Setting/Tip/List", typeof(UIScrollList));
                 Obj("GameStart/Setting/Tip/Index", typeof(SpriteNumber));
                 Obj("GameStart/Setting/Tip/Count", typeof(SpriteNumber));
@@ -266,7 +268,7 @@ namespace Host
 
             Level("Opening", () =>
             {
-                MainCamera();
+                MainCamera().gameObject.AddComponent<Animation>();   // its shake (CameraAni01)
                 Obj("Opening", typeof(OpeningManager), typeof(Animation));
                 Obj("Opening/Event", typeof(OpeningAniEvent), typeof(Animation));
                 Obj("Opening/dragon", typeof(dragon), typeof(Animation));
