@@ -12,7 +12,7 @@ public class Loading : MonoBehaviour {
 	
 	/// <summary>
 	/// Set by the caller before this scene loads; Start reads it and may replace it with
-	/// "Tutorial".
+	/// "Opening" or "Tutorial".
 	/// </summary>
 	public static string LoadingLevel {get;set;}
 	
@@ -46,11 +46,11 @@ public class Loading : MonoBehaviour {
 			{
 				int SlotNum = PlayerPrefs.GetInt("SelectSlot");
 				MyInfo.instance.SlotNum = (byte)SlotNum;
-				// A Tutorial value of zero or less sends the first entry to Main into the tutorial
-				// instead.
-				if(MyInfo.instance.Tutorial <= 0)
+				// A slot that has not seen the Opening plays it first (it goes on to the Tutorial or
+				// Main); else a Tutorial value of zero or less sends the entry to Main into the tutorial.
+				if(MyInfo.instance.Opening <= 0 || MyInfo.instance.Tutorial <= 0)
 				{
-					LoadingLevel = "Tutorial";
+					LoadingLevel = MyInfo.instance.Opening <= 0 ? "Opening" : "Tutorial";
 					StartCoroutine("LoadScene");
 					return;
 				}

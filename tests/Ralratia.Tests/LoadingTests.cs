@@ -8,17 +8,23 @@ using Xunit;
 public class LoadingTests
 {
 	// GameStart's way into the game, as GameStartUI takes it (the slot in "SelectSlot", then Utils.LoadLevelAsync("Main")):
-	// Loading opens the slot; a slot whose tutorial is not done goes to the Tutorial. On the next start, with the
-	// tutorial done, it goes to the Menu with its tab scenes, the Main tab chosen in "SelectMenu".
+	// Loading opens the slot; a new slot plays the Opening once, then a slot whose tutorial is not done goes to the
+	// Tutorial. On the next start, with the tutorial done, it goes to the Menu with its tab scenes, the Main tab
+	// chosen in "SelectMenu".
 	[Fact]
-	public void MainFromGameStartGoesToTheTutorialUntilItIsDone()
+	public void MainFromGameStartGoesToTheOpeningOnceThenTheTutorialUntilItIsDone()
 	{
 		using var device = new TempDevice();
 		ToGameStart();
 		PlayerPrefs.SetInt("SelectSlot", 1);
 		Utils.LoadLevelAsync("Main");
-		RunUntil("Tutorial");
+		RunUntil("Opening");
+		Shell.Frames(1);
 		Assert.Equal(1, MyInfo.instance.SlotNum);
+
+		ToGameStart();
+		Utils.LoadLevelAsync("Main");
+		RunUntil("Tutorial");
 		MyInfo.instance.Tutorial = 1;   // as TutorialManager saves it when the tutorial ends
 
 		ToGameStart();
