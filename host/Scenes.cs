@@ -210,6 +210,36 @@ namespace Host
                     Obj(holder + "/Lock_Icon");
                 }
             });
+            // The skill tree: a skill set for each class, named by the class (SkillTree.Init picks the party's by name), with its
+            // twelve icons; twelve skill slots, the pairs that unlock together (2-3, 4-5, ... 10-11) grouped, one usable at a time.
+            Level("SkillTree", () =>
+            {
+                var tab = Tab(typeof(SkillTree));
+                string root = "Parent_SkillTree/Root_SkillTree/SkillTree/";
+                var sets = Classes.Select(name =>
+                {
+                    for (int n = 1; n <= 12; n++)
+                        Obj(root + "Characters/" + name + "/SkillTree/Skill_" + n, typeof(SkillInfo), typeof(MeshRenderer))
+                            .Set<SkillInfo>(s => s.strIcon = "Skill Icons/" + name + "/Skill_" + n);
+                    return Get(root + "Characters/" + name);
+                }).ToArray();
+                var slots = Enumerable.Range(1, 12).Select(n =>
+                {
+                    string slot = root + "SkillSlots/Slot_" + n;
+                    foreach (var part in new[] { "Lock", "Max", "EnchantLv" }) Obj(slot + "/" + part);
+                    foreach (var number in new[] { "Max", "Max_1", "Lv", "Lv_1" }) Obj(slot + "/EnchantLv/" + number, typeof(SpriteNumber));
+                    Obj(slot + "/Button_Enchant", typeof(UIButton));
+                    return Obj(slot, typeof(SkillSlot), typeof(Animation)).GetComponent<SkillSlot>();
+                }).ToArray();
+                for (int i = 1; i < 11; i++)
+                {
+                    int other = i % 2 == 1 ? i + 1 : i - 1;
+                    slots[i].GroupSlot = slots[other];
+                    slots[i].GroupSlotNum = other;
+                }
+                slots[0].GroupSlotNum = slots[11].GroupSlotNum = -1;
+                tab.Set<SkillTree>(t => { t.Characters = sets; t.SkillSlots = slots; });
+            });
             // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts.
             Level("SelectStage", () =>
             {
