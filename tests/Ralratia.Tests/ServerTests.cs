@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Host;
 using Ralratia;
@@ -14,12 +12,12 @@ public class ServerTests
 {
 	// GameStart's first request, as GameStartUI makes it: NetworkManager dials the server stand-in (started here, on
 	// the Android port that the host's vendor picks) through AsyncSocket, sends CSConnect, and the server answers
-	// from the account that it creates for this device (with its welcome mail, its ticket and day reward due).
+	// from the account that it creates for this device (with its three welcome mails, its ticket and day reward due).
 	[Fact]
 	public void InitUserInfoCreatesTheAccount()
 	{
 		using var device = new TempDevice();
-		Process server = StartServer(NetworkManager.Android_Port);
+		Process server = StartServer(NetworkManager.Android_Port, Path.Combine(device.Folder, "server"));
 		try
 		{
 			Program.Start();
@@ -30,7 +28,7 @@ public class ServerTests
 			Assert.Null(Request(NetworkProcess.InitUserInfo));
 			Assert.Equal(exceptions, Player.Exceptions);
 			ConnectInfo info = NetworkManager.instance._connectInfo;
-			Assert.Equal(1, info._mail);
+			Assert.Equal(3, info._mail);
 			Assert.Equal(1, info._entrance_Ticket);
 			Assert.Equal(1, info._day_Reward);
 		}
@@ -49,7 +47,7 @@ public class ServerTests
 	{
 		using var device = new TempDevice();
 		string previous = Environment.GetEnvironmentVariable("RALRATIA_ANDROID_ID");
-		Process server = StartServer(NetworkManager.Android_Port);
+		Process server = StartServer(NetworkManager.Android_Port, Path.Combine(device.Folder, "server"));
 		try
 		{
 			Start("android-one");
@@ -74,6 +72,31 @@ public class ServerTests
 		}
 	}
 
+	// The account outlives the server's run: a name given in one run is what the next run's InitUserInfo answers
+	// (GameStartUI writes that answer over the saved name), read back from the server's state folder.
+	[Fact]
+	public void AccountLastsBetweenServerRuns()
+	{
+		using var device = new TempDevice();
+		string state = Path.Combine(device.Folder, "server");
+		for (int run = 0; run < 2; run++)
+		{
+			Process server = StartServer(NetworkManager.Android_Port, state);
+			try
+			{
+				Program.Start();
+				Shell.Frames(1);
+				Assert.Null(run == 0 ? Request(NetworkProcess.CreateUserID, "hero1") : Request(NetworkProcess.InitUserInfo));
+			}
+			finally
+			{
+				server.Kill(true);
+				server.WaitForExit();
+			}
+		}
+		Assert.Equal("hero1", NetworkManager.instance._connectInfo._userID);
+	}
+
 	// One request as the game's screens make it, with frames run until it ends: null when the done callback ran, the
 	// client's message (retMessage) when the error callback ran.
 	static string Request(params object[] request)
@@ -91,21 +114,17 @@ public class ServerTests
 		return error;
 	}
 
-	// The server stand-in (built beside the tests) on this game port and a free billing port; returns once it listens.
-	static Process StartServer(int port)
+	// The server stand-in (built beside the tests) on this game port, the carriers' billing ports and this state
+	// folder; returns once it listens.
+	internal static Process StartServer(int port, string state)
 	{
-		var free = new TcpListener(IPAddress.Loopback, 0);
-		free.Start();
-		int billing = ((IPEndPoint)free.LocalEndpoint).Port;
-		free.Stop();
-
 		var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
 		{
 			WorkingDirectory = AppContext.BaseDirectory,
 			RedirectStandardOutput = true,
 			RedirectStandardError = true,
 		};
-		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), port.ToString(), billing.ToString() })
+		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), "--port", port.ToString(), "--state", state })
 			start.ArgumentList.Add(a);
 		Process server = Process.Start(start);
 		string line;
