@@ -156,6 +156,8 @@ namespace Host
                 if (!Shown(go)) continue;
                 foreach (var t in go.GetComponents<SpriteText>())
                     if (t.enabled && !string.IsNullOrEmpty(t.Text)) Console.Out.WriteLine("  " + go.name + ": " + t.Text.Replace("\n", "\\n"));
+                foreach (var n in go.GetComponents<SpriteNumber>())
+                    if (n.enabled && n.Number >= 0) Console.Out.WriteLine("  " + go.name + ": " + n.Number);   // a negative number draws nothing
             }
         }
     }

@@ -171,7 +171,7 @@ namespace Host
             Level("Menu", () =>
             {
                 var camera = MainCamera();
-                Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
+                Obj("Gold&Cash/Gold&Cash", typeof(GoldCash)).Set<GoldCash>(g => g.Popup_IAP_Prefab = PopupIAP());
                 // The party's four slots, each with the children that PartySlot looks up.
                 var slots = Enumerable.Range(1, 4).Select(i =>
                 {
@@ -366,6 +366,20 @@ namespace Host
                 {
                     var root = new GameObject(name);
                     Add(root, components);
+                    return root;
+                });
+            return go;
+        }
+
+        // The cash purchase popup that the currency bar opens: its script on the child "Popup_IAP", the name that
+        // RalratiaADListener hands the store's answers to.
+        static GameObject PopupIAP()
+        {
+            if (!assets.TryGetValue("Popup_IAP_Prefab", out var go) || !go)
+                assets["Popup_IAP_Prefab"] = go = Player.BuildPrefab(() =>
+                {
+                    var root = new GameObject("Popup_IAP_Prefab");
+                    Part(root, "Popup_IAP", typeof(Popup_IAP));
                     return root;
                 });
             return go;
