@@ -196,11 +196,11 @@ namespace Host
             });
             foreach (var (scene, script) in MenuTabs)
                 Level(scene, () => Tab(script));
-            // The hero carousel: a holder "Character/<class>" for each class (Char table order), touched by its collider, with its level
+            // The hero carousel (a hero every CenterWidth): a holder "Character/<class>" for each class (Char table order), touched by its collider, with its level
             // badge, its exp gauge and its lock icon; Party puts the hero's model in it under the class name.
             Level("Party", () =>
             {
-                Tab(typeof(Party));
+                Tab(typeof(Party)).Set<Party>(p => p.CenterWidth = 240f);   // the carousel: one hero every quarter screen
                 foreach (var name in Classes)
                 {
                     string holder = "Parent_Party/Root_Party/Character/" + name;
@@ -209,7 +209,44 @@ namespace Host
                     Obj(holder + "/EXP/Gauge");
                     Obj(holder + "/Lock_Icon");
                 }
+                Get("Parent_Party/Root_Party/Character").AddComponent<Animation>();   // its side turn when a hero comes to the centre
             });
+            // The inventory: the six equip slots (Helmet, Armor, Weapon, Shield, two accessories) on the left, the bag page's
+            // ten slots on the right, each a slot of its kind that touches hit; three sockets an equip slot.
+            Level("Inventory", () =>
+            {
+                var tab = Tab(typeof(Inventory));
+                string root = "Parent_Inventory/Root_Inventory/Inventory/";
+                var equip = Enumerable.Range(0, 6).Select(i => Slot(root + "Equip_Slot_" + (i + 1), Slot_Type.Equip, -400 + 100 * (i % 2), 150 - 100 * (i / 2), typeof(UIStateToggleBtn))).ToArray();
+                var bag = Enumerable.Range(0, 10).Select(i => Slot(root + "Inven_Slot_" + (i + 1), Slot_Type.Inven, 40 + 90 * (i % 5), 100 - 90 * (i / 5))).ToArray();
+                tab.Set<Inventory>(t =>
+                {
+                    t.EquipSlots = equip;
+                    t.InvenSlots = bag;
+                    t.EquipItems = new GameObject[equip.Length];
+                    t.InvenItems = new GameObject[bag.Length];
+                    t.SocketSlots = new GameObject[equip.Length * 3];
+                    t.SocketItems = new GameObject[equip.Length * 3];
+                });
+            });
+            // The item icons ("Item Icons/<Icon>"): an equipment's names the class that wears it (any, for an accessory) and the
+            // equip slots that it goes in.
+            foreach (var (table, first) in new[] { ("EquipItemInfo", 2), ("AccessaryItemInfo", 1) })
+            {
+                var reader = new ExcelReader();
+                if (!reader.LoadAsset(Resources.Load(table) as TextAsset)) continue;
+                for (int row = first; row < reader.RowsCount; row++)
+                {
+                    string part = first == 2 ? reader.GetString(row, 28) : "Accessary", wearer = first == 2 ? reader.GetString(row, 29) : "All";
+                    int[] slots = part == "Accessary" ? new[] { (int)ItemSlotType.Accessary1, (int)ItemSlotType.Accessary2 } : new[] { (int)Enum.Parse(typeof(ItemSlotType), part) };
+                    Prefab("Item Icons/" + reader.GetString(row, 11), () =>
+                    {
+                        var icon = new GameObject("Icon", typeof(ItemInfo));
+                        icon.Set<ItemInfo>(i => { i.EnableCharacter = wearer == "All" ? new string[0] : new[] { wearer }; i.SlotNum = slots; });
+                        return icon;
+                    });
+                }
+            }
             // The skill tree: a skill set for each class, named by the class (SkillTree.Init picks the party's by name), with its
             // twelve icons; twelve skill slots, the pairs that unlock together (2-3, 4-5, ... 10-11) grouped, one usable at a time.
             Level("SkillTree", () =>
@@ -330,6 +367,14 @@ namespace Host
         // A menu tab: its script on "Parent_<X>/Root_<X>/<X>" (X the script's name), with its animation and its touch area.
         static GameObject Tab(Type script) =>
             Obj("Parent_" + script.Name + "/Root_" + script.Name + "/" + script.Name, script, typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+
+        // An item slot of this kind at this point, touched by its collider, with the animation of its buttons.
+        static GameObject Slot(string path, Slot_Type type, float x, float y, params Type[] more)
+        {
+            var go = Obj(path, new[] { typeof(ItemSlot), typeof(BoxCollider), typeof(Animation) }.Concat(more).ToArray()).Set<ItemSlot>(s => s._SlotType = type);
+            go.transform.localPosition = new Vector3(x, y, 0f);
+            return go;
+        }
 
         // A battle scene: its manager (a GameManager) with the party's spawn points, the roots found by tag,
         // the drag lines and the scene's sound effects.

@@ -77,14 +77,14 @@ namespace UnityEngine
         // and no other object's.
         public static void Touch(GameObject target) => Drag(target, target, null);
 
-        // A finger down on the object, moving for a few frames, then up on the object "to" (or at the screen point):
-        // one touch a frame.
+        // A finger down on the object, moving for a few frames, the last onto the object "to" (or the screen point), then
+        // up there: one touch a frame.
         public static void Drag(GameObject from, GameObject to, Vector2? toPoint)
         {
             Vector2 a = PointOf(from), b = to != null ? PointOf(to) : toPoint.Value;
             gesture.Enqueue((a, TouchPhase.Began, from));
             const int steps = 4;
-            for (int i = 1; i < steps && from != to; i++) gesture.Enqueue((Vector2.Lerp(a, b, (float)i / steps), TouchPhase.Moved, null));
+            for (int i = 1; i <= steps && from != to; i++) gesture.Enqueue((Vector2.Lerp(a, b, (float)i / steps), TouchPhase.Moved, i == steps ? to : null));
             gesture.Enqueue((b, TouchPhase.Ended, to));
         }
 
