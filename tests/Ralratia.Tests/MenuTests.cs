@@ -27,8 +27,50 @@ public class MenuTests
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
 
-	// Through DataLoading to GameStart, then with the first slot (new) to the Menu with this tab chosen (Loading's way).
-	static void ToTab(string tab)
+	// The inventory tab: a +1 Knight weapon in the bag (its icon names the Knight and the weapon slot), selected and equipped
+	// by the slot's button, which puts the worn one in the bag; then the worn one dragged from the bag onto the weapon slot.
+	[Fact]
+	public void InventoryEquipsByButtonAndByDrag()
+	{
+		using var device = new TempDevice();
+		ToTab("Inventory", my =>
+		{
+			var weapon = (EquipItem)ItemManager.instance.GetItem(1121).Copy();
+			weapon.EnchantLV = 1;
+			my.AddItem(weapon);
+		});
+		int exceptions = Player.Exceptions;
+		Character knight = MyInfo.instance.GetPartyCharacter(0);
+		Shell.Run("send Inventory Inven_Slot_1");
+		Shell.Run("send Inventory Inven_Slot_1");
+		Shell.Run("send Inventory EquipButton");
+		Assert.Equal(1, knight.GetSlotItem(ItemSlotType.Weapon).EnchantLV);
+		Shell.Frames(30);
+		Shell.Run("drag Inven_Slot_1 Equip_Slot_3");
+		Assert.Equal(0, knight.GetSlotItem(ItemSlotType.Weapon).EnchantLV);
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
+	// The party tab: a touch on a side hero of the carousel brings it to the centre, a touch on the centred one (in the party)
+	// opens its party panel, whose release takes it out of the party.
+	[Fact]
+	public void PartyReleasesAHeroChosenOnTheCarousel()
+	{
+		using var device = new TempDevice();
+		ToTab("Party");
+		int exceptions = Player.Exceptions;
+		Shell.Run("touch Character/Archer");
+		Shell.Frames(30);
+		Shell.Run("touch Character/Archer");
+		Shell.Run("send Party ReleaseButton");
+		Assert.Equal(2, MyInfo.instance.PartyCount);
+		Assert.True(MyInfo.instance.GetPartyIndexFromID(ClassType.Archer) < 0);
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
+	// Through DataLoading to GameStart, then with the first slot (new, with what the test puts in it) to the Menu with this
+	// tab chosen (Loading's way).
+	static void ToTab(string tab, System.Action<MyInfo> slot = null)
 	{
 		Program.Start();
 		Shell.Frames(1);
@@ -37,6 +79,7 @@ public class MenuTests
 			Shell.Frames(1);
 		Shell.Frames(1);
 		MyInfo.instance.SlotNum = 1;   // a new slot, as Loading opens it
+		slot?.Invoke(MyInfo.instance);
 		Utils.LoadLevelAsync(tab);
 		for (int i = 0; i < 100 && Shell.Levels.Count < 7; i++)
 			Shell.Frames(1);
