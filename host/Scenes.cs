@@ -242,7 +242,16 @@ namespace Host
             Level("PartyFriend", () =>
             {
                 MainCamera();
-                Obj("PartyFriend", typeof(PartyFriend), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                // The party's four slots, as the Menu's: the children that PartySlot looks up, and the collider that a touch hits.
+                var slots = Enumerable.Range(1, 4).Select(i =>
+                {
+                    string slot = "PartyFriend/PartySlot/PartySlot" + i;
+                    var s = Obj(slot, typeof(PartySlot), typeof(BoxCollider)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
+                    return s;
+                }).ToArray();
+                Obj("PartyFriend", typeof(PartyFriend), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
+                    .Set<PartyFriend>(f => f.PartySlots = slots);
                 Obj("DynamicIconImageCaptureUser", typeof(DynamicIconImageCaptureUser))
                     .Set<DynamicIconImageCaptureUser>(d => d.RenderMaterial = new Material((Shader)null));
             });
@@ -251,6 +260,7 @@ namespace Host
             {
                 MainCamera();
                 Obj("NetworkMail", typeof(NetworkMailUI));
+                Obj("NetworkMail/List", typeof(UIScrollList));   // the mail rows (NetworkMailUI takes the list in its children)
             });
 
             Level("PlayStage", () => Battle("GameManager", typeof(StageGameManager)));
@@ -288,6 +298,20 @@ namespace Host
                 Part(tip, "Head", typeof(SpriteText));
                 Part(tip, "Text", typeof(SpriteText));
                 return tip;
+            });
+
+            // A mail row (NetworkMailUI.InitMailScroll): its parts in the order that the code indexes them, 1 the frame
+            // (a touch selects the mail), 2 the delete button, 3 the new mark, 4 the name, 5 the date, 6 the count.
+            Prefab("UI/Mail/Mail", () =>
+            {
+                var mail = new GameObject("Mail", typeof(UIListItemContainer));
+                Part(mail, "Frame", typeof(UIButton));
+                Part(mail, "DelButton", typeof(UIButton));
+                Part(mail, "NewMark", typeof(PackedSprite));
+                Part(mail, "Name", typeof(SpriteText));
+                Part(mail, "Date", typeof(SpriteText));
+                Part(mail, "Count", typeof(SpriteText));
+                return mail;
             });
 
             Level("Ending", () =>
