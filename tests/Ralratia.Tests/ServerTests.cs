@@ -99,7 +99,7 @@ public class ServerTests
 
 	// One request as the game's screens make it, with frames run until it ends: null when the done callback ran, the
 	// client's message (retMessage) when the error callback ran.
-	static string Request(params object[] request)
+	internal static string Request(params object[] request)
 	{
 		bool done = false;
 		string error = null;
