@@ -202,14 +202,15 @@ namespace Host
                     Obj(holder + "/Lock_Icon");
                 }
             });
-            // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts.
+            // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts and
+            // the renderer whose material StageSelectBG sets (open or locked).
             Level("SelectStage", () =>
             {
                 var tab = Tab(typeof(StageSelect));
                 var areas = Enumerable.Range(1, 5).Select(i =>
                 {
                     string area = "Parent_StageSelect/Root_StageSelect/StageSelect/Areas/Area" + i;
-                    var go = Obj(area, typeof(StageSelectBG), typeof(BoxCollider));
+                    var go = Obj(area, typeof(StageSelectBG), typeof(MeshRenderer), typeof(BoxCollider));
                     Obj(area + "/Name", typeof(SpriteText));
                     Obj(area + "/Name2", typeof(SpriteText));
                     return go;
@@ -287,6 +288,93 @@ namespace Host
                 MainCamera();
                 Obj("Ending", typeof(EndingManager), typeof(Animation));
             });
+
+            // The battle's units: the heroes by class, the monsters by the Monster table's Type.
+            foreach (var name in Classes)
+                Prefab("Characters/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
+            foreach (var (type, shoots) in Monsters)
+                Prefab("Monsters/" + type, () => UnitPrefab(type, typeof(UnitMonster), shoots, false));
+            // The drops (DropItemInfo's Prefab column): picked up by a hero within MinCollisionDistance.
+            foreach (var drop in new[] { "Gold", "Potion", "Cooltime", "Box", "Key" })
+                Prefab("DropItems/" + drop, () =>
+                {
+                    var go = new GameObject(drop, typeof(DropItem), typeof(MeshRenderer), typeof(BoxCollider));
+                    go.GetComponent<DropItem>().MinCollisionDistance = 60;
+                    go.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 10f);
+                    return go;
+                });
+        }
+
+        // The monster types (the Monster table's Type column) and whether they shoot (AttType Shoot).
+        static readonly (string type, bool shoots)[] Monsters =
+        {
+            ("Goblin", false), ("Goblin_Archer", true), ("Dark_Mage", false), ("Orc", false), ("Orc_King", false),
+        };
+
+        // A unit's clips on its root, where its Unit, AnimationEvent and SkillEvent are: name, length in seconds, whether
+        // it loops, and the events that the code waits for, at their times. A hit lands halfway through the attack
+        // (a shooter's bullet leaves then); the ends of attacks, casts, skills, deaths and the select pose hand the
+        // unit on. Heroes cast (ani_skill_casting) before their skill clips; monsters have a casting clip for each skill.
+        static IEnumerable<(string name, float length, bool loop, (float time, string function, object parameter)[] events)> UnitClips(bool shoots, bool hero)
+        {
+            (float, string, object) E(float time, string function, object parameter = null) => (time, function, parameter);
+            yield return ("ani_idle", 1f, true, new (float, string, object)[0]);
+            yield return ("ani_move", 0.6f, true, new[] { E(0f, "Event_Move_Start") });
+            yield return ("ani_attack", 0.6f, false, new[] { E(0f, "Event_Attack_Start"), shoots ? E(0.3f, "Event_Attack_Bullet", 0) : E(0.3f, "Event_Attack"), E(0.6f, "Event_Attack_End") });
+            yield return ("ani_damage_blending", 0.3f, false, new[] { E(0f, "Event_Damage_Blending_Start"), E(0.3f, "Event_Damage_Blending_End") });
+            yield return ("ani_die", 1f, false, new[] { E(0f, "Event_Die_Start"), E(1f, "Event_Die_End") });
+            yield return ("ani_standup", 0.6f, false, new[] { E(0.6f, "Event_StandUp_End") });
+            yield return ("ani_select", 0.5f, false, new[] { E(0f, "Event_Select_Start"), E(0.5f, "Event_Select_End") });
+            if (hero) yield return ("ani_skill_casting", 0.8f, false, new[] { E(0f, "Event_Skill_Casting_Start"), E(0.8f, "Event_Skill_Casting_End") });
+            for (int lv = 1; lv <= 5; lv++)
+            {
+                if (!hero) yield return ("ani_skill_lv" + lv + "_casting", 0.8f, false, new[] { E(0f, "Event_MonsterSkill_Casting_Start"), E(0.8f, "Event_MonsterSkill_Casting_End") });
+                yield return ("ani_skill_lv" + lv, 1f, false, new[] { E(0.1f, "Event_Skill_Start"), E(0.5f, "Event_Skill_Execute"), E(1f, "Event_Skill_End", 0) });
+                yield return ("ani_skill_lv" + lv + "_end", 0.4f, false, new[] { E(0.4f, "ChangeStateToIdle") });
+            }
+        }
+
+        // A unit: its script, AnimationEvent, SkillEvent, the clips above and its touch box (a figure of 80x120 standing
+        // on its position) on the root; the model (Costume, its animation and skinned mesh) with the dummies where hits
+        // land and shots leave; its bullets and its damage numbers.
+        static GameObject UnitPrefab(string name, Type script, bool shoots, bool hero)
+        {
+            var root = new GameObject(name, script, typeof(AnimationEvent), typeof(SkillEvent), typeof(Animation), typeof(BoxCollider));
+            foreach (var (clip, length, loop, events) in UnitClips(shoots, hero))
+            {
+                var c = new AnimationClip { name = clip, length = length, wrapMode = loop ? WrapMode.Loop : WrapMode.Once };
+                foreach (var (time, function, parameter) in events) c.AddEvent(time, function, parameter);
+                root.animation.AddClip(c, clip);
+            }
+            var box = root.GetComponent<BoxCollider>();
+            box.size = new Vector3(80f, 120f, 10f);
+            box.center = new Vector3(0f, 60f, 0f);
+            var model = Part(root, "Model", typeof(Costume), typeof(Animation), typeof(SkinnedMeshRenderer));
+            model.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+            model.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null) { mainTexture = new Texture2D(1, 1) };
+            var effect = Part(root, "Dummy_effect");
+            effect.transform.localPosition = new Vector3(0f, 60f, 0f);
+            var shoot = Part(root, "Dummy_shoot");
+            shoot.transform.localPosition = new Vector3(30f, 70f, 0f);
+            model.GetComponent<Costume>().Dummies = new List<Transform> { effect.transform, shoot.transform };
+            var unit = root.GetComponent<Unit>();
+            // Its shot (index 0) and its skills' shots (skill number + 1).
+            unit.BulletPrefab = Enumerable.Repeat(Asset("Bullet", typeof(Bullet)).Set<Bullet>(b => b.MoveSpd = 600f), 8).ToArray();
+            unit.DamageNormalPrefab = unit.DamageSoulShotPrefab = unit.DamageCriticalPrefab = DamageFont("Damage");
+            unit.DamagePoisonDotPrefab = unit.DamageBleedDotPrefab = unit.DamageFlameDotPrefab = DamageFont("Damage_Dot");
+            return root;
+        }
+
+        // A damage number: DrawDamage, and its first child with the text and the pop-up animation.
+        static GameObject DamageFont(string name)
+        {
+            if (assets.TryGetValue(name, out var go) && go) return go;
+            return assets[name] = Player.BuildPrefab(() =>
+            {
+                var root = new GameObject(name, typeof(DrawDamage));
+                Part(root, "Number", typeof(SpriteText), typeof(Animation));
+                return root;
+            });
         }
 
         // A menu tab: its script on "Parent_<X>/Root_<X>/<X>" (X the script's name), with its animation and its touch area.
@@ -302,8 +390,22 @@ namespace Host
             Obj("Root - Effect").Tag("Root - Effect");
             Obj("DragLineManager", typeof(DragLineManager));
             Obj("PlaySFXManager", typeof(PlaySFXManager));
+            // The skill icons: a row for each class, named by the class (FindSkillIcon), with a button for each active
+            // skill, named by its number (the SelectSkill1/2/3/6/7 buttons), its cool-time image and effect.
+            var icons = Classes.Select(c =>
+            {
+                var row = Obj("SkillIcons/" + c, typeof(CharacterSkill));
+                row.GetComponent<CharacterSkill>().SkillIcons = new[] { 1, 2, 3, 6, 7 }.Select(n =>
+                {
+                    var icon = Obj("SkillIcons/" + c + "/" + n, typeof(UIButton), typeof(SkillIcon), typeof(BoxCollider)).Set<SkillIcon>(i => i.SkillNum = n);
+                    Obj("SkillIcons/" + c + "/" + n + "/Skill_Time");
+                    Obj("SkillIcons/" + c + "/" + n + "/TimeEffect");
+                    return icon.GetComponent<UIButton>();
+                }).ToList();
+                return row.GetComponent<CharacterSkill>();
+            }).ToArray();
             return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
-                .Set<GameManager>(g => g.CharacterSpawnPositions = SpawnPositions(-1));
+                .Set<GameManager>(g => { g.CharacterSpawnPositions = SpawnPositions(-1); g.SkillIcons = icons; });
         }
 
         // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the screen.

@@ -1,8 +1,10 @@
 // Stand-in for the Unity 3.x engine's built-in components and assets (UnityEngine: Animation, AnimationState,
 // AudioSource, AudioClip, Renderer, MeshRenderer, SkinnedMeshRenderer, MeshFilter, Mesh, Material, Shader,
 // Texture, Texture2D, RenderTexture, Camera, Collider, BoxCollider, LineRenderer, GUIText, TextAsset), written for
-// this project from the game's calls. Nothing is drawn or heard: they keep their state. Animations are blank: a
-// played clip counts as playing until the end of the next frame, and no clip sends events.
+// this project from the game's calls. Nothing is drawn or heard: they keep their state. An Animation whose clips
+// the host's table adds (AddClip) has those clips only: each plays for its length and sends its events, at their
+// times, to the scripts on its object, as a clip asset does. Any other Animation is blank: a clip of any name
+// counts as playing until the end of the next frame and sends no events.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,14 +19,23 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        internal readonly List<(float time, string function, object parameter)> events = new List<(float, string, object)>();
         public float length;
         public WrapMode wrapMode;
+
+        // Unity's AddEvent(AnimationEvent) in the stand-in's form (the game's own AnimationEvent script holds that
+        // name): at that time of the clip, the function is sent, with the parameter if there is one.
+        public void AddEvent(float time, string functionName, object parameter = null)
+        {
+            events.Add((time, functionName, parameter));
+            events.Sort((a, b) => a.time.CompareTo(b.time));
+        }
     }
 
     public class AnimationState
     {
-        internal int playFrame = -2;
-        internal bool playing;
+        internal int playFrame = -2, run;
+        internal bool playing, fresh;
         public string name { get; internal set; }
         public AnimationClip clip { get; internal set; }
         public float speed = 1f;
@@ -36,31 +47,75 @@ namespace UnityEngine
         public float length => clip != null ? clip.length : 0f;
         public float normalizedTime { get => length > 0 ? time / length : 0f; set => time = value * length; }
         public float normalizedSpeed { get => length > 0 ? speed / length : speed; set => speed = length > 0 ? value * length : value; }
-        internal bool IsPlaying => playing && (wrapMode == WrapMode.Loop || Time.frameCount <= playFrame + 1);
+        internal bool IsPlaying => playing && (length > 0 || wrapMode == WrapMode.Loop || Time.frameCount <= playFrame + 1);
+
+        bool Loops => wrapMode == WrapMode.Loop || wrapMode == WrapMode.PingPong;
+
+        // Advances a clip that has a length by dt at its speed and sends the events passed on the way (the ones at
+        // its start too when it has just been played) to the object; a clip that does not loop stops at its end.
+        // An event that plays or stops this clip again ends this run.
+        internal void Advance(GameObject go, float dt)
+        {
+            int current = run;
+            float from = fresh ? -1f : time, to = time + dt * speed;
+            fresh = false;
+            time = to;
+            while (true)
+            {
+                float end = Math.Min(to, length);
+                foreach (var e in clip.events.ToArray())
+                {
+                    if (e.time <= from || e.time > end) continue;
+                    if (run != current || !playing) return;
+                    if (e.parameter == null) Engine.SendMessage(go, e.function, null, false, SendMessageOptions.DontRequireReceiver);
+                    else Engine.SendMessage(go, e.function, e.parameter, true, SendMessageOptions.DontRequireReceiver);
+                }
+                if (run != current || to < length) return;
+                if (!Loops)
+                {
+                    time = length;
+                    if (wrapMode != WrapMode.ClampForever) playing = false;
+                    return;
+                }
+                from = -1f;
+                to -= length;
+                time = to;
+            }
+        }
     }
 
     public class Animation : Behaviour, IEnumerable
     {
         readonly List<AnimationState> states = new List<AnimationState>();
+        bool listed;   // its clips come from the host's table: no other clip is there
         public AnimationClip clip;
         public bool playAutomatically = true;
         public WrapMode wrapMode;
 
         public AnimationState this[string name] => State(name);
 
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            listed = true;
+            states.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode });
+        }
+
         AnimationState State(string name)
         {
             foreach (var s in states) if (s.name == name) return s;
+            if (listed) return null;
             var st = new AnimationState { name = name, clip = new AnimationClip { name = name }, wrapMode = wrapMode };
             states.Add(st);
             return st;
         }
 
-        string DefaultName => clip != null ? clip.name : "Default";
+        string DefaultName => clip != null ? clip.name : listed && states.Count > 0 ? states[0].name : "Default";
 
         bool Start(string name, bool stopOthers, int layer = -1)
         {
             var st = State(name);
+            if (st == null) return false;
             if (stopOthers)
                 foreach (var s in states) if (s != st && (layer < 0 || s.layer == layer)) s.playing = false;
             st.playing = true;
@@ -68,7 +123,16 @@ namespace UnityEngine
             st.weight = 1f;
             st.time = 0;
             st.playFrame = Time.frameCount;
+            st.run++;
+            st.fresh = true;
             return true;
+        }
+
+        // The frame's step for the clips that play (Engine.Frame, after the scripts' Update).
+        internal void Tick(float dt)
+        {
+            foreach (var s in states.ToArray())
+                if (s.playing && s.length > 0) s.Advance(gameObject, dt);
         }
 
         public bool isPlaying { get { foreach (var s in states) if (s.IsPlaying) return true; return false; } }
@@ -77,7 +141,7 @@ namespace UnityEngine
 
         public bool Play() => Play(DefaultName);
         public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
-        public bool Play(string animation, PlayMode mode) => Start(animation, true, mode == PlayMode.StopAll ? -1 : State(animation).layer);
+        public bool Play(string animation, PlayMode mode) => Start(animation, true, mode == PlayMode.StopAll ? -1 : State(animation)?.layer ?? 0);
         public bool Play(AnimationPlayMode mode) => Play(DefaultName, mode);
         public bool Play(PlayMode mode) => Play(DefaultName, mode);
         public bool Play(string animation, AnimationPlayMode mode) => Start(animation, mode == AnimationPlayMode.Stop);
@@ -97,7 +161,7 @@ namespace UnityEngine
 
         public void Blend(string animation) => Blend(animation, 1f);
         public void Blend(string animation, float targetWeight) => Blend(animation, targetWeight, 0.3f);
-        public void Blend(string animation, float targetWeight, float fadeLength) { Start(animation, false); State(animation).weight = targetWeight; }
+        public void Blend(string animation, float targetWeight, float fadeLength) { if (Start(animation, false)) State(animation).weight = targetWeight; }
 
         public void Stop() { foreach (var s in states) s.playing = false; }
         public void Stop(string name) { foreach (var s in states) if (s.name == name) s.playing = false; }

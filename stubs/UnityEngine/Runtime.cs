@@ -19,6 +19,7 @@ namespace UnityEngine
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> scripts = new List<MonoBehaviour>();
+        static readonly List<Animation> animations = new List<Animation>();
         static readonly List<Object> pendingDestroy = new List<Object>();
         static readonly List<(float time, Object obj)> delayedDestroy = new List<(float, Object)>();
         static readonly List<(string name, bool additive, AsyncOperation op)> pendingLevels = new List<(string, bool, AsyncOperation)>();
@@ -102,6 +103,7 @@ namespace UnityEngine
             go.components.Add(c);
             if (IsGameScript(t)) Defaults(c, 0);
             if (c is MonoBehaviour mb && !go.asset) scripts.Add(mb);
+            if (c is Animation a && !go.asset) animations.Add(a);
             return c;
         }
 
@@ -559,6 +561,9 @@ namespace UnityEngine
                 if (Runs(mb) && mb.started) Call(mb, "Update");
             RunRoutines(false);
             RunInvokes();
+            foreach (var a in animations.ToArray())
+                if (Alive(a) && a.enabledFlag && Alive(a.go) && a.go.activeSelf) a.Tick(Time.deltaTime);
+            animations.RemoveAll(a => a.destroyed);
             foreach (var mb in scripts.ToArray())
                 if (Runs(mb) && mb.started) Call(mb, "LateUpdate");
             RunRoutines(true);
