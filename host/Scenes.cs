@@ -340,12 +340,7 @@ namespace Host
         static GameObject UnitPrefab(string name, Type script, bool shoots, bool hero)
         {
             var root = new GameObject(name, script, typeof(AnimationEvent), typeof(SkillEvent), typeof(Animation), typeof(BoxCollider));
-            foreach (var (clip, length, loop, events) in UnitClips(shoots, hero))
-            {
-                var c = new AnimationClip { name = clip, length = length, wrapMode = loop ? WrapMode.Loop : WrapMode.Once };
-                foreach (var (time, function, parameter) in events) c.AddEvent(time, function, parameter);
-                root.animation.AddClip(c, clip);
-            }
+            foreach (var (clip, length, loop, events) in UnitClips(shoots, hero)) Clip(root, clip, length, loop, events);
             var box = root.GetComponent<BoxCollider>();
             box.size = new Vector3(80f, 120f, 10f);
             box.center = new Vector3(0f, 60f, 0f);
@@ -404,8 +399,33 @@ namespace Host
                 }).ToList();
                 return row.GetComponent<CharacterSkill>();
             }).ToArray();
-            return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
-                .Set<GameManager>(g => { g.CharacterSpawnPositions = SpawnPositions(-1); g.SkillIcons = icons; });
+            // The result screen: its gold panels come in by clips whose ends hand the counting on (Result_Ani).
+            var result = Obj("Result", typeof(Result));
+            var get = Obj("Result/Item_Base_Get", typeof(Result_Ani), typeof(Animation));
+            Clip(get, "Result_Get_Start", 0.5f, false, (0.5f, "Event_End_Ani_GetIn", null));
+            var bonus = Obj("Result/Item_Base_Bonus", typeof(Result_Ani), typeof(Animation));
+            Clip(bonus, "Result_Bonus_Start", 0.5f, false, (0.5f, "Event_End_Ani_BonusIn", null));
+            foreach (var panel in new[] { get, bonus }) panel.Set<Result_Ani>(a => a._Result = result.GetComponent<Result>());
+            result.Set<Result>(r => { r.Item_Base_Get = get; r.Item_Base_Bonus = bonus; });
+            Obj("GameOver", typeof(GameOver));
+            Obj("Pause", typeof(Pause));
+            return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea).Set<GameManager>(g =>
+            {
+                g.CharacterSpawnPositions = SpawnPositions(-1);
+                g.SkillIcons = icons;
+                g.Result = result.GetComponent<Result>();
+                g.GameOver = Get("GameOver").GetComponent<GameOver>();
+                g.Pause = Get("Pause").GetComponent<Pause>();
+            });
+        }
+
+        // A clip of the object's animation, as its clip asset holds it: its length in seconds, whether it loops, and the
+        // events that it sends at their times.
+        static void Clip(GameObject go, string name, float length, bool loop, params (float time, string function, object parameter)[] events)
+        {
+            var clip = new AnimationClip { name = name, length = length, wrapMode = loop ? WrapMode.Loop : WrapMode.Once };
+            foreach (var (time, function, parameter) in events) clip.AddEvent(time, function, parameter);
+            go.animation.AddClip(clip, name);
         }
 
         // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the screen.
