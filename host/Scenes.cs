@@ -50,6 +50,9 @@ namespace Host
             "GameManager.BuyInevenPopup", "GameManager.ConnectPopup", "GameManager.NetErrorPopup", "GameManager.ExcptionPopup",
             "GameManager.MenuPopup", "GameManager.IAPPopup", "GameManager.BuyResultPoupup", "GoldCash.IAPPopup",
             "Popup_IAP.ConnectPopup", "Popup_Scroll_Buy.ConnectPopup", "Popup_Enchant.ItemListBuyPopup", "GameOver.ConnectPopup",
+            // The menu's tabs are scenes of their own: Menu hands each tab itself and its gold and cash bar (Menu.Init*).
+            "Main.Menu", "Inventory.Menu", "Shop.Menu", "SkillTree.Menu", "Party.Menu", "StageSelect.Menu",
+            "Main._GoldCash", "Inventory._GoldCash", "Shop._GoldCash", "SkillTree._GoldCash", "Party._GoldCash", "StageSelect._GoldCash",
         };
 
         public static void Register()
@@ -77,7 +80,7 @@ namespace Host
                 Obj("ALVIVEXPlayerPrefs", typeof(ALVIVEXPlayerPrefs));   // its Start sets the save path before MyInfo.Start reads it
                 Obj("FileManager", typeof(FileManager));
                 Obj("VibraterManager", typeof(VibraterManager));
-                Obj("MyInfo", typeof(MyInfo));
+                Obj("MyInfo", typeof(MyInfo)).Set<MyInfo>(m => { m.m_fSlowSpeed = 0.5f; m.m_fFastSpeed = 1.5f; });   // the option's slow and fast game speeds
                 Obj("StatisticsInfo", typeof(StatisticsInfo));
                 Obj("InputManager", typeof(InputManager));
                 Obj("StringManager", typeof(StringManager));
@@ -93,6 +96,7 @@ namespace Host
                 var logo = Obj("Logo", typeof(Logo));
                 var clip = Obj("Logo/logo", typeof(Logo_Ani), typeof(Animation));   // the clip that sends Event_End
                 logo.Set<Logo>(l => l.logo = clip);
+                clip.Set<Logo_Ani>(a => a.logo = logo.GetComponent<Logo>());
             });
 
             Level("Title", () =>
@@ -143,9 +147,11 @@ namespace Host
                 });
                 // The settings panel: a child of the GameStart screen (GameStartUI looks it up in its children).
                 var setting = Obj("GameStart/Setting", typeof(SettingUI));
-                // Option toggles in pairs, in this order: BGM, SFX, speed, vibration, push.
-                foreach (var name in new[] { "BGM", "SFX", "Speed", "Vibration", "Push" })
-                    for (int i = 0; i < 2; i++) Obj("GameStart/Setting/Option/" + name + i, typeof(UIStateToggleBtn));
+                // Option toggles in pairs, in this order: BGM, SFX, speed, vibration, push; each name starts with the
+                // option's number, 01 to 05 (SettingUI reads it from the first two characters).
+                var options = new[] { "BGM", "SFX", "Speed", "Vibration", "Push" };
+                for (int n = 0; n < options.Length; n++)
+                    for (int i = 0; i < 2; i++) Obj("GameStart/Setting/Option/0" + (n + 1) + options[n] + i, typeof(UIStateToggleBtn));
                 Obj("GameStart/Setting/Tip/List", typeof(UIScrollList));
                 Obj("GameStart/Setting/Tip/Index", typeof(SpriteNumber));
                 Obj("GameStart/Setting/Tip/Count", typeof(SpriteNumber));
@@ -171,25 +177,26 @@ namespace Host
             Level("Menu", () =>
             {
                 var camera = MainCamera();
-                Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
-                // The party's four slots, each with the children that PartySlot looks up.
+                var bar = Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
+                // The party's four slots, each with the children that PartySlot looks up, and the collider that touches hit.
                 var slots = Enumerable.Range(1, 4).Select(i =>
                 {
                     string slot = "Menu/PartySlot/PartySlot" + i;
-                    var s = Obj(slot, typeof(PartySlot)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                    var s = Obj(slot, typeof(PartySlot), typeof(BoxCollider)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
                     foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
                     return s;
                 }).ToArray();
                 Obj("Menu", typeof(Menu)).Set<Menu>(m =>
                 {
                     m.MainCamera = camera;
+                    m._GoldCash = bar.GetComponent<GoldCash>();
                     m.Parent_PartySlot = Get("Menu/PartySlot");
                     m.PartySlots = slots;
                 });
             });
             foreach (var (scene, script) in MenuTabs)
                 Level(scene, () => Tab(script));
-            // The hero carousel: a holder "Character/<class>" for each class (Char table order), with its level
+            // The hero carousel: a holder "Character/<class>" for each class (Char table order), touched by its collider, with its level
             // badge, its exp gauge and its lock icon; Party puts the hero's model in it under the class name.
             Level("Party", () =>
             {
@@ -197,6 +204,7 @@ namespace Host
                 foreach (var name in Classes)
                 {
                     string holder = "Parent_Party/Root_Party/Character/" + name;
+                    Obj(holder, typeof(BoxCollider));
                     Obj(holder + "/Level/LevelNumber", typeof(SpriteNumber));
                     Obj(holder + "/EXP/Gauge");
                     Obj(holder + "/Lock_Icon");
@@ -267,7 +275,7 @@ namespace Host
 
             Level("Opening", () =>
             {
-                MainCamera();
+                MainCamera().gameObject.AddComponent<Animation>();   // its shake (CameraAni01)
                 Obj("Opening", typeof(OpeningManager), typeof(Animation));
                 Obj("Opening/Event", typeof(OpeningAniEvent), typeof(Animation));
                 Obj("Opening/dragon", typeof(dragon), typeof(Animation));
