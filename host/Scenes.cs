@@ -53,6 +53,8 @@ namespace Host
             // The menu's tabs are scenes of their own: Menu hands each tab itself and its gold and cash bar (Menu.Init*).
             "Main.Menu", "Inventory.Menu", "Shop.Menu", "SkillTree.Menu", "Party.Menu", "StageSelect.Menu",
             "Main._GoldCash", "Inventory._GoldCash", "Shop._GoldCash", "SkillTree._GoldCash", "Party._GoldCash", "StageSelect._GoldCash",
+            // A unit's skill target and a bullet's shooter and target: set by the battle's code.
+            "SkillEvent._target", "Bullet._parents", "Bullet._target",
         };
 
         public static void Register()
@@ -436,9 +438,11 @@ namespace Host
             go.animation.AddClip(clip, name);
         }
 
-        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the screen.
+        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the field, about the middle
+        // of the band where monsters spawn (from the screen's bottom up to LimitPosMaxY), so that a monster that stays
+        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight).
         static Vector3[] SpawnPositions(int side) =>
-            Enumerable.Range(0, 4).Select(i => new Vector3(side * (150f + 60f * (i % 2)), 120f - 80f * i, 0f)).ToArray();
+            Enumerable.Range(0, 4).Select(i => new Vector3(side * (250f + 60f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
 
         // The area of a script that raycasts its own collider for touches: the whole screen.
         static void TouchArea(BoxCollider c) => c.size = new Vector3(Screen.width, Screen.height, 10f);
