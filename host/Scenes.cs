@@ -396,15 +396,18 @@ namespace Host
             Obj("DragLineManager", typeof(DragLineManager));
             Obj("PlaySFXManager", typeof(PlaySFXManager));
             // The skill icons: a row for each class, named by the class (FindSkillIcon), with a button for each active
-            // skill, named by its number (the SelectSkill1/2/3/6/7 buttons), its cool-time image and effect.
+            // skill, named by its number (the SelectSkill1/2/3/6/7 buttons), drawn with its ready or cooling material,
+            // with its cool-time image and its ready effect.
             var icons = Classes.Select(c =>
             {
                 var row = Obj("SkillIcons/" + c, typeof(CharacterSkill));
                 row.GetComponent<CharacterSkill>().SkillIcons = new[] { 1, 2, 3, 6, 7 }.Select(n =>
                 {
-                    var icon = Obj("SkillIcons/" + c + "/" + n, typeof(UIButton), typeof(SkillIcon), typeof(BoxCollider)).Set<SkillIcon>(i => i.SkillNum = n);
-                    Obj("SkillIcons/" + c + "/" + n + "/Skill_Time");
-                    Obj("SkillIcons/" + c + "/" + n + "/TimeEffect");
+                    string path = "SkillIcons/" + c + "/" + n;
+                    var icon = Obj(path, typeof(UIButton), typeof(SkillIcon), typeof(MeshRenderer), typeof(BoxCollider));
+                    var time = Obj(path + "/Skill_Time");
+                    var effect = Obj(path + "/TimeEffect", typeof(Animation));
+                    icon.Set<SkillIcon>(i => { i.SkillNum = n; i._coolTimeImg = time; i._coolTimeEffect = effect; });
                     return icon.GetComponent<UIButton>();
                 }).ToList();
                 return row.GetComponent<CharacterSkill>();
