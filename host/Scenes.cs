@@ -53,6 +53,8 @@ namespace Host
             // The menu's tabs are scenes of their own: Menu hands each tab itself and its gold and cash bar (Menu.Init*).
             "Main.Menu", "Inventory.Menu", "Shop.Menu", "SkillTree.Menu", "Party.Menu", "StageSelect.Menu",
             "Main._GoldCash", "Inventory._GoldCash", "Shop._GoldCash", "SkillTree._GoldCash", "Party._GoldCash", "StageSelect._GoldCash",
+            // A unit's skill target and a bullet's shooter and target: set by the battle's code.
+            "SkillEvent._target", "Bullet._parents", "Bullet._target",
         };
 
         public static void Register()
@@ -277,14 +279,15 @@ namespace Host
                 slots[0].GroupSlotNum = slots[11].GroupSlotNum = -1;
                 tab.Set<SkillTree>(t => { t.Characters = sets; t.SkillSlots = slots; });
             });
-            // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts.
+            // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts and
+            // the renderer whose material StageSelectBG sets (open or locked).
             Level("SelectStage", () =>
             {
                 var tab = Tab(typeof(StageSelect));
                 var areas = Enumerable.Range(1, 5).Select(i =>
                 {
                     string area = "Parent_StageSelect/Root_StageSelect/StageSelect/Areas/Area" + i;
-                    var go = Obj(area, typeof(StageSelectBG), typeof(BoxCollider));
+                    var go = Obj(area, typeof(StageSelectBG), typeof(MeshRenderer), typeof(BoxCollider));
                     Obj(area + "/Name", typeof(SpriteText));
                     Obj(area + "/Name2", typeof(SpriteText));
                     return go;
@@ -386,6 +389,88 @@ namespace Host
                 MainCamera();
                 Obj("Ending", typeof(EndingManager), typeof(Animation));
             });
+
+            // The battle's units: the heroes by class, the monsters by the Monster table's Type.
+            foreach (var name in Classes)
+                Prefab("Characters/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
+            foreach (var (type, shoots) in Monsters)
+                Prefab("Monsters/" + type, () => UnitPrefab(type, typeof(UnitMonster), shoots, false));
+            // The drops (DropItemInfo's Prefab column): picked up by a hero within MinCollisionDistance.
+            foreach (var drop in new[] { "Gold", "Potion", "Cooltime", "Box", "Key" })
+                Prefab("DropItems/" + drop, () =>
+                {
+                    var go = new GameObject(drop, typeof(DropItem), typeof(MeshRenderer), typeof(BoxCollider));
+                    go.GetComponent<DropItem>().MinCollisionDistance = 60;
+                    go.GetComponent<BoxCollider>().size = new Vector3(60f, 60f, 10f);
+                    return go;
+                });
+        }
+
+        // The monster types (the Monster table's Type column) and whether they shoot (AttType Shoot).
+        static readonly (string type, bool shoots)[] Monsters =
+        {
+            ("Goblin", false), ("Goblin_Archer", true), ("Dark_Mage", false), ("Orc", false), ("Orc_King", false),
+        };
+
+        // A unit's clips on its root, where its Unit, AnimationEvent and SkillEvent are: name, length in seconds, whether
+        // it loops, and the events that the code waits for, at their times. A hit lands halfway through the attack
+        // (a shooter's bullet leaves then); the ends of attacks, casts, skills, deaths and the select pose hand the
+        // unit on. Heroes cast (ani_skill_casting) before their skill clips; monsters have a casting clip for each skill.
+        static IEnumerable<(string name, float length, bool loop, (float time, string function, object parameter)[] events)> UnitClips(bool shoots, bool hero)
+        {
+            (float, string, object) E(float time, string function, object parameter = null) => (time, function, parameter);
+            yield return ("ani_idle", 1f, true, new (float, string, object)[0]);
+            yield return ("ani_move", 0.6f, true, new[] { E(0f, "Event_Move_Start") });
+            yield return ("ani_attack", 0.6f, false, new[] { E(0f, "Event_Attack_Start"), shoots ? E(0.3f, "Event_Attack_Bullet", 0) : E(0.3f, "Event_Attack"), E(0.6f, "Event_Attack_End") });
+            yield return ("ani_damage_blending", 0.3f, false, new[] { E(0f, "Event_Damage_Blending_Start"), E(0.3f, "Event_Damage_Blending_End") });
+            yield return ("ani_die", 1f, false, new[] { E(0f, "Event_Die_Start"), E(1f, "Event_Die_End") });
+            yield return ("ani_standup", 0.6f, false, new[] { E(0.6f, "Event_StandUp_End") });
+            yield return ("ani_select", 0.5f, false, new[] { E(0f, "Event_Select_Start"), E(0.5f, "Event_Select_End") });
+            if (hero) yield return ("ani_skill_casting", 0.8f, false, new[] { E(0f, "Event_Skill_Casting_Start"), E(0.8f, "Event_Skill_Casting_End") });
+            for (int lv = 1; lv <= 5; lv++)
+            {
+                if (!hero) yield return ("ani_skill_lv" + lv + "_casting", 0.8f, false, new[] { E(0f, "Event_MonsterSkill_Casting_Start"), E(0.8f, "Event_MonsterSkill_Casting_End") });
+                yield return ("ani_skill_lv" + lv, 1f, false, new[] { E(0.1f, "Event_Skill_Start"), E(0.5f, "Event_Skill_Execute"), E(1f, "Event_Skill_End", 0) });
+                yield return ("ani_skill_lv" + lv + "_end", 0.4f, false, new[] { E(0.4f, "ChangeStateToIdle") });
+            }
+        }
+
+        // A unit: its script, AnimationEvent, SkillEvent, the clips above and its touch box (a figure of 80x120 standing
+        // on its position) on the root; the model (Costume, its animation and skinned mesh) with the dummies where hits
+        // land and shots leave; its bullets and its damage numbers.
+        static GameObject UnitPrefab(string name, Type script, bool shoots, bool hero)
+        {
+            var root = new GameObject(name, script, typeof(AnimationEvent), typeof(SkillEvent), typeof(Animation), typeof(BoxCollider));
+            foreach (var (clip, length, loop, events) in UnitClips(shoots, hero)) Clip(root, clip, length, loop, events);
+            var box = root.GetComponent<BoxCollider>();
+            box.size = new Vector3(80f, 120f, 10f);
+            box.center = new Vector3(0f, 60f, 0f);
+            var model = Part(root, "Model", typeof(Costume), typeof(Animation), typeof(SkinnedMeshRenderer));
+            model.GetComponent<SkinnedMeshRenderer>().sharedMesh = new Mesh();
+            model.GetComponent<SkinnedMeshRenderer>().sharedMaterial = new Material((Shader)null) { mainTexture = new Texture2D(1, 1) };
+            var effect = Part(root, "Dummy_effect");
+            effect.transform.localPosition = new Vector3(0f, 60f, 0f);
+            var shoot = Part(root, "Dummy_shoot");
+            shoot.transform.localPosition = new Vector3(30f, 70f, 0f);
+            model.GetComponent<Costume>().Dummies = new List<Transform> { effect.transform, shoot.transform };
+            var unit = root.GetComponent<Unit>();
+            // Its shot (index 0) and its skills' shots (skill number + 1).
+            unit.BulletPrefab = Enumerable.Repeat(Asset("Bullet", typeof(Bullet)).Set<Bullet>(b => b.MoveSpd = 600f), 8).ToArray();
+            unit.DamageNormalPrefab = unit.DamageSoulShotPrefab = unit.DamageCriticalPrefab = DamageFont("Damage");
+            unit.DamagePoisonDotPrefab = unit.DamageBleedDotPrefab = unit.DamageFlameDotPrefab = DamageFont("Damage_Dot");
+            return root;
+        }
+
+        // A damage number: DrawDamage, and its first child with the text and the pop-up animation.
+        static GameObject DamageFont(string name)
+        {
+            if (assets.TryGetValue(name, out var go) && go) return go;
+            return assets[name] = Player.BuildPrefab(() =>
+            {
+                var root = new GameObject(name, typeof(DrawDamage));
+                Part(root, "Number", typeof(SpriteText), typeof(Animation));
+                return root;
+            });
         }
 
         // A menu tab: its script on "Parent_<X>/Root_<X>/<X>" (X the script's name), with its animation and its touch area.
@@ -409,13 +494,57 @@ namespace Host
             Obj("Root - Effect").Tag("Root - Effect");
             Obj("DragLineManager", typeof(DragLineManager));
             Obj("PlaySFXManager", typeof(PlaySFXManager));
-            return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
-                .Set<GameManager>(g => g.CharacterSpawnPositions = SpawnPositions(-1));
+            // The skill icons: a row for each class, named by the class (FindSkillIcon), with a button for each active
+            // skill, named by its number (the SelectSkill1/2/3/6/7 buttons), drawn with its ready or cooling material,
+            // with its cool-time image and its ready effect.
+            var icons = Classes.Select(c =>
+            {
+                var row = Obj("SkillIcons/" + c, typeof(CharacterSkill));
+                row.GetComponent<CharacterSkill>().SkillIcons = new[] { 1, 2, 3, 6, 7 }.Select(n =>
+                {
+                    string path = "SkillIcons/" + c + "/" + n;
+                    var icon = Obj(path, typeof(UIButton), typeof(SkillIcon), typeof(MeshRenderer), typeof(BoxCollider));
+                    var time = Obj(path + "/Skill_Time");
+                    var effect = Obj(path + "/TimeEffect", typeof(Animation));
+                    icon.Set<SkillIcon>(i => { i.SkillNum = n; i._coolTimeImg = time; i._coolTimeEffect = effect; });
+                    return icon.GetComponent<UIButton>();
+                }).ToList();
+                return row.GetComponent<CharacterSkill>();
+            }).ToArray();
+            // The result screen: its gold panels come in by clips whose ends hand the counting on (Result_Ani).
+            var result = Obj("Result", typeof(Result));
+            var get = Obj("Result/Item_Base_Get", typeof(Result_Ani), typeof(Animation));
+            Clip(get, "Result_Get_Start", 0.5f, false, (0.5f, "Event_End_Ani_GetIn", null));
+            var bonus = Obj("Result/Item_Base_Bonus", typeof(Result_Ani), typeof(Animation));
+            Clip(bonus, "Result_Bonus_Start", 0.5f, false, (0.5f, "Event_End_Ani_BonusIn", null));
+            foreach (var panel in new[] { get, bonus }) panel.Set<Result_Ani>(a => a._Result = result.GetComponent<Result>());
+            result.Set<Result>(r => { r.Item_Base_Get = get; r.Item_Base_Bonus = bonus; });
+            Obj("GameOver", typeof(GameOver));
+            Obj("Pause", typeof(Pause));
+            return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea).Set<GameManager>(g =>
+            {
+                g.CharacterSpawnPositions = SpawnPositions(-1);
+                g.SkillIcons = icons;
+                g.Result = result.GetComponent<Result>();
+                g.GameOver = Get("GameOver").GetComponent<GameOver>();
+                g.Pause = Get("Pause").GetComponent<Pause>();
+            });
         }
 
-        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the screen.
+        // A clip of the object's animation, as its clip asset holds it: its length in seconds, whether it loops, and the
+        // events that it sends at their times.
+        static void Clip(GameObject go, string name, float length, bool loop, params (float time, string function, object parameter)[] events)
+        {
+            var clip = new AnimationClip { name = name, length = length, wrapMode = loop ? WrapMode.Loop : WrapMode.Once };
+            foreach (var (time, function, parameter) in events) clip.AddEvent(time, function, parameter);
+            go.animation.AddClip(clip, name);
+        }
+
+        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the field, about the middle
+        // of the band where monsters spawn (from the screen's bottom up to LimitPosMaxY), so that a monster that stays
+        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight).
         static Vector3[] SpawnPositions(int side) =>
-            Enumerable.Range(0, 4).Select(i => new Vector3(side * (150f + 60f * (i % 2)), 120f - 80f * i, 0f)).ToArray();
+            Enumerable.Range(0, 4).Select(i => new Vector3(side * (250f + 60f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
 
         // The area of a script that raycasts its own collider for touches: the whole screen.
         static void TouchArea(BoxCollider c) => c.size = new Vector3(Screen.width, Screen.height, 10f);
