@@ -98,7 +98,8 @@ namespace Host
         static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
 
         // touch NAME, drag NAME TARGET, drag NAME X Y: a finger down on the active object of that name (or path "a/b"),
-        // up on the target object or at the screen point, with the frames that the gesture takes.
+        // up on the target object or at the screen point, with the frames that the gesture takes; a touch presses the
+        // kit's control on that object.
         static void Gesture(string name, string target, Vector2? point)
         {
             var from = Find(name);
@@ -106,6 +107,7 @@ namespace Host
             if (from == null || (target != null && to == null)) return;
             Player.Drag(from, to, point);
             Frames(Player.GestureFrames);
+            if (to == from) from.GetComponent<UIControl>()?.Press();   // the kit's control under a tap reacts to it
         }
 
         static GameObject Find(string path)

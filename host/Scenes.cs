@@ -345,10 +345,48 @@ namespace Host
                 // The hint box: its text, in a frame whose animation brings each hint in.
                 Obj("TutorialUI/TextFrame", typeof(Animation));
                 Obj("TutorialUI/TextFrame/TextBox/Text", typeof(SpriteText));
+                // The party's four slots along the bottom (RefreshPartySlot lines them up from the first), the All and
+                // power buttons beside them, the skill rows above the power button: each touched by its collider.
+                var slots = Enumerable.Range(1, 4).Select(i =>
+                {
+                    string slot = "TutorialUI/PartySlot/PartySlot" + i;
+                    var s = Box(slot, -420f, -270f, 90f, typeof(PartySlot)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
+                    return s;
+                }).ToArray();
+                var all = Box("TutorialUI/AllButton", -20f, -270f, 90f, typeof(UIStateToggleBtn));
+                var power = Box("TutorialUI/SoulShotButton", 420f, -270f, 90f, typeof(UIStateToggleBtn));
+                power.Set<UIStateToggleBtn>(b => { b.scriptWithMethodToInvoke = tutorial.GetComponent<TutorialManager>(); b.methodToInvoke = "SoulShotButton"; });
+                Get("SkillIcons").transform.localPosition = new Vector3(420f, -170f, 0f);
+                foreach (var icon in Classes.SelectMany(c => new[] { 1, 2, 3, 6, 7 }.Select(n => Get("SkillIcons/" + c + "/" + n))))
+                    icon.Set<BoxCollider>(b => b.size = new Vector3(80f, 80f, 10f))
+                        .Set<UIButton>(b => { b.scriptWithMethodToInvoke = tutorial.GetComponent<TutorialManager>(); b.methodToInvoke = "SelectSkill" + icon.name; });
+                // The markers that the heroes walk to, on the field between the heroes' spawn points and the monsters'.
+                var markers = new[] { (-60f, 40f), (-120f, -60f), (60f, -10f) }.Select((p, i) => Box("Location" + i, p.Item1, p.Item2, 100f)).ToArray();
+                // The five monsters that the steps bring in one by one (CreateMonster places them), waiting beyond the field.
+                var monsters = Enumerable.Range(0, 5).Select(i =>
+                {
+                    var m = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Monsters/Goblin"));
+                    m.name = "Goblin" + i;
+                    m.transform.localPosition = new Vector3(1500f + 200f * i, 0f, 0f);
+                    return m.Set<UnitMonster>(u =>
+                    {
+                        u.Name = "Goblin"; u.Level = 1; u.Grade = Monster.GradeType.Normal; u.Role = RoleType.Tanker; u.AttType = AttackType.Sword;
+                        u.ObjectType = UOBJ_Type.Monster;
+                        u.MaxHP = u.BasicHP = u.HP = 150f; u.DR = u.BasicDR = 2; u.DMG = u.BasicDMG = 12;
+                        u.Insight = 500f; u.AttRange = 60f; u.DamageRange = 40f; u.AttTime = 1.2f; u.MoveSpd = 80f;
+                    }).GetComponent<UnitMonster>();
+                }).ToList();
                 tutorial.Set<TutorialManager>(t =>
                 {
                     t._GameType = GameType.Game_Type_Tutorial;
                     t.m_TextBox = Get("TutorialUI/TextFrame/TextBox");
+                    t.PartySlots = slots;
+                    t.AllButton = all.GetComponent<UIStateToggleBtn>();
+                    t.SoulShotBtn = power.GetComponent<UIStateToggleBtn>();
+                    t.SkillIcons = t.SkillIcons.OrderBy(r => r.name, StringComparer.Ordinal).ToArray();   // as the scene lists them: [4] the Knight's, [6] the Saint's
+                    t.m_Location = markers;
+                    t.Monsters = monsters;
                 });
             });
 
@@ -529,6 +567,14 @@ namespace Host
                 g.GameOver = Get("GameOver").GetComponent<GameOver>();
                 g.Pause = Get("Pause").GetComponent<Pause>();
             });
+        }
+
+        // An object at this point with a square collider of this side (and these components) that touches hit.
+        static GameObject Box(string path, float x, float y, float side, params Type[] components)
+        {
+            var go = Obj(path, components.Append(typeof(BoxCollider)).ToArray()).Set<BoxCollider>(b => b.size = new Vector3(side, side, 10f));
+            go.transform.localPosition = new Vector3(x, y, 0f);
+            return go;
         }
 
         // A clip of the object's animation, as its clip asset holds it: its length in seconds, whether it loops, and the

@@ -27,6 +27,10 @@ public abstract class UIControl : MonoBehaviour, IUIObject
 	private bool _enabled = true;
 	private EZInputDelegate _input;
 
+	public MonoBehaviour scriptWithMethodToInvoke;	// the inspector's script and method that a touch invokes
+	public string methodToInvoke;
+	public float delay;
+
 	public bool controlIsEnabled
 	{
 		get { return _enabled; }
@@ -40,7 +44,7 @@ public abstract class UIControl : MonoBehaviour, IUIObject
 	/// <summary>
 	/// Host-facing (not part of the kit): a touch on this control. A disabled or inactive control ignores it
 	/// (false). Otherwise the control reacts as to a tap (toggles, selects, commits), then its input delegates
-	/// get TAP and then RELEASE with this control as targetObj.
+	/// get TAP and then RELEASE with this control as targetObj, and its script's method is invoked.
 	/// </summary>
 	public bool Press()
 	{
@@ -50,6 +54,8 @@ public abstract class UIControl : MonoBehaviour, IUIObject
 		Send(POINTER_INFO.INPUT_EVENT.TAP);
 		Send(POINTER_INFO.INPUT_EVENT.RELEASE);
 		Committed();
+		if (scriptWithMethodToInvoke != null && !string.IsNullOrEmpty(methodToInvoke))
+			scriptWithMethodToInvoke.Invoke(methodToInvoke, delay);
 		return true;
 	}
 

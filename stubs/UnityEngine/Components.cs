@@ -421,7 +421,7 @@ namespace UnityEngine
         {
             hitInfo = default;
             Bounds b = bounds;
-            if (!enabled) return false;
+            if (!enabled || !gameObject.active) return false;   // an inactive object's collider is out of the scene's physics
             if (ray.target == gameObject)
             {
                 float at = Math.Max(0f, Vector3.Dot(transform.position - ray.origin, ray.direction));

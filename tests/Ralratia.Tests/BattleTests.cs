@@ -35,11 +35,11 @@ public class BattleTests
 		Shell.Run("send Popup_Global YesButton");
 		Shell.Run("send Popup_Global Event_Delete_End");
 		RunUntil("PlayStage", 100);
-		// The player sends the archer at a monster that shoots from beyond the field, where no hero looks for one.
+		// The player sends the knight at a monster that shoots from beyond the field, where no hero looks for one.
 		for (int i = 0; i < 100 && !GameManager.instance.Result.gameObject.active; i++)
 		{
 			var far = Object.FindObjectsOfType(typeof(UnitMonster)).Cast<UnitMonster>().FirstOrDefault(m => m.Trans.localPosition.x < GameManager.instance.LimitPosMinX);
-			if (far != null) Shell.Run("drag Archer(Clone) " + far.name);
+			if (far != null) Shell.Run("drag Knight(Clone) " + far.name);
 			Shell.Frames(20);
 		}
 		Shell.Frames(300);

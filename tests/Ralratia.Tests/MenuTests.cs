@@ -59,12 +59,12 @@ public class MenuTests
 		using var device = new TempDevice();
 		ToTab("Party");
 		int exceptions = Player.Exceptions;
-		Shell.Run("touch Character/Archer");
+		Shell.Run("touch Character/Saint");
 		Shell.Frames(30);
-		Shell.Run("touch Character/Archer");
+		Shell.Run("touch Character/Saint");
 		Shell.Run("send Party ReleaseButton");
-		Assert.Equal(2, MyInfo.instance.PartyCount);
-		Assert.True(MyInfo.instance.GetPartyIndexFromID(ClassType.Archer) < 0);
+		Assert.Equal(1, MyInfo.instance.PartyCount);
+		Assert.True(MyInfo.instance.GetPartyIndexFromID(ClassType.Saint) < 0);
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
 
