@@ -230,7 +230,12 @@ namespace Host
             Level("SelectDungeon", () =>
             {
                 MainCamera();
-                Obj("SelectDungeon", typeof(DungeonSelect), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                var select = Obj("SelectDungeon", typeof(DungeonSelect), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                // The page's ten dungeon slots (toggles that a touch hits), and the six difficulty marks, each with the
+                // "Skel" image that SetStageInfo hides above the dungeon's difficulty.
+                var slots = Enumerable.Range(1, 10).Select(i => Obj("SelectDungeon/Slots/Slot" + i, typeof(UIStateToggleBtn), typeof(BoxCollider))).ToArray();
+                for (int i = 1; i <= 6; i++) Obj("SelectDungeon/Difficulty/" + i + "/Skel");
+                select.Set<DungeonSelect>(d => { d.StageSlots = slots; d.Difficulty = Get("SelectDungeon/Difficulty"); });
             });
 
             Level("PvP", () =>

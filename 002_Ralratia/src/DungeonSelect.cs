@@ -712,6 +712,7 @@ public class DungeonSelect : MonoBehaviour {
 		
 		if(SelSlotNum >= 0)
 			StageSlots[SelSlotNum].GetComponent<UIStateToggleBtn>().SetToggleState(0);
+		SelSlotNum = -1 ;
 			
 		
 		SetSlot () ;
@@ -725,6 +726,7 @@ public class DungeonSelect : MonoBehaviour {
 		
 		if(SelSlotNum >= 0)
 			StageSlots[SelSlotNum].GetComponent<UIStateToggleBtn>().SetToggleState(0);
+		SelSlotNum = -1 ;
 		
 		++CurPageNum ;
 		
@@ -812,31 +814,31 @@ public class DungeonSelect : MonoBehaviour {
 			
 			int p = UnityEngine.Random.Range(1, 100);
 			
-			AreaManager.instance.Dungeon.Item_Normal = NetworkManager.instance._stageInfos[SelSlotNum]._base_item;
-			AreaManager.instance.Dungeon.Item_Normal_Count = NetworkManager.instance._stageInfos[SelSlotNum]._base_number;
+			AreaManager.instance.Dungeon.Item_Normal = NetworkManager.instance._stageInfos[SelStageNum]._base_item;
+			AreaManager.instance.Dungeon.Item_Normal_Count = NetworkManager.instance._stageInfos[SelStageNum]._base_number;
 			
 			int index = -1;
 			int num = 1;
 			int box = 0;
 		
-			if(StageInfos[SelSlotNum]._random_per_1 > p)
+			if(StageInfos[SelStageNum]._random_per_1 > p)
 			{
-				index = NetworkManager.instance._stageInfos[SelSlotNum]._random_item_1;
+				index = NetworkManager.instance._stageInfos[SelStageNum]._random_item_1;
 				box = 1;
 			}	
-			else if(StageInfos[SelSlotNum]._random_per_2 > p)
+			else if(StageInfos[SelStageNum]._random_per_2 > p)
 			{
-				index = NetworkManager.instance._stageInfos[SelSlotNum]._random_item_2;
+				index = NetworkManager.instance._stageInfos[SelStageNum]._random_item_2;
 				box = 2;
 			}	
-			else if(StageInfos[SelSlotNum]._random_per_3 > p)
+			else if(StageInfos[SelStageNum]._random_per_3 > p)
 			{
-				index = NetworkManager.instance._stageInfos[SelSlotNum]._random_item_3;
+				index = NetworkManager.instance._stageInfos[SelStageNum]._random_item_3;
 				box = 3;
 			}		
 			else
 			{
-				index = NetworkManager.instance._stageInfos[SelSlotNum]._random_item_4;
+				index = NetworkManager.instance._stageInfos[SelStageNum]._random_item_4;
 				box = 4;
 			}
 			

@@ -344,10 +344,11 @@ public class NetworkManager : MonoBehaviour
 		// 스테이지 보상 응답 처리
 		if (_currentProcess == Ralratia.NetworkProcess.StageCompetitionStart && _ack == -3)
 		{
-			_stageInfos[_stageNum - 1]._random_item_1 = -1;
-			_stageInfos[_stageNum - 1]._random_item_2 = -1;
-			_stageInfos[_stageNum - 1]._random_item_3 = -1;
-			_stageInfos[_stageNum - 1]._random_item_4 = -1;
+			Ralratia.GetStageInfo started = _stageInfos.Find(s => s._area_num == _areaNum && s._stage_num == _stageNum);
+			started._random_item_1 = -1;
+			started._random_item_2 = -1;
+			started._random_item_3 = -1;
+			started._random_item_4 = -1;
 			
 			// Clearing _errorClose before closing means any socket error raised by the close is
 			// not reported as a failure. The same order is used throughout this method.
@@ -675,6 +676,7 @@ public class NetworkManager : MonoBehaviour
 			Network.PU_Packet.SCGetStage GetStage = new Network.PU_Packet.SCGetStage(_packet);
 
 			_stageInfos.AddRange(GetStage._stageInfo);
+			_stage_total_count = GetStage._stage_total_count;
 
 			_errorClose = null;
 
