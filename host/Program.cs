@@ -201,7 +201,7 @@ namespace Host
                 foreach (var t in go.GetComponents<SpriteText>())
                     if (t.enabled && !string.IsNullOrEmpty(t.Text)) Console.Out.WriteLine("  " + go.name + ": " + t.Text.Replace("\n", "\\n"));
                 foreach (var n in go.GetComponents<SpriteNumber>())
-                    if (n.Number >= 0) Console.Out.WriteLine("  " + go.name + ": " + n.Number);
+                    if (n.enabled && n.Number >= 0) Console.Out.WriteLine("  " + go.name + ": " + n.Number);   // a negative number draws nothing
             }
         }
     }

@@ -53,6 +53,8 @@ namespace Host
             // The menu's tabs are scenes of their own: Menu hands each tab itself and its gold and cash bar (Menu.Init*).
             "Main.Menu", "Inventory.Menu", "Shop.Menu", "SkillTree.Menu", "Party.Menu", "StageSelect.Menu",
             "Main._GoldCash", "Inventory._GoldCash", "Shop._GoldCash", "SkillTree._GoldCash", "Party._GoldCash", "StageSelect._GoldCash",
+            // A unit's skill target and a bullet's shooter and target: set by the battle's code.
+            "SkillEvent._target", "Bullet._parents", "Bullet._target",
         };
 
         public static void Register()
@@ -177,7 +179,7 @@ namespace Host
             Level("Menu", () =>
             {
                 var camera = MainCamera();
-                var bar = Obj("Gold&Cash/Gold&Cash", typeof(GoldCash));
+                var bar = Obj("Gold&Cash/Gold&Cash", typeof(GoldCash)).Set<GoldCash>(g => g.Popup_IAP_Prefab = PopupIAP());
                 // The party's four slots, each with the children that PartySlot looks up, and the collider that touches hit.
                 var slots = Enumerable.Range(1, 4).Select(i =>
                 {
@@ -196,11 +198,11 @@ namespace Host
             });
             foreach (var (scene, script) in MenuTabs)
                 Level(scene, () => Tab(script));
-            // The hero carousel: a holder "Character/<class>" for each class (Char table order), touched by its collider, with its level
+            // The hero carousel (a hero every CenterWidth): a holder "Character/<class>" for each class (Char table order), touched by its collider, with its level
             // badge, its exp gauge and its lock icon; Party puts the hero's model in it under the class name.
             Level("Party", () =>
             {
-                Tab(typeof(Party));
+                Tab(typeof(Party)).Set<Party>(p => p.CenterWidth = 240f);   // the carousel: one hero every quarter screen
                 foreach (var name in Classes)
                 {
                     string holder = "Parent_Party/Root_Party/Character/" + name;
@@ -209,6 +211,73 @@ namespace Host
                     Obj(holder + "/EXP/Gauge");
                     Obj(holder + "/Lock_Icon");
                 }
+                Get("Parent_Party/Root_Party/Character").AddComponent<Animation>();   // its side turn when a hero comes to the centre
+            });
+            // The inventory: the six equip slots (Helmet, Armor, Weapon, Shield, two accessories) on the left, the bag page's
+            // ten slots on the right, each a slot of its kind that touches hit; three sockets an equip slot.
+            Level("Inventory", () =>
+            {
+                var tab = Tab(typeof(Inventory));
+                string root = "Parent_Inventory/Root_Inventory/Inventory/";
+                var equip = Enumerable.Range(0, 6).Select(i => Slot(root + "Equip_Slot_" + (i + 1), Slot_Type.Equip, -400 + 100 * (i % 2), 150 - 100 * (i / 2), typeof(UIStateToggleBtn))).ToArray();
+                var bag = Enumerable.Range(0, 10).Select(i => Slot(root + "Inven_Slot_" + (i + 1), Slot_Type.Inven, 40 + 90 * (i % 5), 100 - 90 * (i / 5))).ToArray();
+                tab.Set<Inventory>(t =>
+                {
+                    t.EquipSlots = equip;
+                    t.InvenSlots = bag;
+                    t.EquipItems = new GameObject[equip.Length];
+                    t.InvenItems = new GameObject[bag.Length];
+                    t.SocketSlots = new GameObject[equip.Length * 3];
+                    t.SocketItems = new GameObject[equip.Length * 3];
+                });
+            });
+            // The item icons ("Item Icons/<Icon>"): an equipment's names the class that wears it (any, for an accessory) and the
+            // equip slots that it goes in.
+            foreach (var (table, first) in new[] { ("EquipItemInfo", 2), ("AccessaryItemInfo", 1) })
+            {
+                var reader = new ExcelReader();
+                if (!reader.LoadAsset(Resources.Load(table) as TextAsset)) continue;
+                for (int row = first; row < reader.RowsCount; row++)
+                {
+                    string part = first == 2 ? reader.GetString(row, 28) : "Accessary", wearer = first == 2 ? reader.GetString(row, 29) : "All";
+                    int[] slots = part == "Accessary" ? new[] { (int)ItemSlotType.Accessary1, (int)ItemSlotType.Accessary2 } : new[] { (int)Enum.Parse(typeof(ItemSlotType), part) };
+                    Prefab("Item Icons/" + reader.GetString(row, 11), () =>
+                    {
+                        var icon = new GameObject("Icon", typeof(ItemInfo));
+                        icon.Set<ItemInfo>(i => { i.EnableCharacter = wearer == "All" ? new string[0] : new[] { wearer }; i.SlotNum = slots; });
+                        return icon;
+                    });
+                }
+            }
+            // The skill tree: a skill set for each class, named by the class (SkillTree.Init picks the party's by name), with its
+            // twelve icons; twelve skill slots, the pairs that unlock together (2-3, 4-5, ... 10-11) grouped, one usable at a time.
+            Level("SkillTree", () =>
+            {
+                var tab = Tab(typeof(SkillTree));
+                string root = "Parent_SkillTree/Root_SkillTree/SkillTree/";
+                var sets = Classes.Select(name =>
+                {
+                    for (int n = 1; n <= 12; n++)
+                        Obj(root + "Characters/" + name + "/SkillTree/Skill_" + n, typeof(SkillInfo), typeof(MeshRenderer))
+                            .Set<SkillInfo>(s => s.strIcon = "Skill Icons/" + name + "/Skill_" + n);
+                    return Get(root + "Characters/" + name);
+                }).ToArray();
+                var slots = Enumerable.Range(1, 12).Select(n =>
+                {
+                    string slot = root + "SkillSlots/Slot_" + n;
+                    foreach (var part in new[] { "Lock", "Max", "EnchantLv" }) Obj(slot + "/" + part);
+                    foreach (var number in new[] { "Max", "Max_1", "Lv", "Lv_1" }) Obj(slot + "/EnchantLv/" + number, typeof(SpriteNumber));
+                    Obj(slot + "/Button_Enchant", typeof(UIButton));
+                    return Obj(slot, typeof(SkillSlot), typeof(Animation)).GetComponent<SkillSlot>();
+                }).ToArray();
+                for (int i = 1; i < 11; i++)
+                {
+                    int other = i % 2 == 1 ? i + 1 : i - 1;
+                    slots[i].GroupSlot = slots[other];
+                    slots[i].GroupSlotNum = other;
+                }
+                slots[0].GroupSlotNum = slots[11].GroupSlotNum = -1;
+                tab.Set<SkillTree>(t => { t.Characters = sets; t.SkillSlots = slots; });
             });
             // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts and
             // the renderer whose material StageSelectBG sets (open or locked).
@@ -248,7 +317,16 @@ namespace Host
             Level("PartyFriend", () =>
             {
                 MainCamera();
-                Obj("PartyFriend", typeof(PartyFriend), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                // The party's four slots, as the Menu's: the children that PartySlot looks up, and the collider that a touch hits.
+                var slots = Enumerable.Range(1, 4).Select(i =>
+                {
+                    string slot = "PartyFriend/PartySlot/PartySlot" + i;
+                    var s = Obj(slot, typeof(PartySlot), typeof(BoxCollider)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
+                    return s;
+                }).ToArray();
+                Obj("PartyFriend", typeof(PartyFriend), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
+                    .Set<PartyFriend>(f => f.PartySlots = slots);
                 Obj("DynamicIconImageCaptureUser", typeof(DynamicIconImageCaptureUser))
                     .Set<DynamicIconImageCaptureUser>(d => d.RenderMaterial = new Material((Shader)null));
             });
@@ -257,6 +335,7 @@ namespace Host
             {
                 MainCamera();
                 Obj("NetworkMail", typeof(NetworkMailUI));
+                Obj("NetworkMail/List", typeof(UIScrollList));   // the mail rows (NetworkMailUI takes the list in its children)
             });
 
             Level("PlayStage", () => Battle("GameManager", typeof(StageGameManager)));
@@ -294,6 +373,20 @@ namespace Host
                 Part(tip, "Head", typeof(SpriteText));
                 Part(tip, "Text", typeof(SpriteText));
                 return tip;
+            });
+
+            // A mail row (NetworkMailUI.InitMailScroll): its parts in the order that the code indexes them, 1 the frame
+            // (a touch selects the mail), 2 the delete button, 3 the new mark, 4 the name, 5 the date, 6 the count.
+            Prefab("UI/Mail/Mail", () =>
+            {
+                var mail = new GameObject("Mail", typeof(UIListItemContainer));
+                Part(mail, "Frame", typeof(UIButton));
+                Part(mail, "DelButton", typeof(UIButton));
+                Part(mail, "NewMark", typeof(PackedSprite));
+                Part(mail, "Name", typeof(SpriteText));
+                Part(mail, "Date", typeof(SpriteText));
+                Part(mail, "Count", typeof(SpriteText));
+                return mail;
             });
 
             Level("Ending", () =>
@@ -389,6 +482,14 @@ namespace Host
         static GameObject Tab(Type script) =>
             Obj("Parent_" + script.Name + "/Root_" + script.Name + "/" + script.Name, script, typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
 
+        // An item slot of this kind at this point, touched by its collider, with the animation of its buttons.
+        static GameObject Slot(string path, Slot_Type type, float x, float y, params Type[] more)
+        {
+            var go = Obj(path, new[] { typeof(ItemSlot), typeof(BoxCollider), typeof(Animation) }.Concat(more).ToArray()).Set<ItemSlot>(s => s._SlotType = type);
+            go.transform.localPosition = new Vector3(x, y, 0f);
+            return go;
+        }
+
         // A battle scene: its manager (a GameManager) with the party's spawn points, the roots found by tag,
         // the drag lines and the scene's sound effects.
         static GameObject Battle(string name, Type manager)
@@ -399,15 +500,18 @@ namespace Host
             Obj("DragLineManager", typeof(DragLineManager));
             Obj("PlaySFXManager", typeof(PlaySFXManager));
             // The skill icons: a row for each class, named by the class (FindSkillIcon), with a button for each active
-            // skill, named by its number (the SelectSkill1/2/3/6/7 buttons), its cool-time image and effect.
+            // skill, named by its number (the SelectSkill1/2/3/6/7 buttons), drawn with its ready or cooling material,
+            // with its cool-time image and its ready effect.
             var icons = Classes.Select(c =>
             {
                 var row = Obj("SkillIcons/" + c, typeof(CharacterSkill));
                 row.GetComponent<CharacterSkill>().SkillIcons = new[] { 1, 2, 3, 6, 7 }.Select(n =>
                 {
-                    var icon = Obj("SkillIcons/" + c + "/" + n, typeof(UIButton), typeof(SkillIcon), typeof(BoxCollider)).Set<SkillIcon>(i => i.SkillNum = n);
-                    Obj("SkillIcons/" + c + "/" + n + "/Skill_Time");
-                    Obj("SkillIcons/" + c + "/" + n + "/TimeEffect");
+                    string path = "SkillIcons/" + c + "/" + n;
+                    var icon = Obj(path, typeof(UIButton), typeof(SkillIcon), typeof(MeshRenderer), typeof(BoxCollider));
+                    var time = Obj(path + "/Skill_Time");
+                    var effect = Obj(path + "/TimeEffect", typeof(Animation));
+                    icon.Set<SkillIcon>(i => { i.SkillNum = n; i._coolTimeImg = time; i._coolTimeEffect = effect; });
                     return icon.GetComponent<UIButton>();
                 }).ToList();
                 return row.GetComponent<CharacterSkill>();
@@ -441,9 +545,11 @@ namespace Host
             go.animation.AddClip(clip, name);
         }
 
-        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the screen.
+        // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the field, about the middle
+        // of the band where monsters spawn (from the screen's bottom up to LimitPosMaxY), so that a monster that stays
+        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight).
         static Vector3[] SpawnPositions(int side) =>
-            Enumerable.Range(0, 4).Select(i => new Vector3(side * (150f + 60f * (i % 2)), 120f - 80f * i, 0f)).ToArray();
+            Enumerable.Range(0, 4).Select(i => new Vector3(side * (250f + 60f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
 
         // The area of a script that raycasts its own collider for touches: the whole screen.
         static void TouchArea(BoxCollider c) => c.size = new Vector3(Screen.width, Screen.height, 10f);
@@ -501,6 +607,20 @@ namespace Host
                 {
                     var root = new GameObject(name);
                     Add(root, components);
+                    return root;
+                });
+            return go;
+        }
+
+        // The cash purchase popup that the currency bar opens: its script on the child "Popup_IAP", the name that
+        // RalratiaADListener hands the store's answers to.
+        static GameObject PopupIAP()
+        {
+            if (!assets.TryGetValue("Popup_IAP_Prefab", out var go) || !go)
+                assets["Popup_IAP_Prefab"] = go = Player.BuildPrefab(() =>
+                {
+                    var root = new GameObject("Popup_IAP_Prefab");
+                    Part(root, "Popup_IAP", typeof(Popup_IAP));
                     return root;
                 });
             return go;
