@@ -238,8 +238,11 @@ namespace Host
             Level("PvP", () =>
             {
                 MainCamera();
-                Obj("PvP", typeof(PvP), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
-                Obj("PvP/Effect", typeof(PvP_Effect));
+                var pvp = Obj("PvP", typeof(PvP), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
+                // The VS effect: its clip's end shows the battle button (PvP_Ani).
+                var vs = Obj("PvP/Effect", typeof(PvP_Effect), typeof(PvP_Ani), typeof(Animation)).Set<PvP_Ani>(a => a._PvP = pvp.GetComponent<PvP>());
+                Clip(vs, "VS", 1f, false, (1f, "Event_End_Ani_Effect", null));
+                pvp.Set<PvP>(p => { p.Effect_VS = vs; p.Popup_Input_Prefab = Asset("Popup_Input", typeof(Popup_Input)); });   // the choice match's id
             });
 
             Level("PartyFriend", () =>
@@ -261,6 +264,24 @@ namespace Host
             {
                 g._GameType = GameType.Game_Type_PvP;
                 g.PvPSpawnPositions = SpawnPositions(1);
+                // The countdown: its clip's end starts the fight (PvP_Counter_Ani.Event_End_Ani).
+                var counter = Obj("Counter", typeof(PvP_Counter_Ani), typeof(Animation)).Set<PvP_Counter_Ani>(c => c.PvP = g);
+                Clip(counter, "Count", 3f, false, (3f, "Event_End_Ani", null));
+                g.Counter = counter;
+                // The opponent's skill icons: a row for each class, named by the class (FindSkillIcon_PvP), with an icon for
+                // each active skill, named by its number, and its cool-time image and effect.
+                g.PvPSkillIcons = Classes.Select(c =>
+                {
+                    var row = Obj("PvPSkillIcons/" + c, typeof(PvPSkill));
+                    row.GetComponent<PvPSkill>().SkillIcons = new[] { 1, 2, 3, 6, 7 }.Select(n =>
+                    {
+                        var icon = Obj("PvPSkillIcons/" + c + "/" + n, typeof(SkillIcon), typeof(MeshRenderer));
+                        Obj("PvPSkillIcons/" + c + "/" + n + "/Skill_Time");
+                        Obj("PvPSkillIcons/" + c + "/" + n + "/TimeEffect", typeof(Animation));
+                        return icon.GetComponent<SkillIcon>();
+                    }).ToList();
+                    return row.GetComponent<PvPSkill>();
+                }).ToArray();
             }));
             Level("Tutorial", () =>
             {
@@ -302,6 +323,9 @@ namespace Host
             // The battle's units: the heroes by class, the monsters by the Monster table's Type.
             foreach (var name in Classes)
                 Prefab("Characters/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
+            // The opponent's heroes in PvP (CharacterManager.GetUnitUserInstance).
+            foreach (var name in Classes)
+                Prefab("Users/Game/" + name, () => UnitPrefab(name, typeof(UnitPvP), name == "Archer" || name == "Hunter", true));
             foreach (var (type, shoots) in Monsters)
                 Prefab("Monsters/" + type, () => UnitPrefab(type, typeof(UnitMonster), shoots, false));
             // The drops (DropItemInfo's Prefab column): picked up by a hero within MinCollisionDistance.
