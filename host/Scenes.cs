@@ -279,16 +279,17 @@ namespace Host
                 Clip(counter, "Count", 3f, false, (3f, "Event_End_Ani", null));
                 g.Counter = counter;
                 // The opponent's skill icons: a row for each class, named by the class (FindSkillIcon_PvP), with an icon for
-                // each active skill, named by its number, and its cool-time image and effect.
+                // each active skill, named by its number, drawn with its ready or cooling material, its cool-time image and effect.
                 g.PvPSkillIcons = Classes.Select(c =>
                 {
                     var row = Obj("PvPSkillIcons/" + c, typeof(PvPSkill));
                     row.GetComponent<PvPSkill>().SkillIcons = new[] { 1, 2, 3, 6, 7 }.Select(n =>
                     {
-                        var icon = Obj("PvPSkillIcons/" + c + "/" + n, typeof(SkillIcon), typeof(MeshRenderer));
-                        Obj("PvPSkillIcons/" + c + "/" + n + "/Skill_Time");
-                        Obj("PvPSkillIcons/" + c + "/" + n + "/TimeEffect", typeof(Animation));
-                        return icon.GetComponent<SkillIcon>();
+                        string path = "PvPSkillIcons/" + c + "/" + n;
+                        var icon = Obj(path, typeof(SkillIcon), typeof(MeshRenderer));
+                        var time = Obj(path + "/Skill_Time");
+                        var effect = Obj(path + "/TimeEffect", typeof(Animation));
+                        return icon.Set<SkillIcon>(i => { i._coolTimeImg = time; i._coolTimeEffect = effect; }).GetComponent<SkillIcon>();
                     }).ToList();
                     return row.GetComponent<PvPSkill>();
                 }).ToArray();
