@@ -542,9 +542,11 @@ namespace Host
 
         // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the field, about the middle
         // of the band where monsters spawn (from the screen's bottom up to LimitPosMaxY), so that a monster that stays
-        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight).
+        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight); and a melee monster's reach
+        // (its AttRange and the hero's DamageRange, up to 120) inside the field's edge (LimitPosMinX, 380 from the middle),
+        // so that one that takes a slot beside a hero stands where the heroes look for monsters.
         static Vector3[] SpawnPositions(int side) =>
-            Enumerable.Range(0, 4).Select(i => new Vector3(side * (250f + 60f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
+            Enumerable.Range(0, 4).Select(i => new Vector3(side * (200f + 50f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
 
         // The area of a script that raycasts its own collider for touches: the whole screen.
         static void TouchArea(BoxCollider c) => c.size = new Vector3(Screen.width, Screen.height, 10f);
