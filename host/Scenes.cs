@@ -518,7 +518,10 @@ namespace Host
             var bonus = Obj("Result/Item_Base_Bonus", typeof(Result_Ani), typeof(Animation));
             Clip(bonus, "Result_Bonus_Start", 0.5f, false, (0.5f, "Event_End_Ani_BonusIn", null));
             foreach (var panel in new[] { get, bonus }) panel.Set<Result_Ani>(a => a._Result = result.GetComponent<Result>());
-            result.Set<Result>(r => { r.Item_Base_Get = get; r.Item_Base_Bonus = bonus; });
+            // The box's opening effect: its clip shows the reward (BoxOpen_Ani), then ends the effect.
+            var open = Obj("Result/BoxOpen_Effect", typeof(Box_Open_Effect), typeof(BoxOpen_Ani), typeof(Animation)).Set<BoxOpen_Ani>(a => a._Result = result.GetComponent<Result>());
+            Clip(open, "Box_Open", 1f, false, (0.6f, "Event_Inven_Box_Open", null), (1f, "Event_Inven_End_Ani_Effect", null));
+            result.Set<Result>(r => { r.Item_Base_Get = get; r.Item_Base_Bonus = bonus; r.BoxOpen_Effect = open; });
             Obj("GameOver", typeof(GameOver));
             Obj("Pause", typeof(Pause));
             return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea).Set<GameManager>(g =>
