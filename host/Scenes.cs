@@ -586,7 +586,10 @@ namespace Host
             var bonus = Obj("Result/Item_Base_Bonus", typeof(Result_Ani), typeof(Animation));
             Clip(bonus, "Result_Bonus_Start", 0.5f, false, (0.5f, "Event_End_Ani_BonusIn", null));
             foreach (var panel in new[] { get, bonus }) panel.Set<Result_Ani>(a => a._Result = result.GetComponent<Result>());
-            result.Set<Result>(r => { r.Item_Base_Get = get; r.Item_Base_Bonus = bonus; });
+            // The box's opening effect: its clip shows the reward (BoxOpen_Ani), then ends the effect.
+            var open = Obj("Result/BoxOpen_Effect", typeof(Box_Open_Effect), typeof(BoxOpen_Ani), typeof(Animation)).Set<BoxOpen_Ani>(a => a._Result = result.GetComponent<Result>());
+            Clip(open, "Box_Open", 1f, false, (0.6f, "Event_Inven_Box_Open", null), (1f, "Event_Inven_End_Ani_Effect", null));
+            result.Set<Result>(r => { r.Item_Base_Get = get; r.Item_Base_Bonus = bonus; r.BoxOpen_Effect = open; });
             Obj("GameOver", typeof(GameOver));
             Obj("Pause", typeof(Pause));
             return Obj(name, manager, typeof(BoxCollider)).Set<BoxCollider>(TouchArea).Set<GameManager>(g =>
@@ -618,9 +621,11 @@ namespace Host
 
         // Four spawn points in a column, on the left (side -1) or the right (side 1) half of the field, about the middle
         // of the band where monsters spawn (from the screen's bottom up to LimitPosMaxY), so that a monster that stays
-        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight).
+        // at its spawn point (a shooter walks no nearer) is within a hero's sight (Insight); and a melee monster's reach
+        // (its AttRange and the hero's DamageRange, up to 120) inside the field's edge (LimitPosMinX, 380 from the middle),
+        // so that one that takes a slot beside a hero stands where the heroes look for monsters.
         static Vector3[] SpawnPositions(int side) =>
-            Enumerable.Range(0, 4).Select(i => new Vector3(side * (250f + 60f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
+            Enumerable.Range(0, 4).Select(i => new Vector3(side * (200f + 50f * (i % 2)), 60f - 80f * i, 0f)).ToArray();
 
         // The area of a script that raycasts its own collider for touches: the whole screen.
         static void TouchArea(BoxCollider c) => c.size = new Vector3(Screen.width, Screen.height, 10f);
