@@ -3,6 +3,7 @@ using Host;
 using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class BattleTests
@@ -14,13 +15,8 @@ public class BattleTests
 	public void StageOneIsClearedByTheFight()
 	{
 		using var device = new TempDevice();
-		Program.Start();
-		Shell.Frames(1);
-		Utils.LoadDataAsync("BGMManager");
-		RunUntil("GameStart", 100);
-		PlayerPrefs.SetInt("SelectSlot", 1);
-		Utils.LoadLevelAsync("Main");
-		RunUntil("Opening", 100);
+		ToGameStart();
+		ToOpening();
 		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
 		NetworkManager.instance._connectInfo = new ConnectInfo();   // the server's answer to the connection (no mail)
 		Utils.LoadLevelAsync("SelectStage");
@@ -31,9 +27,7 @@ public class BattleTests
 
 		Random.seed = 2;   // the spawns, hits and drops of one fight, the same at each run
 		Shell.Run("touch StageSlots0");
-		Shell.Run("send Popup_Global Event_Create_End");
-		Shell.Run("send Popup_Global YesButton");
-		Shell.Run("send Popup_Global Event_Delete_End");
+		Yes();
 		RunUntil("PlayStage", 100);
 		// The player sends the knight at a monster that shoots from beyond the field, where no hero looks for one.
 		for (int i = 0; i < 100 && !GameManager.instance.Result.gameObject.active; i++)
@@ -48,12 +42,5 @@ public class BattleTests
 		Assert.True(MyInfo.instance.Gold >= gold + (uint)AreaManager.instance[0, 0].Gold);
 		Assert.Equal(1, MyInfo.instance.HightestPlayStage);
 		Assert.Equal(exceptions, Player.Exceptions);
-	}
-
-	static void RunUntil(string level, int frames)
-	{
-		for (int i = 0; i < frames && Application.loadedLevelName != level; i++)
-			Shell.Frames(1);
-		Assert.Equal(level, Application.loadedLevelName);
 	}
 }

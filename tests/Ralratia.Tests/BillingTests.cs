@@ -1,5 +1,3 @@
-using System.Diagnostics;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,22 +11,14 @@ public class BillingTests
 	public void KTPurchaseIsRefused()
 	{
 		using var device = new TempDevice();
-		Process server = ServerTests.StartServer(NetworkManager.Android_Port, Path.Combine(device.Folder, "server"));
-		try
-		{
-			NetworkGO go = Billing.Program.Start(NetworkGO.Vendor.KT);
-			Settings s = Settings.instance;
-			int exceptions = Player.Exceptions;
-			Assert.True(Billing.Program.Run("BuyItemRequest",
-				done => go.BuyItemRequest(false, NetworkGO.Vendor.KT, s._gameID, 1, 1, (byte)s._selCode, s._appID, done)));
-			Assert.Equal("요청하신 데이터가 없습니다.", go.retMessage);
-			Assert.Equal(0, go.retBuySeq);
-			Assert.Equal(exceptions, Player.Exceptions);
-		}
-		finally
-		{
-			server.Kill(true);
-			server.WaitForExit();
-		}
+		device.StartServer();
+		NetworkGO go = Billing.Program.Start(NetworkGO.Vendor.KT);
+		Settings s = Settings.instance;
+		int exceptions = Player.Exceptions;
+		Assert.True(Billing.Program.Run("BuyItemRequest",
+			done => go.BuyItemRequest(false, NetworkGO.Vendor.KT, s._gameID, 1, 1, (byte)s._selCode, s._appID, done)));
+		Assert.Equal("요청하신 데이터가 없습니다.", go.retMessage);
+		Assert.Equal(0, go.retBuySeq);
+		Assert.Equal(exceptions, Player.Exceptions);
 	}
 }

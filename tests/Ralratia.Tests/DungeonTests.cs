@@ -1,10 +1,9 @@
-using System.Diagnostics;
-using System.IO;
 using System.Threading;
 using Host;
 using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class DungeonTests
@@ -16,51 +15,35 @@ public class DungeonTests
 	public void LastDungeonIsClearedForItsReward()
 	{
 		using var device = new TempDevice();
-		Process server = ServerTests.StartServer(NetworkManager.Android_Port, Path.Combine(device.Folder, "server"));
-		try
-		{
-			Program.Start();
-			Shell.Frames(1);
-			Assert.Null(ServerTests.Request(NetworkProcess.CreateUserID, "hero1"));
-			Utils.LoadDataAsync("BGMManager");
-			RunUntil("GameStart");
-			PlayerPrefs.SetInt("SelectSlot", 1);
-			Utils.LoadLevelAsync("Main");
-			RunUntil("Opening");
-			MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
-			Item ticket = ItemManager.instance.GetItem(200).Copy();   // the tickets as Main's GetTicket adds them
-			ticket.BundleCount = 2;
-			MyInfo.instance.AddItem(ticket);
-			Utils.LoadLevelAsync("SelectDungeon");
-			RunUntil("SelectDungeon");
-			int exceptions = Player.Exceptions;
-			Random.seed = 2;
+		device.StartServer();
+		ToGameStart("hero1");
+		ToOpening();
+		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
+		Item ticket = ItemManager.instance.GetItem(200).Copy();   // the tickets as Main's GetTicket adds them
+		ticket.BundleCount = 2;
+		MyInfo.instance.AddItem(ticket);
+		Utils.LoadLevelAsync("SelectDungeon");
+		RunUntil("SelectDungeon");
+		int exceptions = Player.Exceptions;
+		Random.seed = 2;
 
-			Run(60, "frames 1");   // page 1
-			Run(60, "send DungeonSelect RightButton");
-			Run(2, "touch Slot2");
-			Run(2, "touch Slot2");
-			Shell.Run("send Popup_Global Event_Create_End");
-			Shell.Run("send Popup_Global YesButton");
-			Shell.Run("send Popup_Global Event_Delete_End");
-			RunUntil("PlayStage");
-			Assert.Equal(1, MyInfo.instance.GetBundleCount(200));
-			for (int i = 0; i < 300 && !GameManager.instance.Result.gameObject.active; i++)
-			{
-				Shell.Frames(10);
-				Thread.Sleep(5);
-			}
-			Shell.Frames(100);
-
-			Assert.Equal(1, MyInfo.instance.GetBundleCount(600));
-			Assert.Equal(11, PlayerPrefs.GetInt("DungeonStage"));
-			Assert.Equal(exceptions, Player.Exceptions);
-		}
-		finally
+		Run(60, "frames 1");   // page 1
+		Run(60, "send DungeonSelect RightButton");
+		Run(2, "touch Slot2");
+		Run(2, "touch Slot2");
+		Yes();
+		RunUntil("PlayStage");
+		Assert.Equal(1, MyInfo.instance.GetBundleCount(200));
+		for (int i = 0; i < 300 && !GameManager.instance.Result.gameObject.active; i++)
 		{
-			server.Kill(true);
-			server.WaitForExit();
+			Shell.Frames(10);
+			Thread.Sleep(5);
 		}
+		Shell.Frames(100);
+
+		Assert.Equal(1, MyInfo.instance.GetBundleCount(600));
+		Assert.Equal(11, PlayerPrefs.GetInt("DungeonStage"));
+		Assert.Equal(exceptions, Player.Exceptions);
 	}
 
 	// A command, then frames until the server's answer (a request takes 1.5 s to connect).
@@ -72,16 +55,5 @@ public class DungeonTests
 			Shell.Frames(1);
 			Thread.Sleep(30);
 		}
-	}
-
-	static void RunUntil(string level)
-	{
-		var clock = Stopwatch.StartNew();
-		while (Application.loadedLevelName != level && clock.ElapsedMilliseconds < 30000)
-		{
-			Shell.Frames(1);
-			Thread.Sleep(10);
-		}
-		Assert.Equal(level, Application.loadedLevelName);
 	}
 }

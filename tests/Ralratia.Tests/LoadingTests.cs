@@ -1,8 +1,8 @@
-using System.Linq;
 using Host;
 using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class LoadingTests
@@ -16,40 +16,22 @@ public class LoadingTests
 	{
 		using var device = new TempDevice();
 		ToGameStart();
-		PlayerPrefs.SetInt("SelectSlot", 1);
-		Utils.LoadLevelAsync("Main");
-		RunUntil("Opening");
+		ToOpening();
 		Shell.Frames(1);
 		Assert.Equal(1, MyInfo.instance.SlotNum);
 
 		ToGameStart();
 		Utils.LoadLevelAsync("Main");
-		RunUntil("Tutorial");
+		RunUntil("Tutorial", 100);
 		MyInfo.instance.Tutorial = 1;   // as TutorialManager saves it when the tutorial ends
 
 		ToGameStart();
 		PlayerPrefs.SetInt("SelectMenu", 5);
 		Utils.LoadLevelAsync("Main");
-		RunUntil("Menu");
+		RunUntil("Menu", 100);
 		Shell.Frames(1);
 		// (each Program.Start adds the host's level printer again: a level shows once for each)
 		Assert.Equal(new[] { "Menu", "Main", "Inventory", "Shop", "SkillTree", "Party", "SelectStage" }, Shell.Levels);
 		Assert.Equal(0, PlayerPrefs.GetInt("SelectMenu"));
-	}
-
-	// A start of the program, through DataLoading to GameStart (as TableTests).
-	static void ToGameStart()
-	{
-		Program.Start();
-		Shell.Frames(1);
-		Utils.LoadDataAsync("BGMManager");
-		RunUntil("GameStart");
-	}
-
-	static void RunUntil(string level)
-	{
-		for (int i = 0; i < 100 && Application.loadedLevelName != level; i++)
-			Shell.Frames(1);
-		Assert.Equal(level, Application.loadedLevelName);
 	}
 }

@@ -2,6 +2,7 @@ using Host;
 using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class MenuTests
@@ -72,17 +73,12 @@ public class MenuTests
 	// tab chosen (Loading's way).
 	static void ToTab(string tab, System.Action<MyInfo> slot = null)
 	{
-		Program.Start();
-		Shell.Frames(1);
-		Utils.LoadDataAsync("BGMManager");
-		for (int i = 0; i < 100 && Application.loadedLevelName != "GameStart"; i++)
-			Shell.Frames(1);
+		ToGameStart();
 		Shell.Frames(1);
 		MyInfo.instance.SlotNum = 1;   // a new slot, as Loading opens it
 		slot?.Invoke(MyInfo.instance);
 		Utils.LoadLevelAsync(tab);
-		for (int i = 0; i < 100 && Shell.Levels.Count < 7; i++)
-			Shell.Frames(1);
+		RunUntil(() => Shell.Levels.Count >= 7, 100);
 		Shell.Frames(2);
 	}
 }

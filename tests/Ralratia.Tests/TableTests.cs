@@ -2,6 +2,7 @@ using Host;
 using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class TableTests
@@ -18,10 +19,7 @@ public class TableTests
 		int exceptions = Player.Exceptions;
 
 		Utils.LoadDataAsync("BGMManager");
-		for (int i = 0; i < 100 && Application.loadedLevelName != "GameStart"; i++)
-			Shell.Frames(1);
-
-		Assert.Equal("GameStart", Application.loadedLevelName);
+		RunUntil("GameStart", 100);
 		Assert.Equal(exceptions, Player.Exceptions);
 		Assert.True(ItemManager.instance.Load());
 		Assert.True(CharacterManager.instance.Load());

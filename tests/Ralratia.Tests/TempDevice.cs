@@ -1,19 +1,109 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
+using Host;
+using Ralratia;
+using UnityEngine;
+using Xunit;
 
 // A device folder of the test's own (RALRATIA_DEVICE, where the native stand-in keeps the game's files and the engine
-// stand-in its PlayerPrefs), removed at the end, with the previous setting put back.
+// stand-in its PlayerPrefs), removed at the end, with the previous setting put back; and the server stand-in, when the
+// test starts it, stopped at the end.
 sealed class TempDevice : IDisposable
 {
 	readonly string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
 	public readonly string Folder = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
+	Process server;
 
 	public TempDevice() => Environment.SetEnvironmentVariable("RALRATIA_DEVICE", Folder);
 
+	// The server stand-in (built beside the tests) on the game's Android port (the one the host's vendor picks), the
+	// carriers' billing ports and the state folder "server" of this device; returns once it listens.
+	public void StartServer()
+	{
+		var start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
+		{
+			WorkingDirectory = AppContext.BaseDirectory,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+		};
+		foreach (string a in new[] { Path.Combine(AppContext.BaseDirectory, "GameServer.dll"), "--port", NetworkManager.Android_Port.ToString(), "--state", Path.Combine(Folder, "server") })
+			start.ArgumentList.Add(a);
+		server = Process.Start(start);
+		string line;
+		while ((line = server.StandardOutput.ReadLine()) != null && !line.StartsWith("GameServer: game on")) { }
+		if (line == null)
+			Assert.Fail("The server stand-in did not start: " + server.StandardError.ReadToEnd());
+	}
+
+	public void StopServer()
+	{
+		if (server == null) return;
+		server.Kill(true);
+		server.WaitForExit();
+		server = null;
+	}
+
 	public void Dispose()
 	{
+		StopServer();
 		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
 		if (Directory.Exists(Folder))
 			Directory.Delete(Folder, true);
+	}
+}
+
+// The steps that the tests take alike (with `using static Play;`).
+static class Play
+{
+	// Frames until done, at most maxFrames, with a pause in each while a request's socket is open (for the server's answer).
+	internal static void RunUntil(Func<bool> done, int maxFrames = 3000)
+	{
+		for (int i = 0; i < maxFrames && !done(); i++)
+		{
+			Shell.Frames(1);
+			if (NetworkManager.instance?._sock != null) Thread.Sleep(10);
+		}
+		Assert.True(done(), "not reached in " + maxFrames + " frames (level " + Application.loadedLevelName + ")");
+	}
+
+	internal static void RunUntil(string level, int maxFrames = 3000) => RunUntil(() => Application.loadedLevelName == level, maxFrames);
+
+	// A start of the program through DataLoading to GameStart; with a name, first given to this phone's account on the server.
+	internal static void ToGameStart(string name = null)
+	{
+		Program.Start();
+		Shell.Frames(1);
+		if (name != null)
+			Assert.Null(Request(NetworkProcess.CreateUserID, name));
+		Utils.LoadDataAsync("BGMManager");
+		RunUntil("GameStart", 100);
+	}
+
+	// GameStart's way into the game with the first slot (as GameStartUI takes it), through Loading to a new slot's Opening.
+	internal static void ToOpening()
+	{
+		PlayerPrefs.SetInt("SelectSlot", 1);
+		Utils.LoadLevelAsync("Main");
+		RunUntil("Opening", 100);
+	}
+
+	// One request as the game's screens make it, with frames run until it ends: null when the done callback ran, the
+	// client's message (retMessage) when the error callback ran.
+	internal static string Request(params object[] request)
+	{
+		bool done = false;
+		string error = null;
+		NetworkManager.instance.CreateConnect(() => done = true, () => error = NetworkManager.instance.retMessage ?? "error", request);
+		RunUntil(() => done || error != null);
+		return error;
+	}
+
+	// The player's yes in the open popup (its opening animation's end, the button, its closing animation's end).
+	internal static void Yes()
+	{
+		foreach (var method in new[] { "Event_Create_End", "YesButton", "Event_Delete_End" })
+			Shell.Run("send Popup_Global " + method);
 	}
 }

@@ -1,12 +1,8 @@
-using System;
-using System.Diagnostics;
-using System.IO;
-using System.Linq;
-using System.Threading;
 using Host;
 using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 [Collection("Engine")]
 public class TutorialTests
@@ -18,67 +14,41 @@ public class TutorialTests
 	public void TheTutorialIsPlayedThroughToItsReward()
 	{
 		using var device = new TempDevice();
-		Process server = ServerTests.StartServer(NetworkManager.Android_Port, Path.Combine(device.Folder, "server"));
-		try
-		{
-			Program.Start();
-			Shell.Frames(1);
-			Assert.Null(ServerTests.Request(NetworkProcess.CreateUserID, "hero1"));
-			Utils.LoadDataAsync("BGMManager");
-			RunUntil(() => Application.loadedLevelName == "GameStart");
-			Shell.Frames(1);
-			RunUntil(() => NetworkManager.instance._sock == null);
-			PlayerPrefs.SetInt("SelectSlot", 1);
-			Utils.LoadLevelAsync("Main");
-			RunUntil(() => Application.loadedLevelName == "Opening");
-			Shell.Frames(5);
-			Shell.Send(nameof(OpeningAniEvent), "CallEndOpening", null);
-			RunUntil(() => Application.loadedLevelName == "Tutorial");
-			int exceptions = Player.Exceptions;
-			var hint = GameObject.Find("Text").GetComponent<SpriteText>();
+		device.StartServer();
+		ToGameStart("hero1");
+		Shell.Frames(1);
+		RunUntil(() => NetworkManager.instance._sock == null);
+		ToOpening();
+		Shell.Frames(5);
+		Shell.Send(nameof(OpeningAniEvent), "CallEndOpening", null);
+		RunUntil("Tutorial");
+		int exceptions = Player.Exceptions;
+		var hint = GameObject.Find("Text").GetComponent<SpriteText>();
 
-			// Each step: the player's input, then the hint that the next step shows.
-			(string[] input, string next)[] steps =
-			{
-				(new[] { "touch Knight(Clone)" }, "Tutorial_1"),
-				(new[] { "touch Location0" }, "Tutorial_2"),
-				(new[] { "drag Saint(Clone) Location1" }, "Tutorial_3"),
-				(new[] { "touch AllButton", "touch Location2" }, "Tutorial_4"),
-				(new[] { "touch PartySlot1", "touch Goblin0" }, "Tutorial_6"),
-				(new[] { "touch PartySlot2" }, "Tutorial_7"),
-				(new[] { "drag Saint(Clone) Knight(Clone)" }, "Tutorial_8"),
-				(new[] { "touch Knight(Clone)", "touch Goblin1" }, "Tutorial_9"),
-				(new[] { "drag Saint(Clone) PartySlot1" }, "Tutorial_10"),
-				(new[] { "touch PartySlot1", "touch Knight/1", "touch Goblin2" }, "Tutorial_11"),
-				(new[] { "touch SoulShotButton", "touch PartySlot1", "touch Goblin4" }, "Tutorial_13"),
-			};
-			foreach (var (input, next) in steps)
-			{
-				foreach (var line in input) Shell.Run(line);
-				RunUntil(() => hint.Text == next);
-			}
-			RunUntil(() => MyInfo.instance.Cash == 10);   // the server's reward, with its popup
-			foreach (var method in new[] { "Event_Create_End", "YesButton", "Event_Delete_End" })
-				Shell.Send(nameof(Popup_Global), method, null);
-			RunUntil(() => Application.loadedLevelName == "Menu");
-			Assert.Equal(1, MyInfo.instance.Tutorial);
-			Assert.Equal(exceptions, Player.Exceptions);
-		}
-		finally
+		// Each step: the player's input, then the hint that the next step shows.
+		(string[] input, string next)[] steps =
 		{
-			server.Kill(true);
-			server.WaitForExit();
-		}
-	}
-
-	static void RunUntil(Func<bool> done)
-	{
-		var clock = Stopwatch.StartNew();
-		while (!done() && clock.Elapsed < TimeSpan.FromSeconds(60))
+			(new[] { "touch Knight(Clone)" }, "Tutorial_1"),
+			(new[] { "touch Location0" }, "Tutorial_2"),
+			(new[] { "drag Saint(Clone) Location1" }, "Tutorial_3"),
+			(new[] { "touch AllButton", "touch Location2" }, "Tutorial_4"),
+			(new[] { "touch PartySlot1", "touch Goblin0" }, "Tutorial_6"),
+			(new[] { "touch PartySlot2" }, "Tutorial_7"),
+			(new[] { "drag Saint(Clone) Knight(Clone)" }, "Tutorial_8"),
+			(new[] { "touch Knight(Clone)", "touch Goblin1" }, "Tutorial_9"),
+			(new[] { "drag Saint(Clone) PartySlot1" }, "Tutorial_10"),
+			(new[] { "touch PartySlot1", "touch Knight/1", "touch Goblin2" }, "Tutorial_11"),
+			(new[] { "touch SoulShotButton", "touch PartySlot1", "touch Goblin4" }, "Tutorial_13"),
+		};
+		foreach (var (input, next) in steps)
 		{
-			Shell.Frames(1);
-			if (NetworkManager.instance._sock != null) Thread.Sleep(10);
+			foreach (var line in input) Shell.Run(line);
+			RunUntil(() => hint.Text == next);
 		}
-		Assert.True(done());
+		RunUntil(() => MyInfo.instance.Cash == 10);   // the server's reward, with its popup
+		Yes();
+		RunUntil("Menu");
+		Assert.Equal(1, MyInfo.instance.Tutorial);
+		Assert.Equal(exceptions, Player.Exceptions);
 	}
 }
