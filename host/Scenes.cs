@@ -55,6 +55,8 @@ namespace Host
             "Main._GoldCash", "Inventory._GoldCash", "Shop._GoldCash", "SkillTree._GoldCash", "Party._GoldCash", "StageSelect._GoldCash",
             // A unit's skill target and a bullet's shooter and target: set by the battle's code.
             "SkillEvent._target", "Bullet._parents", "Bullet._target",
+            // The inventory's item icons: made by its code for the items that the hero wears or the bag holds.
+            "Inventory.EquipItems", "Inventory.InvenItems", "Inventory.SocketItems",
         };
 
         public static void Register()

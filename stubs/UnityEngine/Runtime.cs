@@ -658,8 +658,14 @@ namespace UnityEngine
                 if (IsStandIn(t.Assembly)) continue;
                 foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false) || Player.Unlinked.Contains(t.Name + "." + f.Name)) continue;
+                    if (!IsSerialized(f) || f.IsDefined(typeof(HideInInspector), false)) continue;
                     Type ft = f.FieldType;
+                    // A field that the scene leaves empty: None, or an empty array as Unity's serializer gives it.
+                    if (Player.Unlinked.Contains(t.Name + "." + f.Name))
+                    {
+                        if (ft.IsArray && f.GetValue(c) == null) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                        continue;
+                    }
                     // A field of the script's own kind (a unit's Unit[] of attackers) links other objects of the
                     // scene, never a part of its own: the inspector leaves it empty.
                     Type kind = ft.IsArray ? ft.GetElementType() : ft;
