@@ -182,14 +182,7 @@ namespace Host
             {
                 var camera = MainCamera();
                 var bar = Obj("Gold&Cash/Gold&Cash", typeof(GoldCash)).Set<GoldCash>(g => g.Popup_IAP_Prefab = PopupIAP());
-                // The party's four slots, each with the children that PartySlot looks up, and the collider that touches hit.
-                var slots = Enumerable.Range(1, 4).Select(i =>
-                {
-                    string slot = "Menu/PartySlot/PartySlot" + i;
-                    var s = Obj(slot, typeof(PartySlot), typeof(BoxCollider)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
-                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
-                    return s;
-                }).ToArray();
+                var slots = PartySlots("Menu");
                 Obj("Menu", typeof(Menu)).Set<Menu>(m =>
                 {
                     m.MainCamera = camera;
@@ -322,14 +315,7 @@ namespace Host
             Level("PartyFriend", () =>
             {
                 MainCamera();
-                // The party's four slots, as the Menu's: the children that PartySlot looks up, and the collider that a touch hits.
-                var slots = Enumerable.Range(1, 4).Select(i =>
-                {
-                    string slot = "PartyFriend/PartySlot/PartySlot" + i;
-                    var s = Obj(slot, typeof(PartySlot), typeof(BoxCollider)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
-                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
-                    return s;
-                }).ToArray();
+                var slots = PartySlots("PartyFriend");
                 Obj("PartyFriend", typeof(PartyFriend), typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea)
                     .Set<PartyFriend>(f => f.PartySlots = slots);
                 Obj("DynamicIconImageCaptureUser", typeof(DynamicIconImageCaptureUser))
@@ -376,13 +362,7 @@ namespace Host
                 Obj("TutorialUI/TextFrame/TextBox/Text", typeof(SpriteText));
                 // The party's four slots along the bottom (RefreshPartySlot lines them up from the first), the All and
                 // power buttons beside them, the skill rows above the power button: each touched by its collider.
-                var slots = Enumerable.Range(1, 4).Select(i =>
-                {
-                    string slot = "TutorialUI/PartySlot/PartySlot" + i;
-                    var s = Box(slot, -420f, -270f, 90f, typeof(PartySlot)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
-                    foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
-                    return s;
-                }).ToArray();
+                var slots = PartySlots("TutorialUI", 90f, -420f, -270f);
                 var all = Box("TutorialUI/AllButton", -20f, -270f, 90f, typeof(UIStateToggleBtn));
                 var power = Box("TutorialUI/SoulShotButton", 420f, -270f, 90f, typeof(UIStateToggleBtn));
                 power.Set<UIStateToggleBtn>(b => { b.scriptWithMethodToInvoke = tutorial.GetComponent<TutorialManager>(); b.methodToInvoke = "SoulShotButton"; });
@@ -603,6 +583,17 @@ namespace Host
                 g.Pause = Get("Pause").GetComponent<Pause>();
             });
         }
+
+        // The party's four slots under "<parent>/PartySlot", each with the children that PartySlot looks up and the
+        // collider that a touch hits (a square of that side at that spot).
+        static GameObject[] PartySlots(string parent, float side = 1f, float x = 0f, float y = 0f) =>
+            Enumerable.Range(1, 4).Select(i =>
+            {
+                string slot = parent + "/PartySlot/PartySlot" + i;
+                var s = Box(slot, x, y, side, typeof(PartySlot)).Set<PartySlot>(p => p.EnabledScale = p.DisabledScale = Vector3.one);
+                foreach (var child in new[] { "Back", "Icon", "Icon Gray", "Live Photo" }) Obj(slot + "/" + child);
+                return s;
+            }).ToArray();
 
         // An object at this point with a square collider of this side (and these components) that touches hit.
         static GameObject Box(string path, float x, float y, float side, params Type[] components)

@@ -49,7 +49,6 @@ namespace UnityEngine
         internal bool activeSelf = true;
         internal bool dontDestroy;   // set on a root by DontDestroyOnLoad
         internal bool blank;         // a placeholder for a scene or prefab part that does not exist
-        internal int blankDepth;
         internal bool asset;         // a loaded resource: not in the scene, never updated
 
         public GameObject() : this("New Game Object") { }

@@ -59,7 +59,7 @@ namespace UnityEngine
         {
             var go = new GameObject(name) { blank = true };
             if (asset || (parent != null && parent.gameObject.asset)) { go.asset = true; objects.Remove(go); }
-            if (parent != null) { go.blankDepth = parent.gameObject.blankDepth + 1; go.tr.SetParent(parent, false); }
+            if (parent != null) go.tr.SetParent(parent, false);
             return go;
         }
 
@@ -749,7 +749,7 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject s, Transform parent, Dictionary<object, Object> map, List<(Component, Component)> pairs)
         {
-            var d = new GameObject(s.name) { activeSelf = s.activeSelf, tag = s.tag, layer = s.layer, blank = s.blank, blankDepth = s.blankDepth };
+            var d = new GameObject(s.name) { activeSelf = s.activeSelf, tag = s.tag, layer = s.layer, blank = s.blank };
             map[s] = d;
             map[s.tr] = d.tr;
             d.tr.localPosition = s.tr.localPosition;
