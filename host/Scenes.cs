@@ -440,6 +440,9 @@ namespace Host
             // The battle's units: the heroes by class, the monsters by the Monster table's Type.
             foreach (var name in Classes)
                 Prefab("Characters/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
+            // A friend's hero in the party (CharacterManager.GetUnitFriendInstance), made as the player's own.
+            foreach (var name in Classes)
+                Prefab("Friends/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
             // The opponent's heroes in PvP (CharacterManager.GetUnitUserInstance).
             foreach (var name in Classes)
                 Prefab("Users/Game/" + name, () => UnitPrefab(name, typeof(UnitPvP), name == "Archer" || name == "Hunter", true));
