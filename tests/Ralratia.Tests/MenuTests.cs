@@ -1,3 +1,4 @@
+using System.Linq;
 using Host;
 using Ralratia;
 using UnityEngine;
@@ -69,12 +70,109 @@ public class MenuTests
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
 
-	// Through DataLoading to GameStart, then with the first slot (new, with what the test puts in it) to the Menu with this
-	// tab chosen (Loading's way).
-	static void ToTab(string tab, System.Action<MyInfo> slot = null)
+	// The Main tab as a new account enters it from its slot's Opening: its requests follow one another as SetMenu and its
+	// popups chain them: the server's tickets (GetTicket) go into the bag, the day reward (DayRewardV2) adds its gold, the
+	// class data (PutClassData) and statistics follow. The play-info button sends the statistics to be shown; a second
+	// press before the server's next time gets the game's notice instead of a request.
+	[Fact]
+	public void MainTabTakesTicketsAndDayRewardAndLimitsPlayInfo()
 	{
-		ToGameStart();
+		using var device = new TempDevice();
+		device.StartServer();
+		ToGameStart("hero1");
 		Shell.Frames(1);
+		RunUntil(Idle);
+		ToOpening();
+		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
+		Utils.LoadLevelAsync("Main");
+		RunUntil("Menu");
+		int exceptions = Player.Exceptions;
+
+		RunUntil(() => MyInfo.instance.GetBundleCount(200) == 3);
+		Yes();
+		RunUntil(() => MyInfo.instance.Gold == 500);
+		Yes();
+		RunUntil(() => PlayerPrefs.GetInt("Statistics") == 1 && Idle());
+		Assert.Equal(1, device.ServerUser("hero1").GetProperty("Classes").EnumerateObject().Count());
+
+		Shell.Run("send Main PlayInfoButton");
+		RunUntil(() => MyInfo.instance.NextStatisInfoTime_2 > 0 && Idle());
+		Yes();
+		Shell.Run("send Main PlayInfoButton");
+		Assert.True(Idle());
+		Assert.StartsWith(Color.black + StringManager.instance.GetString(StringNum.Fail_Reg_UserInfo).Split('{')[0], Popup());
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
+	// The shop's goods for gold (the Etc tab): a touch on a slot selects its item, a second touch buys it (BuyButton), and
+	// the buy popup's yes puts it in the bag and takes its price. With the gold spent, the next touch on the selected slot
+	// gets the game's "not enough gold" popup and buys nothing.
+	[Fact]
+	public void ShopSellsAnItemForGold()
+	{
+		using var device = new TempDevice();
+		ToTab("Shop");
+		int exceptions = Player.Exceptions;
+		Shell.Run("send Shop EtcButton");
+		Item item = ShopManager.instance.GetItem(0, ShopManager.ShopCatagory.Etc)[0];
+		int had = MyInfo.instance.GetBundleCount(item.ItemID);
+		MyInfo.instance.Gold = (uint)item.GoldPrice;
+
+		Shell.Run("touch ShopSlots0");
+		Shell.Run("touch ShopSlots0");
+		Yes();
+		Shell.Frames(1);
+		int bought = MyInfo.instance.GetBundleCount(item.ItemID);
+		Assert.True(bought > had);
+		Assert.Equal(0u, MyInfo.instance.Gold);
+
+		Shell.Run("touch ShopSlots0");
+		Assert.StartsWith(Color.black + string.Format(StringManager.instance.GetString(StringNum.Deficit), StringManager.instance.GetString(StringNum.Gold)), Popup());
+		Shell.Run("send Popup_Global Event_Create_End");
+		Shell.Run("send Popup_Global NoButton");
+		Shell.Run("send Popup_Global Event_Delete_End");
+		Shell.Frames(1);
+		Assert.Equal(bought, MyInfo.instance.GetBundleCount(item.ItemID));
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
+	// The cash purchase popup of the menu's currency bar (Popup_IAP): it stops the game's time and lists the server's
+	// cash products (GetBuyItemListGB); the first one's buy, confirmed, goes to the store, whose answer (unpaid) reaches
+	// the popup: the game's failure shows and no cash is given. The popup's cancel brings the time back and closes it.
+	[Fact]
+	public void CashPurchaseIsRefusedByTheStore()
+	{
+		using var device = new TempDevice();
+		device.StartServer();
+		ToTab("Shop", name: "hero1");
+		int exceptions = Player.Exceptions;
+		float timeScale = Time.timeScale;
+		var bar = GameObject.Find("Gold&Cash").GetComponentInChildren<GoldCash>();
+
+		Shell.Run("send GoldCash CashButton");
+		var iap = bar.IAPPopup.GetComponentInChildren<Popup_IAP>();
+		Assert.Equal(0f, Time.timeScale);
+		RunUntil(() => iap.Money_Text.Text != "" && Idle());
+		Shell.Run("send Popup_IAP Slot_Button_1");
+		Yes();
+		RunUntil(() => Popup() == Color.black + StringManager.instance.GetString(StringNum.Fail_Buy_Item), 10);
+		Yes();
+		Shell.Run("send Popup_IAP CancelButton");
+		Shell.Frames(1);
+		Assert.Null(bar.IAPPopup);
+		Assert.Equal(timeScale, Time.timeScale);
+		Assert.Equal(0u, MyInfo.instance.Cash);
+		Assert.Equal(0, device.ServerUser("hero1").GetProperty("Cash").GetInt32());
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
+	// Through DataLoading to GameStart (with a name, this phone's account on the server, and its answer), then with the
+	// first slot (new, with what the test puts in it) to the Menu with this tab chosen (Loading's way).
+	static void ToTab(string tab, System.Action<MyInfo> slot = null, string name = null)
+	{
+		ToGameStart(name);
+		Shell.Frames(1);
+		if (name != null) RunUntil(Idle);
 		MyInfo.instance.SlotNum = 1;   // a new slot, as Loading opens it
 		slot?.Invoke(MyInfo.instance);
 		Utils.LoadLevelAsync(tab);

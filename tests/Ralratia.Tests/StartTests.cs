@@ -1,6 +1,8 @@
 using Host;
+using Ralratia;
 using UnityEngine;
 using Xunit;
+using static Play;
 
 // The engine stand-in keeps its scenes in static state: tests that run the program share the "Engine" collection,
 // so they never run at the same time.
@@ -22,5 +24,32 @@ public class StartTests
 		Shell.Run("frames 1");
 		Assert.Equal("Title", Application.loadedLevelName);
 		Assert.Equal(0, Player.Exceptions);
+	}
+
+	// GameStart's settings as a player uses them (SettingUI.OptionButtonsEvent): the music toggle turns the music off in
+	// the save, and the push toggle turns push off in the save and on the server (Set_Push), whose answer enables the
+	// toggle again.
+	[Fact]
+	public void SettingsToggleMusicAndPush()
+	{
+		using var device = new TempDevice();
+		device.StartServer();
+		ToGameStart("hero1");
+		Shell.Frames(1);
+		RunUntil(Idle);
+		int exceptions = Player.Exceptions;
+		var push = GameObject.Find("05Push0").GetComponent<UIStateToggleBtn>();
+
+		Shell.Run("press 01BGM0");
+		Shell.Run("press 05Push0");
+		Assert.False(push.controlIsEnabled);
+		RunUntil(() => push.controlIsEnabled);
+		Assert.Equal(0, device.ServerUser("hero1").GetProperty("Push").GetInt32());
+		Assert.Equal(exceptions, Player.Exceptions);
+
+		Program.Start();   // the save as the next start reads it
+		Shell.Frames(1);
+		Assert.Equal(0, MyInfo.instance.BGM);
+		Assert.Equal(0, MyInfo.instance.Push);
 	}
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text.Json;
 using System.Threading;
 using Host;
 using Ralratia;
@@ -36,6 +38,11 @@ sealed class TempDevice : IDisposable
 		if (line == null)
 			Assert.Fail("The server stand-in did not start: " + server.StandardError.ReadToEnd());
 	}
+
+	// The server's record of the account of that name, as its state file holds it (written before each answer).
+	public JsonElement ServerUser(string name) =>
+		JsonDocument.Parse(File.ReadAllText(Path.Combine(Folder, "server", "state.json"))).RootElement.GetProperty("Users")
+			.EnumerateObject().Select(u => u.Value).First(u => u.GetProperty("Name").GetString() == name);
 
 	public void StopServer()
 	{
@@ -99,6 +106,13 @@ static class Play
 		RunUntil(() => done || error != null);
 		return error;
 	}
+
+	// No request open or waiting for its connect (NetworkManager.CreateConnect dials most of them 1.5 s later).
+	internal static bool Idle() => NetworkManager.instance._sock == null && !NetworkManager.instance.IsInvoking("NetConnect");
+
+	// The text of the newest open popup of the game's kind (Popup_Global and its subclasses).
+	internal static string Popup() =>
+		UnityEngine.Object.FindObjectsOfType(typeof(Popup_Global)).Cast<Popup_Global>().Select(p => p.Body.Text).LastOrDefault();
 
 	// The player's yes in the open popup (its opening animation's end, the button, its closing animation's end).
 	internal static void Yes()
