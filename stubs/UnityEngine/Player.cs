@@ -51,6 +51,7 @@ namespace UnityEngine
             {
                 var (p, phase, target) = gesture.Dequeue();
                 Input.touchList.Add(new Touch { fingerId = 0, position = p, tapCount = 1, phase = phase });
+                if (phase == TouchPhase.Began) Input.touchTargets.Clear();   // a new touch: the last one's objects are not hit
                 if (target != null) Input.touchTargets.Add((p, target));
                 Input.mousePosition = new Vector3(p.x, p.y, 0);
                 Input.mouseClicked = phase != TouchPhase.Moved;
