@@ -520,7 +520,7 @@ public class Popup_IAP : MonoBehaviour
 			}
 			m_bBuySuccess = true;			
 			
-			string str = (SelInfos[SelNum] as BuyItemInfo)._item_code + StringManager.instance.GetString((StringNum.Gold + (int)(Type)));
+			string str = (SelInfos[SelNum] as BuyItemInfo)._item_code + StringManager.instance.GetString((StringNum.Cash + (int)(Type)));
 			string strBody=null;
 			if(Settings.instance._vendor == Vendor.SKT
 				|| Settings.instance._vendor == Vendor.LGU)
