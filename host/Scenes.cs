@@ -57,6 +57,8 @@ namespace Host
             "SkillEvent._target", "Bullet._parents", "Bullet._target",
             // The inventory's item icons: made by its code for the items that the hero wears or the bag holds.
             "Inventory.EquipItems", "Inventory.InvenItems", "Inventory.SocketItems",
+            // The enchant effect's popup: the item and skill popup's in one prefab, the party skill popup's in the other.
+            "Enchant_Effect.Popup", "Enchant_Effect.PatyPopup",
         };
 
         public static void Register()
@@ -209,15 +211,19 @@ namespace Host
                 Get("Parent_Party/Root_Party/Character").AddComponent<Animation>();   // its side turn when a hero comes to the centre
             });
             // The inventory: the six equip slots (Helmet, Armor, Weapon, Shield, two accessories) on the left, the bag page's
-            // ten slots on the right, each a slot of its kind that touches hit; three sockets an equip slot.
+            // ten slots on the right, each a slot of its kind that touches hit and a control whose tap calls the Inventory's
+            // method of the slot's name; three sockets an equip slot.
             Level("Inventory", () =>
             {
                 var tab = Tab(typeof(Inventory));
                 string root = "Parent_Inventory/Root_Inventory/Inventory/";
                 var equip = Enumerable.Range(0, 6).Select(i => Slot(root + "Equip_Slot_" + (i + 1), Slot_Type.Equip, -400 + 100 * (i % 2), 150 - 100 * (i / 2), typeof(UIStateToggleBtn))).ToArray();
-                var bag = Enumerable.Range(0, 10).Select(i => Slot(root + "Inven_Slot_" + (i + 1), Slot_Type.Inven, 40 + 90 * (i % 5), 100 - 90 * (i / 5))).ToArray();
+                var bag = Enumerable.Range(0, 10).Select(i => Slot(root + "Inven_Slot_" + (i + 1), Slot_Type.Inven, 40 + 90 * (i % 5), 100 - 90 * (i / 5), typeof(UIButton))).ToArray();
+                foreach (var slot in equip.Concat(bag))
+                    slot.Set<UIControl>(c => { c.scriptWithMethodToInvoke = tab.GetComponent<Inventory>(); c.methodToInvoke = slot.name; });
                 tab.Set<Inventory>(t =>
                 {
+                    t.Popup_Enchant_Prefab = EnchantPopup("Popup_Enchant_Prefab", typeof(Popup_Enchant));
                     t.EquipSlots = equip;
                     t.InvenSlots = bag;
                     t.EquipItems = new GameObject[equip.Length];
@@ -245,7 +251,8 @@ namespace Host
                 }
             }
             // The skill tree: a skill set for each class, named by the class (SkillTree.Init picks the party's by name), with its
-            // twelve icons; twelve skill slots, the pairs that unlock together (2-3, 4-5, ... 10-11) grouped, one usable at a time.
+            // twelve icons; twelve skill slots, the pairs that unlock together (2-3, 4-5, ... 10-11) grouped, one usable at a time;
+            // the five party skill slots.
             Level("SkillTree", () =>
             {
                 var tab = Tab(typeof(SkillTree));
@@ -257,14 +264,15 @@ namespace Host
                             .Set<SkillInfo>(s => s.strIcon = "Skill Icons/" + name + "/Skill_" + n);
                     return Get(root + "Characters/" + name);
                 }).ToArray();
-                var slots = Enumerable.Range(1, 12).Select(n =>
+                GameObject EnchantSlot(string slot, Type script)
                 {
-                    string slot = root + "SkillSlots/Slot_" + n;
                     foreach (var part in new[] { "Lock", "Max", "EnchantLv" }) Obj(slot + "/" + part);
                     foreach (var number in new[] { "Max", "Max_1", "Lv", "Lv_1" }) Obj(slot + "/EnchantLv/" + number, typeof(SpriteNumber));
                     Obj(slot + "/Button_Enchant", typeof(UIButton));
-                    return Obj(slot, typeof(SkillSlot), typeof(Animation)).GetComponent<SkillSlot>();
-                }).ToArray();
+                    return ButtonClips(Obj(slot, script, typeof(Animation)), "Event");
+                }
+                var slots = Enumerable.Range(1, 12).Select(n => EnchantSlot(root + "SkillSlots/Slot_" + n, typeof(SkillSlot)).GetComponent<SkillSlot>()).ToArray();
+                var party = Enumerable.Range(1, 5).Select(n => EnchantSlot(root + "PartySkillSlots/Slot_" + n, typeof(PartySkillSlot)).GetComponent<PartySkillSlot>()).ToArray();
                 for (int i = 1; i < 11; i++)
                 {
                     int other = i % 2 == 1 ? i + 1 : i - 1;
@@ -272,7 +280,14 @@ namespace Host
                     slots[i].GroupSlotNum = other;
                 }
                 slots[0].GroupSlotNum = slots[11].GroupSlotNum = -1;
-                tab.Set<SkillTree>(t => { t.Characters = sets; t.SkillSlots = slots; });
+                tab.Set<SkillTree>(t =>
+                {
+                    t.Characters = sets;
+                    t.SkillSlots = slots;
+                    t.PartySkillSlots = party;
+                    t.Popup_Enchant_Prefab = EnchantPopup("Popup_Enchant_Prefab", typeof(Popup_Enchant));
+                    t.Popup_PartyEnchant_Prefab = EnchantPopup("Popup_PartyEnchant_Prefab", typeof(Popup_PartySkill_Enchant));
+                });
             });
             // The stage map: the game's five areas (the last stage is area 4, stage 9), each with its two name texts and
             // the renderer whose material StageSelectBG sets (open or locked).
@@ -527,12 +542,23 @@ namespace Host
         static GameObject Tab(Type script) =>
             Obj("Parent_" + script.Name + "/Root_" + script.Name + "/" + script.Name, script, typeof(Animation), typeof(BoxCollider)).Set<BoxCollider>(TouchArea);
 
-        // An item slot of this kind at this point, touched by its collider, with the animation of its buttons.
+        // An item slot of this kind at this point, touched by its collider, with the clips of its buttons and sockets.
         static GameObject Slot(string path, Slot_Type type, float x, float y, params Type[] more)
         {
             var go = Obj(path, new[] { typeof(ItemSlot), typeof(BoxCollider), typeof(Animation) }.Concat(more).ToArray()).Set<ItemSlot>(s => s._SlotType = type);
             go.transform.localPosition = new Vector3(x, y, 0f);
-            return go;
+            Clip(go, "ani_open_soket", 0.3f, false, (0.3f, "Evnet_End_OpenSocketAni", null));
+            Clip(go, "ani_close_soket", 0.3f, false, (0.3f, "Event_End_CloseSocketAni", null));
+            return ButtonClips(go, "Evnet");
+        }
+
+        // A slot's clips that open and close its buttons: each one's end hands the buttons on (the open one's event
+        // spelt as the slot's script spells it).
+        static GameObject ButtonClips(GameObject slot, string open)
+        {
+            Clip(slot, "ani_open_button", 0.3f, false, (0.3f, open + "_End_OpenButtonAni", null));
+            Clip(slot, "ani_close_button", 0.3f, false, (0.3f, "Event_End_CloseButtonAni", null));
+            return slot;
         }
 
         // A battle scene: its manager (a GameManager) with the party's spawn points, the roots found by tag,
@@ -690,6 +716,25 @@ namespace Host
                 {
                     var root = new GameObject("Popup_IAP_Prefab");
                     Part(root, "Popup_IAP", typeof(Popup_IAP));
+                    return root;
+                });
+            return go;
+        }
+
+        // An enchant popup (its script on the root, its other parts blanks) with the effect that its roll plays: the effect's
+        // clip ends by handing the popup on (Enchant_Effect.Event_Enchant_End).
+        static GameObject EnchantPopup(string name, Type popup)
+        {
+            if (!assets.TryGetValue(name, out var go) || !go)
+                assets[name] = go = Player.BuildPrefab(() =>
+                {
+                    var root = new GameObject(name);
+                    Add(root, new[] { popup });
+                    var effect = Part(root, "Effect", typeof(Enchant_Effect), typeof(Box_Open_Effect), typeof(Animation));
+                    Clip(effect, "Enchant", 1f, false, (1f, "Event_Enchant_End", null));
+                    var end = effect.GetComponent<Enchant_Effect>();
+                    if (root.GetComponent(popup) is Popup_Enchant p) (end.Popup = p).Effect = effect;
+                    else (end.PatyPopup = root.GetComponent<Popup_PartySkill_Enchant>()).Effect = effect;
                     return root;
                 });
             return go;

@@ -118,6 +118,7 @@ namespace UnityEngine
             if (st == null) return false;
             if (stopOthers)
                 foreach (var s in states) if (s != st && (layer < 0 || s.layer == layer)) s.playing = false;
+            if (st.playing && st.time < st.length) return true;   // as in Unity, a clip that is playing goes on, not rewound
             st.playing = true;
             st.enabled = true;
             st.weight = 1f;

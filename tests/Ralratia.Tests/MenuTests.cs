@@ -9,7 +9,8 @@ public class MenuTests
 {
 	// The skill tree tab as a player uses it: the Knight's skill set (picked by the class name), skill 1 selected, its
 	// enchant button, then the enchant popup's button with the level's gold: the first level's roll always succeeds
-	// (SkillEnchantData), so the gold falls by its price and the level rises; the next level's price is not covered.
+	// (SkillEnchantData), so when the effect's clip ends the gold falls by its price and the level rises; the next level's
+	// price is not covered.
 	[Fact]
 	public void SkillTreeEnchantsASkillWithGold()
 	{
@@ -22,7 +23,7 @@ public class MenuTests
 		Shell.Run("send SkillTree EnchantButton");
 		Shell.Frames(1);
 		Shell.Run("touch Popup_Enchant_Prefab(Clone)/Button_Enchant");
-		Shell.Run("send Popup_Enchant Enchant_End");
+		Shell.Frames(60);
 		Assert.Equal(0u, MyInfo.instance.Gold);
 		Assert.Equal(1, MyInfo.instance.GetPartyCharacter(0).GetSkill(1).SkillEnchant);
 		Assert.Equal(exceptions, Player.Exceptions);
