@@ -94,7 +94,7 @@ public class MenuTests
 		RunUntil(() => MyInfo.instance.Gold == 500);
 		Yes();
 		RunUntil(() => PlayerPrefs.GetInt("Statistics") == 1 && Idle());
-		Assert.Equal(1, device.ServerUser("hero1").GetProperty("Classes").EnumerateObject().Count());
+		Assert.Single(device.ServerUser("hero1").GetProperty("Classes").EnumerateObject());
 
 		Shell.Run("send Main PlayInfoButton");
 		RunUntil(() => MyInfo.instance.NextStatisInfoTime_2 > 0 && Idle());
