@@ -452,12 +452,11 @@ namespace Host
                 Obj("Ending", typeof(EndingManager), typeof(Animation));
             });
 
-            // The battle's units: the heroes by class, the monsters by the Monster table's Type.
-            foreach (var name in Classes)
-                Prefab("Characters/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
-            // A friend's hero in the party (CharacterManager.GetUnitFriendInstance), made as the player's own.
-            foreach (var name in Classes)
-                Prefab("Friends/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
+            // The battle's units: the heroes by class (a friend's hero in the party, under Friends/ as
+            // CharacterManager.GetUnitFriendInstance loads it, made as the player's own), the monsters by the Monster table's Type.
+            foreach (var folder in new[] { "Characters", "Friends" })
+                foreach (var name in Classes)
+                    Prefab(folder + "/Game/" + name, () => UnitPrefab(name, typeof(UnitCharacter), name == "Archer" || name == "Hunter", true));
             // The opponent's heroes in PvP (CharacterManager.GetUnitUserInstance).
             foreach (var name in Classes)
                 Prefab("Users/Game/" + name, () => UnitPrefab(name, typeof(UnitPvP), name == "Archer" || name == "Hunter", true));
@@ -530,16 +529,12 @@ namespace Host
         }
 
         // A damage number: DrawDamage, and its first child with the text and the pop-up animation.
-        static GameObject DamageFont(string name)
+        static GameObject DamageFont(string name) => Asset(name, () =>
         {
-            if (assets.TryGetValue(name, out var go) && go) return go;
-            return assets[name] = Player.BuildPrefab(() =>
-            {
-                var root = new GameObject(name, typeof(DrawDamage));
-                Part(root, "Number", typeof(SpriteText), typeof(Animation));
-                return root;
-            });
-        }
+            var root = new GameObject(name, typeof(DrawDamage));
+            Part(root, "Number", typeof(SpriteText), typeof(Animation));
+            return root;
+        });
 
         // A menu tab: its script on "Parent_<X>/Root_<X>/<X>" (X the script's name), with its animation and its touch area.
         static GameObject Tab(Type script) =>
@@ -698,50 +693,43 @@ namespace Host
         // The prefab that inspector fields link by this name: made once, with these scripts on its root (every
         // other part of it a blank), and kept for the whole run as an asset is.
         static readonly Dictionary<string, GameObject> assets = new Dictionary<string, GameObject>();
-        static GameObject Asset(string name, params Type[] components)
+        static GameObject Asset(string name, params Type[] components) => Asset(name, () =>
+        {
+            var root = new GameObject(name);
+            Add(root, components);
+            return root;
+        });
+
+        // The prefab of that name, made by build once and kept as an asset is.
+        static GameObject Asset(string name, Func<GameObject> build)
         {
             if (!assets.TryGetValue(name, out var go) || !go)
-                assets[name] = go = Player.BuildPrefab(() =>
-                {
-                    var root = new GameObject(name);
-                    Add(root, components);
-                    return root;
-                });
+                assets[name] = go = Player.BuildPrefab(build);
             return go;
         }
 
         // The cash purchase popup that the currency bar opens: its script on the child "Popup_IAP", the name that
         // RalratiaADListener hands the store's answers to.
-        static GameObject PopupIAP()
+        static GameObject PopupIAP() => Asset("Popup_IAP_Prefab", () =>
         {
-            if (!assets.TryGetValue("Popup_IAP_Prefab", out var go) || !go)
-                assets["Popup_IAP_Prefab"] = go = Player.BuildPrefab(() =>
-                {
-                    var root = new GameObject("Popup_IAP_Prefab");
-                    Part(root, "Popup_IAP", typeof(Popup_IAP));
-                    return root;
-                });
-            return go;
-        }
+            var root = new GameObject("Popup_IAP_Prefab");
+            Part(root, "Popup_IAP", typeof(Popup_IAP));
+            return root;
+        });
 
         // An enchant popup (its script on the root, its other parts blanks) with the effect that its roll plays: the effect's
         // clip ends by handing the popup on (Enchant_Effect.Event_Enchant_End).
-        static GameObject EnchantPopup(string name, Type popup)
+        static GameObject EnchantPopup(string name, Type popup) => Asset(name, () =>
         {
-            if (!assets.TryGetValue(name, out var go) || !go)
-                assets[name] = go = Player.BuildPrefab(() =>
-                {
-                    var root = new GameObject(name);
-                    Add(root, new[] { popup });
-                    var effect = Part(root, "Effect", typeof(Enchant_Effect), typeof(Box_Open_Effect), typeof(Animation));
-                    Clip(effect, "Enchant", 1f, false, (1f, "Event_Enchant_End", null));
-                    var end = effect.GetComponent<Enchant_Effect>();
-                    if (root.GetComponent(popup) is Popup_Enchant p) (end.Popup = p).Effect = effect;
-                    else (end.PatyPopup = root.GetComponent<Popup_PartySkill_Enchant>()).Effect = effect;
-                    return root;
-                });
-            return go;
-        }
+            var root = new GameObject(name);
+            Add(root, new[] { popup });
+            var effect = Part(root, "Effect", typeof(Enchant_Effect), typeof(Box_Open_Effect), typeof(Animation));
+            Clip(effect, "Enchant", 1f, false, (1f, "Event_Enchant_End", null));
+            var end = effect.GetComponent<Enchant_Effect>();
+            if (root.GetComponent(popup) is Popup_Enchant p) (end.Popup = p).Effect = effect;
+            else (end.PatyPopup = root.GetComponent<Popup_PartySkill_Enchant>()).Effect = effect;
+            return root;
+        });
 
         // A prefab's child object of that name with these components.
         static GameObject Part(GameObject parent, string name, params Type[] components)
