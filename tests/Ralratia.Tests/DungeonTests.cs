@@ -16,9 +16,7 @@ public class DungeonTests
 	{
 		using var device = new TempDevice();
 		device.StartServer();
-		ToGameStart("hero1");
-		ToOpening();
-		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
+		ToSlot("hero1");
 		Item ticket = ItemManager.instance.GetItem(200).Copy();   // the tickets as Main's GetTicket adds them
 		ticket.BundleCount = 2;
 		MyInfo.instance.AddItem(ticket);

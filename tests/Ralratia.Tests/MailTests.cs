@@ -17,8 +17,6 @@ public class MailTests
 		device.StartServer();
 		// The tables, as DataLoading loads them, to GameStart and its account request.
 		ToGameStart("hero1");
-		Shell.Frames(1);
-		RunUntil(() => NetworkManager.instance._sock == null);
 		int exceptions = Player.Exceptions;
 		uint gold = MyInfo.instance.Gold;
 

@@ -80,11 +80,7 @@ public class MenuTests
 	{
 		using var device = new TempDevice();
 		device.StartServer();
-		ToGameStart("hero1");
-		Shell.Frames(1);
-		RunUntil(Idle);
-		ToOpening();
-		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
+		ToSlot("hero1");
 		Utils.LoadLevelAsync("Main");
 		RunUntil("Menu");
 		int exceptions = Player.Exceptions;
@@ -173,7 +169,6 @@ public class MenuTests
 	{
 		ToGameStart(name);
 		Shell.Frames(1);
-		if (name != null) RunUntil(Idle);
 		MyInfo.instance.SlotNum = 1;   // a new slot, as Loading opens it
 		slot?.Invoke(MyInfo.instance);
 		Utils.LoadLevelAsync(tab);

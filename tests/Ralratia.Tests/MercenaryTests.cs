@@ -16,63 +16,55 @@ public class MercenaryTests
 	public void FriendsHeroJoinsThePartyAndClearsStageOne()
 	{
 		using var device = new TempDevice();
-		string previous = System.Environment.GetEnvironmentVariable("RALRATIA_ANDROID_ID");
 		device.StartServer();
-		try
+		using (new TempDevice())
 		{
-			using (new TempDevice())
-			{
-				ToNotice("rival2");
-				MyInfo.instance.SlotNum = 1;
-				Assert.Null(Request(NetworkProcess.PutClassData));
-			}
-			ToNotice("hero1");
-			Assert.Null(Request(NetworkProcess.GetMatchUser, (byte)0, "", "", (byte)0));
-			Assert.Null(Request(NetworkProcess.PutMatchUser));
+			ToNotice("rival2");
 			MyInfo.instance.SlotNum = 1;
-			MyInfo.instance.Tutorial = 1;
-			Item tickets = ItemManager.instance.GetItem(200).Copy();   // as the Main tab's ticket request gives them
-			tickets.BundleCount = 3;
-			MyInfo.instance.AddItem(tickets);
-			Utils.LoadLevelAsync("PartyFriend");
-			RunUntil("PartyFriend", 100);
-			int exceptions = Player.Exceptions;
-
-			var screen = (PartyFriend)Object.FindObjectOfType(typeof(PartyFriend));
-			RunUntil(() => screen.List_Friend.Count > 0);
-			Shell.Run("press 0");   // the first row, selected from the start: rival2's party fetched
-			RunUntil(() => screen.Info_Box.active);
-			Shell.Run("send PartyFriend ReleaseButton");
-			Yes();
-			Shell.Frames(1);
-			Shell.Run("send PartyFriend ChangeButton");
-			Assert.True(MyInfo.instance.GetPartyFriend() is { ID: ClassType.Knight });
-
-			NetworkManager.instance._connectInfo = new ConnectInfo();   // the server's answer to the connection (no mail)
-			Shell.Run("send PartyFriend MenuButton");
-			RunUntil("Menu", 100);
-			Shell.Frames(2);
-			Shell.Run("send Main SelPlay");
-			Shell.Frames(30);
-			Random.seed = 2;   // the spawns, hits and drops of one fight, the same at each run
-			Shell.Run("touch StageSlots0");
-			Shell.Frames(5);
-			Yes();
-			RunUntil("PlayStage", 100);
-			Assert.Equal(2, MyInfo.instance.GetBundleCount(200));
-			for (int i = 0; i < 100 && !GameManager.instance.Result.gameObject.active; i++)
-			{
-				var far = Object.FindObjectsOfType(typeof(UnitMonster)).Cast<UnitMonster>().FirstOrDefault(m => m.Trans.localPosition.x < GameManager.instance.LimitPosMinX);
-				if (far != null) Shell.Run("drag Knight(Clone) " + far.name);
-				Shell.Frames(20);
-			}
-			Assert.Equal(1, MyInfo.instance.HightestPlayStage);
-			Assert.Equal(exceptions, Player.Exceptions);
+			Assert.Null(Request(NetworkProcess.PutClassData));
 		}
-		finally
+		ToNotice("hero1");
+		Assert.Null(Request(NetworkProcess.GetMatchUser, (byte)0, "", "", (byte)0));
+		Assert.Null(Request(NetworkProcess.PutMatchUser));
+		MyInfo.instance.SlotNum = 1;
+		MyInfo.instance.Tutorial = 1;
+		Item tickets = ItemManager.instance.GetItem(200).Copy();   // as the Main tab's ticket request gives them
+		tickets.BundleCount = 3;
+		MyInfo.instance.AddItem(tickets);
+		Utils.LoadLevelAsync("PartyFriend");
+		RunUntil("PartyFriend", 100);
+		int exceptions = Player.Exceptions;
+
+		var screen = (PartyFriend)Object.FindObjectOfType(typeof(PartyFriend));
+		RunUntil(() => screen.List_Friend.Count > 0);
+		Shell.Run("press 0");   // the first row, selected from the start: rival2's party fetched
+		RunUntil(() => screen.Info_Box.active);
+		Shell.Run("send PartyFriend ReleaseButton");
+		Yes();
+		Shell.Frames(1);
+		Shell.Run("send PartyFriend ChangeButton");
+		Assert.True(MyInfo.instance.GetPartyFriend() is { ID: ClassType.Knight });
+
+		NetworkManager.instance._connectInfo = new ConnectInfo();   // the server's answer to the connection (no mail)
+		Shell.Run("send PartyFriend MenuButton");
+		RunUntil("Menu", 100);
+		Shell.Frames(2);
+		Shell.Run("send Main SelPlay");
+		Shell.Frames(30);
+		Random.seed = 2;   // the spawns, hits and drops of one fight, the same at each run
+		Shell.Run("touch StageSlots0");
+		Shell.Frames(5);
+		Yes();
+		RunUntil("PlayStage", 100);
+		Assert.Equal(2, MyInfo.instance.GetBundleCount(200));
+		for (int i = 0; i < 100 && !GameManager.instance.Result.gameObject.active; i++)
 		{
-			System.Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", previous);
+			var far = Object.FindObjectsOfType(typeof(UnitMonster)).Cast<UnitMonster>().FirstOrDefault(m => m.Trans.localPosition.x < GameManager.instance.LimitPosMinX);
+			if (far != null) Shell.Run("drag Knight(Clone) " + far.name);
+			Shell.Frames(20);
 		}
+		Assert.Equal(1, MyInfo.instance.HightestPlayStage);
+		Assert.Equal(exceptions, Player.Exceptions);
 
 		// A player of this name on a phone of its own, to GameStart and its first requests' end (the server's notice).
 		static void ToNotice(string name)

@@ -15,52 +15,35 @@ public class PvPTests
 	public void QuickMatchIsFoughtAndRecordedForBoth()
 	{
 		using var device = new TempDevice();
-		string previous = Environment.GetEnvironmentVariable("RALRATIA_ANDROID_ID");
 		device.StartServer();
-		try
+		using (new TempDevice())   // the other player's phone
 		{
-			using (new TempDevice())   // the other player's phone
-			{
-				ToSlot("android-two", "hero2");
-				Assert.Null(Request(NetworkProcess.PutClassData));
-			}
-			ToSlot("android-one", "hero1");
-			Utils.LoadLevelAsync("PvP");
-			RunUntil("PvP");
-			int exceptions = Player.Exceptions;
-			UnityEngine.Random.seed = 2;   // the spawns and hits of one fight, the same at each run
-
-			Shell.Run("send PvP QuickButton");
-			Shell.Run("send PvP Event_End_Match_Out");
-			RunUntil(() => NetworkManager.instance._userInfo._user_id == "hero2" && Idle());
-			Shell.Run("send PvP Event_End_Opposite_In");
-			Shell.Frames(40);   // the VS effect's clip, which shows the battle button
-			Shell.Run("send PvP BattleButton");
-			RunUntil("PlayPvP");
-			var game = GameManager.instance;
-			RunUntil(() => (game.Result.gameObject.active || game.GameOver.gameObject.active) && Idle(), 6000);
-
-			var one = device.ServerUser("hero1");
-			var two = device.ServerUser("hero2");
-			Assert.Equal(1, one.GetProperty("Win").GetInt32() + one.GetProperty("Lose").GetInt32());
-			Assert.Equal(one.GetProperty("Win").GetInt32(), two.GetProperty("Lose").GetInt32());
-			Assert.Equal(one.GetProperty("Lose").GetInt32(), two.GetProperty("Win").GetInt32());
-			Assert.Equal(exceptions, Player.Exceptions);
+			Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", "android-two");
+			ToSlot("hero2");
+			Assert.Null(Request(NetworkProcess.PutClassData));
 		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", previous);
-		}
-	}
+		Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", "android-one");
+		ToSlot("hero1");
+		Utils.LoadLevelAsync("PvP");
+		RunUntil("PvP");
+		int exceptions = Player.Exceptions;
+		UnityEngine.Random.seed = 2;   // the spawns and hits of one fight, the same at each run
 
-	// This phone's account (its android id) of that name, to its slot's Opening, with the Tutorial done.
-	static void ToSlot(string androidId, string name)
-	{
-		Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", androidId);
-		ToGameStart(name);
-		Shell.Frames(1);
-		RunUntil(Idle);
-		ToOpening();
-		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
+		Shell.Run("send PvP QuickButton");
+		Shell.Run("send PvP Event_End_Match_Out");
+		RunUntil(() => NetworkManager.instance._userInfo._user_id == "hero2" && Idle());
+		Shell.Run("send PvP Event_End_Opposite_In");
+		Shell.Frames(40);   // the VS effect's clip, which shows the battle button
+		Shell.Run("send PvP BattleButton");
+		RunUntil("PlayPvP");
+		var game = GameManager.instance;
+		RunUntil(() => (game.Result.gameObject.active || game.GameOver.gameObject.active) && Idle(), 6000);
+
+		var one = device.ServerUser("hero1");
+		var two = device.ServerUser("hero2");
+		Assert.Equal(1, one.GetProperty("Win").GetInt32() + one.GetProperty("Lose").GetInt32());
+		Assert.Equal(one.GetProperty("Win").GetInt32(), two.GetProperty("Lose").GetInt32());
+		Assert.Equal(one.GetProperty("Lose").GetInt32(), two.GetProperty("Win").GetInt32());
+		Assert.Equal(exceptions, Player.Exceptions);
 	}
 }

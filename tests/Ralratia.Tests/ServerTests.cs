@@ -36,21 +36,13 @@ public class ServerTests
 	public void CreateUserIDRefusesATakenName()
 	{
 		using var device = new TempDevice();
-		string previous = Environment.GetEnvironmentVariable("RALRATIA_ANDROID_ID");
 		device.StartServer();
-		try
-		{
-			Start("android-one");
-			Assert.Null(Request(NetworkProcess.CreateUserID, "hero1"));
+		Start("android-one");
+		Assert.Null(Request(NetworkProcess.CreateUserID, "hero1"));
 
-			Start("android-two");
-			Assert.Equal(Color.black + StringManager.instance.GetString(StringNum.Already_Use_ID) + "(-16)",
-				Request(NetworkProcess.CreateUserID, "hero1"));
-		}
-		finally
-		{
-			Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", previous);
-		}
+		Start("android-two");
+		Assert.Equal(Color.black + StringManager.instance.GetString(StringNum.Already_Use_ID) + "(-16)",
+			Request(NetworkProcess.CreateUserID, "hero1"));
 
 		static void Start(string androidId)
 		{

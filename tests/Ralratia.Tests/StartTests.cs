@@ -35,8 +35,6 @@ public class StartTests
 		using var device = new TempDevice();
 		device.StartServer();
 		ToGameStart("hero1");
-		Shell.Frames(1);
-		RunUntil(Idle);
 		int exceptions = Player.Exceptions;
 		var push = GameObject.Find("05Push0").GetComponent<UIStateToggleBtn>();
 

@@ -10,11 +10,12 @@ using UnityEngine;
 using Xunit;
 
 // A device folder of the test's own (RALRATIA_DEVICE, where the native stand-in keeps the game's files and the engine
-// stand-in its PlayerPrefs), removed at the end, with the previous setting put back; and the server stand-in, when the
-// test starts it, stopped at the end.
+// stand-in its PlayerPrefs), removed at the end, with the previous setting and phone (RALRATIA_ANDROID_ID, which a test
+// may set for a player of its own) put back; and the server stand-in, when the test starts it, stopped at the end.
 sealed class TempDevice : IDisposable
 {
 	readonly string previous = Environment.GetEnvironmentVariable("RALRATIA_DEVICE");
+	readonly string previousPhone = Environment.GetEnvironmentVariable("RALRATIA_ANDROID_ID");
 	public readonly string Folder = Path.Combine(Path.GetTempPath(), "ralratia-device-" + Guid.NewGuid().ToString("N"));
 	Process server;
 
@@ -56,6 +57,7 @@ sealed class TempDevice : IDisposable
 	{
 		StopServer();
 		Environment.SetEnvironmentVariable("RALRATIA_DEVICE", previous);
+		Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", previousPhone);
 		if (Directory.Exists(Folder))
 			Directory.Delete(Folder, true);
 	}
@@ -77,7 +79,8 @@ static class Play
 
 	internal static void RunUntil(string level, int maxFrames = 3000) => RunUntil(() => Application.loadedLevelName == level, maxFrames);
 
-	// A start of the program through DataLoading to GameStart; with a name, first given to this phone's account on the server.
+	// A start of the program through DataLoading to GameStart; with a name, first given to this phone's account on the
+	// server, and GameStart's own requests then answered.
 	internal static void ToGameStart(string name = null)
 	{
 		Program.Start();
@@ -86,6 +89,17 @@ static class Play
 			Assert.Null(Request(NetworkProcess.CreateUserID, name));
 		Utils.LoadDataAsync("BGMManager");
 		RunUntil("GameStart", 100);
+		if (name == null) return;
+		Shell.Frames(1);
+		RunUntil(Idle);
+	}
+
+	// A new account of that name, through GameStart to its first slot's Opening, with the Tutorial done.
+	internal static void ToSlot(string name)
+	{
+		ToGameStart(name);
+		ToOpening();
+		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
 	}
 
 	// GameStart's way into the game with the first slot (as GameStartUI takes it), through Loading to a new slot's Opening.

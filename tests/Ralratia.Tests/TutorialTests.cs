@@ -16,8 +16,6 @@ public class TutorialTests
 		using var device = new TempDevice();
 		device.StartServer();
 		ToGameStart("hero1");
-		Shell.Frames(1);
-		RunUntil(() => NetworkManager.instance._sock == null);
 		ToOpening();
 		Shell.Frames(5);
 		Shell.Send(nameof(OpeningAniEvent), "CallEndOpening", null);
