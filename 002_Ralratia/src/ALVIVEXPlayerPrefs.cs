@@ -194,6 +194,7 @@ public class ALVIVEXPlayerPrefs : MonoBehaviour
             {
                 //PC Version
                 FileStream file = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.None);
+                SlotBufferTemp = new byte[(int)file.Length];
                 file.Read(SlotBufferTemp, 0, (int)file.Length);
                 file.Close();
             }
@@ -303,7 +304,7 @@ public class ALVIVEXPlayerPrefs : MonoBehaviour
         else
             SlotBufferTemp = SlotBuffer;
 
-        MemoryStream ms = new MemoryStream(SlotBufferTemp);
+        MemoryStream ms = new MemoryStream(SlotBufferTemp.Length);
         if (ms == null)
             return false;
 
@@ -363,6 +364,8 @@ public class ALVIVEXPlayerPrefs : MonoBehaviour
         {
             sw.Close();
             sw = null;
+
+            SlotBufferTemp = ms.ToArray();
 
             ms.Close();
             ms = null;
