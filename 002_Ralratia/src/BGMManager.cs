@@ -64,13 +64,13 @@ public class BGMManager : MonoBehaviour {
 		
 		// The request is stored even while muted, so Continue can start it after unmuting.
 		_bgmNum = i;
+		_loop = loop;
 		if(_mute)
 		{
 			return;
 		}
 		
 		_playNum = i;
-		_loop = loop;
 		AudioClip clip = Resources.Load ("Musics/" + MusicList[i]) as AudioClip;
 		audio.clip = clip;
 		audio.loop = loop;
@@ -92,7 +92,9 @@ public class BGMManager : MonoBehaviour {
 		// Playing a different track than requested: start the requested one.
 		if (_playNum != _bgmNum)
 		{
-			Play(_bgmNum, _loop);
+			int num = _bgmNum;
+			_bgmNum = -1;
+			Play(num, _loop);
 		}
 		else
 		{
