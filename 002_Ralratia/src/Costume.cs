@@ -296,6 +296,7 @@ public class Costume : MonoBehaviour
     {
 		// Puts the face UVs back before the object goes away.
 		FaceNormal();
+		Destroy(_mesh);
     }    
 	
 }
