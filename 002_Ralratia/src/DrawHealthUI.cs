@@ -254,9 +254,9 @@ public class DrawHealthUI : MonoBehaviour
                         DamageBar.transform.localScale = new Vector3(_damageBarScaleX, 1.0f, 1.0f);
                     }
 
-                    // Only the value written last decides; a positive value flashes the bar and a
-                    // negative one does not.
-                    if (_damage > 0.0f)
+                    // Only the value written last decides; a negative value flashes the bar and a
+                    // positive one does not.
+                    if (_damage < 0.0f)
                     {
                         // The bar stays at full tint for the first 0.2 s after the change, then
                         // goes back to half tint.
