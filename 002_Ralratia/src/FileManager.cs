@@ -75,11 +75,12 @@ public class FileManager : MonoBehaviour {
 					// only 4 bytes are copied.
 					System.Array.Copy(loaded, bytes, Mathf.Min(loaded.Length, bytes.Length));
 				}
+				return loaded != null;
 			}
 		}
 		
-		// Returns true even when the file does not exist.
-		return true;
+		// Returns false when the file does not exist.
+		return false;
 	}
 	
 	public bool Save_Native(string path, byte[] data, int length)
