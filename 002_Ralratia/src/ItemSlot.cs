@@ -427,8 +427,12 @@ public class ItemSlot : MonoBehaviour
 		{
 			if (((EquipItem)_Item).MsSlot < 3)
 				Socket_3.SetState(3);
+			else
+				Socket_3.SetState(0);
 			if (((EquipItem)_Item).MsSlot < 2)
 				Socket_2.SetState(3);
+			else
+				Socket_2.SetState(0);
 		}
 	}
 	/// <summary>
