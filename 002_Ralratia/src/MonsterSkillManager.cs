@@ -212,16 +212,16 @@ public class MonsterSkillManager : MonoBehaviour
 			// 12 ConnectNo
 			monsterSkillInfo.ConnectNo = wb.GetInt(r, c++);
 
-			// 13~44 Skill Effect
+			// 13~48 Skill Effect
 			for (int i = 0; i < 4; i++)
 			{
-				// Each of four effect slots spans 8 columns; a blank name skips the other 7 to
+				// Each of four effect slots spans 9 columns; a blank name skips the other 8 to
 				// stay aligned.
 				SkillEffect effect = new SkillEffect();
 				effect.Name = wb.GetString(r, c++);
 				if(effect.Name == null)
 				{
-					c += 7;
+					c += 8;
 				}
 				else
 				{
