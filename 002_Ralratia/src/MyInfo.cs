@@ -1052,6 +1052,8 @@ public class MyInfo : MonoBehaviour
         ALVIVEXPlayerPrefs.instance.SetByte(0, 1, _sfx);
 
         _speed = 1;
+        Time.timeScale = 1f;
+        CurTimeScale = Time.timeScale;
         ALVIVEXPlayerPrefs.instance.SetByte(0, 2, _speed);
 
         _vibration = 1;
