@@ -153,7 +153,7 @@ public class NetworkMailUI : MonoBehaviour
 			return;
 		}
 		
-		// No return here, so a closed full-bag popup still lets the rest of the frame run.
+		// While the full-bag popup is open nothing else in the frame runs.
 		if(FullBagPopup != null)
 		{
 			if(FullBagPopup.GetComponentInChildren<Popup_Global>().Delete)
@@ -163,6 +163,7 @@ public class NetworkMailUI : MonoBehaviour
 				Destroy(FullBagPopup);
 				FullBagPopup = null;
 			}
+			return;
 		}
 		
 		if(GetItemPopup != null)
