@@ -198,6 +198,7 @@ public class NetworkManager : MonoBehaviour
 		((AsyncSocket.AsyncSocketClass)_sock).OnError += new AsyncSocket.AsyncSocketErrorEventHandler(OnError);	// 에러
 		
 		_currentSocket = id;
+		_refCount = 0;
 	}
     
 	/// <summary>
@@ -1179,6 +1180,7 @@ public class NetworkManager : MonoBehaviour
 			break;
 			
 		case Ralratia.NetworkProcess.PutGameData:
+			_curdatapos = 0;
 			_sendGameDataSize = (short)System.Math.Min(_totalGameDataSize, LenSaveData);
 			
 			_sock.Send(EncodePacket(
@@ -1203,6 +1205,7 @@ public class NetworkManager : MonoBehaviour
 			break;
 			
 		case Ralratia.NetworkProcess.GetGameData:
+			_curdatapos = 0;
 			_sock.Send(EncodePacket(
 				new Network.PU_Packet.CSGetGameData(
 					53,
@@ -1449,6 +1452,9 @@ public class NetworkManager : MonoBehaviour
 
 		if (NetworkManager.instance._refCount >  5)
 		{	
+			_ack = -1;
+			_retMessage = Color.black + StringManager.instance.GetString(Ralratia.StringNum.Error_Network) + StringManager.instance.GetString(Ralratia.StringNum.PleaseRetry);
+
 			_sock.Close();
 			
 			return;
@@ -1987,15 +1993,17 @@ public class NetworkManager : MonoBehaviour
 	
 	/// <summary>
 	/// Starts one request. parameters[0] is the process, and the later entries depend on it, as
-	/// read in the switch below. When a socket is still open, the request is refused at once
-	/// through errorClose.
+	/// read in the switch below. When a socket is still open or a connect is still pending, the
+	/// request is refused at once through errorClose.
 	/// </summary>
 	public void CreateConnect(NetworkManager.DoneDele doneClose, NetworkManager.ErrorDele errorClose, params object[] parameters)
 	{
-		if (_sock != null)
+		if (_sock != null || IsInvoking("NetConnect"))
 		{
-			_retMessage = GetErrorString(-1);
+			string activeMessage = _retMessage;
+			_retMessage = Color.black + StringManager.instance.GetString(Ralratia.StringNum.Error_Network) + StringManager.instance.GetString(Ralratia.StringNum.PleaseRetry);
 			errorClose();
+			_retMessage = activeMessage;
 			
 			return;
 		}
