@@ -329,7 +329,11 @@ public class PartyFriend : MonoBehaviour
                 }
                 else
                 {
+                    List_Friend.gameObject.transform.localScale = new Vector3(1, 1, 1);
+                    Button_Menu.SetActiveRecursively(true);
+
                     DarkPopup.SetActiveRecursively(false);
+                    State = PartyFriend_State.PartyFriend_SelectFriend;
                     IsPopup = false;
                     InputManager.instance.Locked = false;
                 }
@@ -741,8 +745,8 @@ public class PartyFriend : MonoBehaviour
 
         DynamicIconImageCaptureUser.instance.FriendSnapshot();
 
-        // SelFriendSlotNum still holds the previous index, or -1. SelectCharacter uses that value
-        // to hide the old model before showing slot 0.
+        // SelFriendSlotNum is -1 here, because ReleaseFriendData resets it, so SelectCharacter has
+        // no old model to hide before showing slot 0.
         SelectCharacter(0);
 
         Info_Box.SetActiveRecursively(true);
@@ -776,6 +780,9 @@ public class PartyFriend : MonoBehaviour
             Destroy(Friend_Models[i]);
             Friend_Models[i] = null;
         }
+
+        EquipSlots[3].SetActiveRecursively(true);
+        SelFriendSlotNum = -1;
     }
 
     /// <summary>
