@@ -837,7 +837,7 @@ public class Popup_IAP : MonoBehaviour
 
 		NetworkManager.instance.CreateConnect( new NetworkManager.DoneDele(ReceiveDone),
 				  new NetworkManager.ErrorDele(ErrorDone),NetworkProcess.RegBuyItemAndroid,
-				  (byte)0, iErrorCode,  iSubErrorCode	);
+				  NetworkManager.instance._retBuySeq,(byte)0, iErrorCode,  iSubErrorCode	);
 		CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_ItemBuy));
 		ALVIVEXPlayerPrefs.instance._iapSave._send_buy_seq = (uint)NetworkManager.instance.retBuySeq;
 		ALVIVEXPlayerPrefs.instance._iapSave._send_error_code = (uint)iErrorCode;
