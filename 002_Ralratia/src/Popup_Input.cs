@@ -43,6 +43,7 @@ public class Popup_Input : Popup_Global
 			return true;
 		}
 			
+		m_bIsWrongWord = false;
 		foreach (char c in text)
 			if (!(('a' <= c && c <= 'z') ||
 				  ('A' <= c && c <= 'Z') ||
