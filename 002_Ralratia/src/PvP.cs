@@ -955,6 +955,7 @@ public class PvP : MonoBehaviour {
 		}
 		// ListPage is reset together with PvPInfos so the next fetch starts a fresh list.
 		ListPage	= 0;
+		SelList		= -1;
 	}
 	private void SetFriendList() {
 		SetUserList(List_Friend);
@@ -979,6 +980,7 @@ public class PvP : MonoBehaviour {
 			List_Friend.RemoveItem(i,true);
 		}
 		ListPage	= 0;
+		SelList		= -1;
 	}
 	/// <summary>
 	/// Same tap-twice rule as SelectRankerList, but without the early return on a negative index.
