@@ -162,6 +162,7 @@ public class PvPGameManager : GameManager {
 
 			unit.DR = unit.BasicDR = ch.DR;
 			unit.DMG = unit.BasicDMG = ch.DMG;
+			unit.CriticalDMG = ch.CriticalDMG;
 
 			if(UserInfo.instance._pvpWeight.ContainsKey(ch.ID))
 			{
@@ -200,9 +201,15 @@ public class PvPGameManager : GameManager {
 			// Party skills 2, 3 and 4 are applied after the per-character PvP weights, so ratio
 			// bonuses here scale the already weighted values.
 			if(UserInfo.instance.GetPartySkill(2).ValueType == 0)
+			{
 				unit.HP += unit.HP * UserInfo.instance.GetPartySkill(2).Value;
+				unit.MaxHP += unit.MaxHP * UserInfo.instance.GetPartySkill(2).Value;
+			}
 			else
+			{
 				unit.HP += UserInfo.instance.GetPartySkill(2).Value;
+				unit.MaxHP += UserInfo.instance.GetPartySkill(2).Value;
+			}
 			
 			if(UserInfo.instance.GetPartySkill(3).ValueType == 0)
 				unit.DMG += (int)((float)unit.DMG * UserInfo.instance.GetPartySkill(3).Value);
@@ -219,7 +226,6 @@ public class PvPGameManager : GameManager {
 			unit.Insight = ch.Insight;
 			unit.AttTime = ch.AttTime;
 			unit.MoveSpd = ch.MoveSpd;
-			unit.CriticalDMG = ch.CriticalDMG;
 			unit.CriticalRate = ch.CriticalRate;
 			unit.EvasionRate = ch.EvasionRate;
 			unit.VampireVal = ch.VampireVal;
