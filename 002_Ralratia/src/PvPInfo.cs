@@ -145,8 +145,8 @@ public class PvPInfo : MonoBehaviour
 
         if ( itemId > 0 )
         {
-            EquipItem equipItem = MyInfo.instance.items[ itemId ] as EquipItem;
-            character.SetSlotItem(itemslot, equipItem.Copy() as EquipItem);
+            EquipItem equipItem = (MyInfo.instance.items[ itemId ] as EquipItem).Copy() as EquipItem;
+            character.SetSlotItem(itemslot, equipItem);
             byte count = packet[PacketCount];
             PacketCount += 1;
 
@@ -202,7 +202,8 @@ public class PvPInfo : MonoBehaviour
             return;
 
         AccessaryItem accessaryItem = MyInfo.instance.items[itemId] as AccessaryItem;
-        character.ChangeSlotItem(itemslot, accessaryItem.Copy() as EquipItem, false);
+        EquipItem accessaryCopy = accessaryItem.Copy() as EquipItem;
+        character.ChangeSlotItem(itemslot, accessaryCopy, false);
         byte count = packet[PacketCount];
         PacketCount += 1;
 
@@ -218,30 +219,30 @@ public class PvPInfo : MonoBehaviour
             int effectvalue = BitConverter.ToInt32(packet, PacketCount);
             PacketCount += 4;
             
-            if(accessaryItem.EffectDatas.Length >= count )
+            if(accessaryCopy.EffectDatas.Length >= count )
              {
-                 accessaryItem.EffectDatas[i].EffectType = (ItemEffectType)effecttype;
-                 accessaryItem.EffectDatas[i].EffectValueType = (ItemEffectValueType)effectvalutetype;
-                 accessaryItem.EffectDatas[i].EffectValue = effectvalue;
+                 accessaryCopy.EffectDatas[i].EffectType = (ItemEffectType)effecttype;
+                 accessaryCopy.EffectDatas[i].EffectValueType = (ItemEffectValueType)effectvalutetype;
+                 accessaryCopy.EffectDatas[i].EffectValue = effectvalue;
              }
         }
     }
 
     private void SetPartySkillData(byte[] packet)
     {
-        byte num = packet[PacketCount];
+        byte num = packet[PacketCount++];
         _PartySkillList[0].EnchantLv = num;
 
-        num = packet[PacketCount];
+        num = packet[PacketCount++];
         _PartySkillList[1].EnchantLv = num;
 
-        num = packet[PacketCount];
+        num = packet[PacketCount++];
         _PartySkillList[2].EnchantLv = num;
 
-        num = packet[PacketCount];
+        num = packet[PacketCount++];
         _PartySkillList[3].EnchantLv = num;
 
-        num = packet[PacketCount];
+        num = packet[PacketCount++];
         _PartySkillList[4].EnchantLv = num;
     }
 
