@@ -63,6 +63,7 @@ namespace Ralratia
             info.Type = Type;
             info.CastingTime = CastingTime;
             info.CoolTime = CoolTime;
+            info.Script = Script;
 
             return info;
         }
