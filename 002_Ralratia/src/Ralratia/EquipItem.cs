@@ -230,10 +230,10 @@ namespace Ralratia
             {
                 copy.MagicStoneSlots[index] = null;
             }
-            // DMG and DR store the computed getter values, so the enchant bonus and any destroyed
-            // halving become the copy's new base values.
-            copy.DMG = DMG;
-            copy.DR = DR;
+            // DMG and DR store the enchanted values without the destroyed halving, so the enchant
+            // bonus becomes the copy's new base values and the copied Destroy flag halves them.
+            copy.DMG = GetDMG(EnchantLV);
+            copy.DR = GetDR(EnchantLV);
             copy.DMGUp = DMGUp;
             copy.DRUp = DRUp;
             copy.Destroy = Destroy;
