@@ -3,6 +3,7 @@
 //====================================================================================================
 
 using System;
+using System.Globalization;
 using System.IO;
 using Ionic.Zlib;
 using UnityEngine;
@@ -91,7 +92,7 @@ namespace Ralratia
 			if ( null == _data[iRow, iColumn] )
 				return 0;
 			
-			return Convert.ToSingle( _data[iRow, iColumn] );
+			return Convert.ToSingle( _data[iRow, iColumn], CultureInfo.InvariantCulture );
 		}
 
 		/// <summary>
