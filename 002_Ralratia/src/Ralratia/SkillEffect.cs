@@ -494,8 +494,7 @@ namespace Ralratia
 		}
 
 		/// <summary>
-		/// This switch covers only some ParamPropertyType members. Any member without a case here
-		/// can never be produced from text and falls to Null.
+		/// Unmatched or null text sets ParamProperty to Null.
 		/// </summary>
 		public void SetParamProperty(string param)
 		{
@@ -548,6 +547,9 @@ namespace Ralratia
 					break;
 				case "Skill":
 					this.ParamProperty = ParamPropertyType.Skill;
+					break;
+				case "Damage":
+					this.ParamProperty = ParamPropertyType.Damage;
 					break;
 				case "Null":
 					this.ParamProperty = ParamPropertyType.None;
