@@ -88,7 +88,7 @@ namespace Ralratia.StateMachine
 		}
 		
 		/// <summary>
-		/// Stops the timer but does not restart it.
+		/// Stops the timer and starts it again from zero with the new duration.
 		/// </summary>
 		public void Refresh(params object[] parameters)
 		{
@@ -98,6 +98,19 @@ namespace Ralratia.StateMachine
 			_Time  = (float)parameters[1];
 			_Level = (int)parameters[2];
 			_ConnectID = (int)parameters[3];
+			
+			if(_Time > 0.0f)
+			{
+				if(_Timer == null)
+				{
+					_Timer = new Timer();
+					_Timer.Start();
+				}
+				else
+				{
+					_Timer.Restart();
+				}
+			}
 		}
 
 	}
@@ -206,6 +219,19 @@ namespace Ralratia.StateMachine
 			
 			_Level = (int)parameters[2];
 			_ConnectID = (int)parameters[3];
+			
+			if(_Time > 0.0f)
+			{
+				if(_Timer == null)
+				{
+					_Timer = new Timer();
+					_Timer.Start();
+				}
+				else
+				{
+					_Timer.Restart();
+				}
+			}
 		}
 
 	}
