@@ -74,6 +74,17 @@ namespace Ralratia.StateMachine
 				{
 					_Target = GameManager.instance.SearchCharacter(_Unit, (byte)UObject.UOBJ_TARGET_SEARCH_TYPE.NEAR);
 					
+					if(_Target != null)
+					{
+						Vector3 trans = _Unit.Trans.localPosition;
+						// The unit is aligned with the target's row only when the search found one.
+						trans.y = _Target.Trans.localPosition.y;
+						_Unit.Trans.localPosition = trans;
+						// Facing is set from the target's x before the destination and the effect pair are
+						// chosen, so the pass crosses toward the target and the flames match the new direction.
+						_Unit.SetScaleX(_Target.Trans.localPosition.x);
+					}
+					
 					Vector3 destMovePos;
 					// Assumes the unit is a UnitMonster; any other unit makes this throw.
 					BaseSkillInfo skillInfo = (_Unit as UnitMonster).MonsterSkillInfo;
@@ -88,14 +99,6 @@ namespace Ralratia.StateMachine
 						destMovePos = new Vector3((MultiResolution.instance.Width + _Unit.collider.bounds.size.x)/2 * _Unit.Trans.localScale.x, _Unit.CurPos.y, _Unit.CurPos.z);
 					}
 					_Unit.DestMovePos = destMovePos;
-					
-					Vector3 trans = _Unit.Trans.localPosition;
-					// This dereferences _Target even when the search returned null.
-					trans.y = _Target.Trans.localPosition.y;
-					_Unit.Trans.localPosition = trans;
-					// Facing is set from the target's x before the effect pair is chosen, so the
-					// visible flames match the new direction.
-					_Unit.SetScaleX(_Target.Trans.localPosition.x);
 					
 					if(_Unit.Trans.localScale.x > 0)
 					{
