@@ -86,11 +86,19 @@ namespace Ralratia.StateMachine {
 		}
 		
 		public void Refresh( params object[] parameters ) {
-			// Refresh stops the timer and does not restart it, so a timed refresh ends the
-			// countdown.
+			// Refresh stops the timer and starts it again from zero with the new time.
 			Exit();
 			_Rate = ( int )parameters[0];
 			_Time = ( float )parameters[1];
+			if( _Time > 0 ) {
+				if( _Timer == null ) {
+					_Timer = new Timer();
+					_Timer.Start();
+				}
+				else {
+					_Timer.Restart();
+				}
+			}
 			_Level = ( int )parameters[2];
 			_ConnectID = ( int )parameters[3];
 			
