@@ -83,6 +83,19 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
             _Level = (int)parameters[2];
             _ConnectID = (int)parameters[3];
+
+            if(_Time > 0.0f)
+            {
+                if(_Timer == null)
+                {
+                    _Timer = new Timer();
+                    _Timer.Start();
+                }
+                else
+                {
+                    _Timer.Restart();
+                }
+            }
         }
     }
 }
