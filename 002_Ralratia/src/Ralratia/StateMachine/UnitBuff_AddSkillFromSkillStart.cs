@@ -71,13 +71,21 @@ namespace Ralratia.StateMachine {
 		}
 		
 		public void Refresh( params object[] parameters ) {
-			// The timer is stopped and not restarted, so a refreshed timed buff no longer expires
-			// on its own.
+			// The timer is stopped and started again from zero with the new time.
 			Exit();
 			_SkillNum = ( int )parameters[0];
 			_Time = ( float )parameters[1];
 			_Level = ( int )parameters[2];
 			_ConnectID = ( int )parameters[3];
+			if( _Time > 0 ) {
+				if( _Timer == null ) {
+					_Timer = new Timer();
+					_Timer.Start();
+				}
+				else {
+					_Timer.Restart();
+				}
+			}
 		}
 		#endregion
 	}
