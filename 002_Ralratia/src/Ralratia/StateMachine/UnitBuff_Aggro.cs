@@ -65,8 +65,8 @@ namespace Ralratia.StateMachine {
 			_Cycle = ( float )parameters[2];
 			_TargetType = ( SkillEffect.TargetType )( int )parameters[3];
 
-			// _CycleTime is not reset, so after Restart pulses wait until the timer passes the old
-			// threshold.
+			// _CycleTime is reset together with the timer, so pulses start again from zero.
+			_CycleTime = 0;
 			_Timer.Restart();
 		}
 		#endregion
