@@ -98,9 +98,10 @@ namespace Ralratia.StateMachine
         {
             Exit();
 
-            // Here parameters[0] is unboxed as an int and added without scaling, unlike the
-            // constructor, which reads a float multiplier.
-            _AddValue = (int)parameters[0];
+            // Here parameters[0] is read as a float multiplier and scaled by the current
+            // CriticalDMG, as in Enter.
+            _AddValue = (float)parameters[0];
+            _AddValue *= _Unit.CriticalDMG;
             _Time = (float)parameters[1];
 
             _Unit.CriticalDMG += _AddValue;
@@ -182,9 +183,8 @@ namespace Ralratia.StateMachine
         {
             Exit();
 
-            // The constructor unboxes parameters[0] as a float, but this line unboxes it as an
-            // int, so each path needs a different boxed type.
-            _AddValue = (int)parameters[0];
+            // parameters[0] is read as a float, as in the constructor.
+            _AddValue = (float)parameters[0];
             _Time = (float)parameters[1];
 
             _Unit.CriticalDMG += _AddValue;
