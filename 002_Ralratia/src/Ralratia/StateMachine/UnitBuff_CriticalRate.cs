@@ -99,9 +99,8 @@ namespace Ralratia.StateMachine
             _Percentage = (int)parameters[0];
             _Time = (float)parameters[1];
 
-            // After a refresh, CriticalRate is set to the parameter value itself, not added to the
-            // base.
-            _Unit.CriticalRate =  _Percentage;
+            // After a refresh, the parameter value is added to the base restored by Exit.
+            _Unit.CriticalRate +=  _Percentage;
 
             if (_Time > 0.0f)
             {
@@ -184,8 +183,8 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
 
 
-            // CriticalRate is set outright rather than added, as in UnitBuff_CriticalRate.Refresh.
-            _Unit.CriticalRate = _Percentage;
+            // The parameter value is added to the restored base, as in UnitBuff_CriticalRate.Refresh.
+            _Unit.CriticalRate += _Percentage;
 
             if (_Time > 0.0f)
             {
