@@ -81,10 +81,10 @@ namespace Ralratia.StateMachine
 
         public void Exit()
         {
-            // The snapshots are written back, which overwrites any other change made while this
-            // buff was active.
-            _Unit.DMG = _OldDmg;
-            _Unit.CriticalDMG = _OldCriticalDmg;
+            // The amounts added from the snapshots are taken off again, so other changes made
+            // while this buff was active are kept.
+            _Unit.DMG -= (int)((float)_OldDmg * (float)_AddValue / 100.0f);
+            _Unit.CriticalDMG -= (int)(_OldCriticalDmg * _AddValue / 100.0f);
         }
 
 
