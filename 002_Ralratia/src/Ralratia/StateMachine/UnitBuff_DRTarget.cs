@@ -40,6 +40,8 @@ namespace Ralratia.StateMachine
 
         private float _OldCriticalDmg;
 
+        private int _AppliedDR;
+
         public UnitBuff_DRTarget(Unit unit, params object[] parameters)
         {
 
@@ -72,7 +74,8 @@ namespace Ralratia.StateMachine
             // The result is truncated to an int. For example, DR 33 at -50 percent gives -16.5,
             // which becomes -16.
             float Dr = (float)_Unit.DR * (float)_AddValue / 100.0f;
-            _Unit.DR += (int)Dr;
+            _AppliedDR = (int)Dr;
+            _Unit.DR += _AppliedDR;
         }
 
         public void Update()
@@ -93,9 +96,10 @@ namespace Ralratia.StateMachine
                 _Unit.DRDebuffEffect.SetActiveRecursively(false);
             }
 
-            // The snapshot is written back, which discards other DR changes made while this buff
-            // was active.
-            _Unit.DR = _OldCritical;
+            // Only the amount this buff applied is removed, so other DR changes made while this buff
+            // was active are kept.
+            _Unit.DR -= _AppliedDR;
+            _AppliedDR = 0;
         }
 
 
@@ -109,7 +113,8 @@ namespace Ralratia.StateMachine
             _OldCritical = _Unit.DR;
 
             float Dr = (float)_Unit.DR * (float)_AddValue / 100.0f;
-            _Unit.DR += (int)Dr;
+            _AppliedDR = (int)Dr;
+            _Unit.DR += _AppliedDR;
 
             List<IState<USType>> findList = _Unit.SearchState(USType.DeBuff_DR);
             
