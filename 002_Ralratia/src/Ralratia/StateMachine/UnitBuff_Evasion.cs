@@ -102,9 +102,8 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
 
 
-            // After a refresh, EvasionRate is set to the parameter value itself, not added to the
-            // base.
-            _Unit.EvasionRate = _Percentage;
+            // After a refresh, the parameter value is added to the base EvasionRate.
+            _Unit.EvasionRate += _Percentage;
 
             if (_Time > 0.0f)
             {
@@ -191,8 +190,8 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
 
 
-            // EvasionRate is set outright, as in UnitBuff_Evasion.Refresh.
-            _Unit.EvasionRate = _Percentage;
+            // EvasionRate is raised from its base, as in UnitBuff_Evasion.Refresh.
+            _Unit.EvasionRate += _Percentage;
 
             if (_Time > 0.0f)
             {
