@@ -55,8 +55,7 @@ namespace Ralratia.StateMachine
             _SubEffectID = (int)parameters[5];
 
 
-            if (_Time > 0.0f)
-                _Timer = new Timer();
+            _Timer = new Timer();
         }
 
         public USType StateType
@@ -81,8 +80,7 @@ namespace Ralratia.StateMachine
             _Effect.Play( null, Effect.RefPosType.NoTarget, false );
 
 
-            if (_Time > 0.0f)
-                _Timer.Start();
+            _Timer.Start();
         }
 
         public void Update()
@@ -149,18 +147,7 @@ namespace Ralratia.StateMachine
             _Effect.transform.localPosition = _Pos;
             _Effect.Play(null, Effect.RefPosType.NoTarget, false);
 
-            if (_Time > 0.0f)
-            {
-                if (_Timer == null)
-                {
-                    _Timer = new Timer();
-                    _Timer.Start();
-                }
-                else
-                {
-                    _Timer.Restart();
-                }
-            }
+            _Timer.Restart();
 
             // Resets the tick schedule so the refreshed flame damages again straight away.
             _CycleTime = 0.0f;
