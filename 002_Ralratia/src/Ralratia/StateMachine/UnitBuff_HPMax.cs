@@ -89,8 +89,7 @@ namespace Ralratia.StateMachine
 		
 		
 		/// <summary>
-		/// Exit removes the old amount, but the new amount is not added here, so after a refresh
-		/// the stat keeps the base values.
+		/// Exit removes the old amount and the new amount is then added here, as on entry.
 		/// </summary>
 		public void Refresh(params object[] parameters)
 		{
@@ -98,6 +97,15 @@ namespace Ralratia.StateMachine
 			Exit();
 			_AddValue = (int)parameters[0];
 			_Time = (float)parameters[1];
+			_Unit.MaxHP += _AddValue;
+			_Unit.HP += _AddValue;
+			_Unit.HealthUI.MaxHealthPower += _AddValue;
+			_Unit.HealthUI.HealthPower += _AddValue;
+			if(_Unit.HealthIcon != null)
+			{
+				_Unit.HealthIcon.MaxHealthPower = _Unit.HealthUI.MaxHealthPower;
+				_Unit.HealthIcon.HealthPower += _AddValue;
+			}
 			
 			//Caso o tempo seja dirente de 0, comeca a contar o tempo.
 			if(_Time > 0)
