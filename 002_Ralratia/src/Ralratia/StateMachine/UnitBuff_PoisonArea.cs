@@ -58,10 +58,7 @@ namespace Ralratia.StateMachine
 			
 			effect.Play(null, Effect.RefPosType.NoTarget, false,  1.0f, false );
 			
-			if(_Time > 0)
-			{
-				_Timer = new Timer();
-			}
+			_Timer = new Timer();
 		}
 		#endregion
 		
@@ -75,10 +72,7 @@ namespace Ralratia.StateMachine
 		#region Metodos
 		public void Enter ()
 		{			
-			if(_Time > 0)
-			{
-				_Timer.Start();	
-			}
+			_Timer.Start();	
 		}
 		
 		public void Update ()
@@ -139,19 +133,7 @@ namespace Ralratia.StateMachine
 			_Cycle = (float)parameters[4];
 			_SubEffectID = (int)parameters[5];
 			
-			//Caso o tempo seja dirente de 0, comeca a contar o tempo.
-			if(_Time > 0)
-			{
-				if(_Timer == null)
-				{
-					_Timer = new Timer();
-					_Timer.Start();
-				}
-				else
-				{
-					_Timer.Restart();	
-				}
-			}
+			_Timer.Restart();	
 			_CycleTime = 0 ;
 		}
 		#endregion
