@@ -27,15 +27,15 @@ namespace Ralratia.StateMachine
 		
 		#region Construtores
 		/// <summary>
-		/// Parameters are (float range, int time). The constructor keeps the time whole, but
-		/// Refresh divides it by 100, so the same input gives different amounts.
+		/// Parameters are (float range, int time). The constructor and Refresh both divide
+		/// the time by 100, so the same input gives the same amount.
 		/// </summary>
 		public UnitBuff_SkillTimer (Unit unit, params object[] parameters)
 		{
 			_Unit = unit;
 			_Range = (float)parameters[0];
 			_Time = (int)parameters[1];
-			
+			_Time /= 100.0f ;
 		}
 		#endregion
 		
