@@ -80,8 +80,8 @@ namespace Ralratia.StateMachine
 		
 		
 		/// <summary>
-		/// The new amount is not applied again after Exit, so the maximum returns to its base
-		/// value.
+		/// The new amount is applied again after Exit, replacing the previous bonus on the
+		/// maximum.
 		/// </summary>
 		public void Refresh(params object[] parameters)
 		{
@@ -89,6 +89,13 @@ namespace Ralratia.StateMachine
 			Exit();
 			_AddValue = (int)parameters[0];
 			_Time = (float)parameters[1];
+			
+			_Unit.MaxHP += _AddValue;
+			_Unit.HealthUI.MaxHealthPower += _AddValue;
+			if(_Unit.HealthIcon != null)
+			{
+				_Unit.HealthIcon.MaxHealthPower = _Unit.HealthUI.MaxHealthPower;
+			}
 			
 			//Caso o tempo seja dirente de 0, comeca a contar o tempo.
 			if(_Time > 0)
