@@ -47,8 +47,8 @@ namespace Ralratia.StateMachine
 		#region Propriedades
 		public USType StateType
 		{
-			// Reports the heal state type, so it shares a key with UnitBuff_Heal.
-			get{return USType.Buff_Heal;}
+			// Reports the bleed debuff state type.
+			get{return USType.DeBuff_Bleed;}
 		}
 		#endregion
 		
