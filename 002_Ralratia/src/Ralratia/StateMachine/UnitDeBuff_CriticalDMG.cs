@@ -31,8 +31,7 @@ namespace Ralratia.StateMachine
 		public UnitDeBuff_CriticalDMG (Unit unit, params object[] parameters)
 		{
 			_Unit = unit;
-			// The amount is unboxed as float here but as int in Refresh, so each path needs a
-			// different boxed type.
+			// The amount is unboxed as float here and in Refresh, as Unit.AddCriticalDMGBuff boxes it.
 			_AddValue = (float)parameters[0];
 			_Time = (float)parameters[1];
 			
@@ -85,7 +84,7 @@ namespace Ralratia.StateMachine
 			//Sai do estado e reinicia com os novos parametros
 			Exit();
 			
-			_AddValue = (int)parameters[0];
+			_AddValue = (float)parameters[0];
 			_Time = (float)parameters[1];
 			_Unit.CriticalDMG += _AddValue;
 			
