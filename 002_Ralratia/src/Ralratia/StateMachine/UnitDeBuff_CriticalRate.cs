@@ -49,8 +49,7 @@ namespace Ralratia.StateMachine
 		#region Metodos
 		public void Enter ()
 		{			
-			// Exit restores this snapshot instead of subtracting, so changes made to the rate by
-			// others while active are lost.
+			// Snapshot of the rate before this effect is applied.
 			_OldPercentage = _Unit.CriticalRate ;
 			_Unit.CriticalRate += _Percentage;
 			if(_Time > 0)
@@ -71,7 +70,7 @@ namespace Ralratia.StateMachine
 		public void Exit ()
 		{	
 			//Retorna a taxa de critico da unidade.
-			_Unit.CriticalRate = _OldPercentage ;
+			_Unit.CriticalRate -= _Percentage ;
 			
 			if(_Time > 0)
 			{
@@ -85,8 +84,7 @@ namespace Ralratia.StateMachine
 			Exit();
 			_Percentage = (int)parameters[0];
 			_Time = (float)parameters[1];
-			// The snapshot from Enter is not retaken, so the next Exit still restores the original
-			// rate.
+			// Exit removed the previous difference, so the new one is applied here.
 			_Unit.CriticalRate += _Percentage ;
 			
 			//Caso o tempo seja dirente de 0, comeca a contar o tempo.
