@@ -48,8 +48,7 @@ namespace Ralratia.StateMachine
 
         public void Enter()
         {
-            // Saves the rate before the change so Exit can put it back whole rather than
-            // subtracting.
+            // Saves the rate before the change; Exit subtracts only this state's percentage.
             _OldPercentage = _Unit.EvasionRate;
             _Unit.EvasionRate += _Percentage;
             
@@ -67,17 +66,17 @@ namespace Ralratia.StateMachine
 
         public void Exit()
         {
-            // Restores the saved value, which also wipes any evasion change made by others while
+            // Removes only this state's percentage, keeping any evasion change made by others while
             // this was active.
-            _Unit.EvasionRate = _OldPercentage;
+            _Unit.EvasionRate -= _Percentage;
 
             if (_Time > 0f) _Timer.Stop();
         }
 
         public void Refresh(params object[] parameters)
         {
-            // Exit restores the saved rate first, so the new percentage is applied on top of that
-            // original value.
+            // Exit removes the current percentage first, so the new percentage replaces it rather
+            // than stacking.
             Exit();
 
             _Percentage = (int)parameters[0];
