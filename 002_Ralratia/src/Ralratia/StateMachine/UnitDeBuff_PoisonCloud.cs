@@ -90,9 +90,8 @@ namespace Ralratia.StateMachine
                         StageGameManager.instance.AddAreaPoisonArrowDeBuff_Monster(_Attacker, _Unit.CurPos, _Range, _Damage, _Time, _Cycle);
                     }
 
-                    // _CycleTime grows twice per spread, so spreads fall every two _Cycle; with
-                    // _Cycle 1 they come at 0, 2, 4 seconds.
-                    _CycleTime += _Cycle;
+                    // _CycleTime grows once per spread, so spreads fall every _Cycle; with
+                    // _Cycle 1 they come at 0, 1, 2 seconds.
                 }
             }
                 
@@ -112,8 +111,8 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[3];
             _Cycle = (float)parameters[4];
 
-            // Only the timer restarts; _CycleTime keeps its old value, so the next spread waits
-            // until the new timer catches up.
+            // The timer and _CycleTime restart together, so spreads follow the new timer.
+            _CycleTime = 0f;
             _Timer.Restart();
         }
 
