@@ -19,6 +19,7 @@ namespace Ralratia.StateMachine {
 		private Unit _Target;
 		private Vector2 _TargetPos;
 		private Timer _Timer = new Timer();
+		private bool _Landed;
 		
 		public UnitJumpAttack_IceWitch( Unit unit, params object[] parameters ) {
 			_Unit = unit;
@@ -43,6 +44,7 @@ namespace Ralratia.StateMachine {
 			_LinearX = AnimationCurve.Linear( 0.0f, _Unit.CurPos2D.x, _MoveTime, _Unit.DestMovePos.x );
 			_LinearY = AnimationCurve.Linear( 0.0f, _Unit.CurPos2D.y, _MoveTime, _Unit.DestMovePos.y );
 
+			_Landed = false;
 			_Timer.Start();
 
 		}
@@ -53,11 +55,14 @@ namespace Ralratia.StateMachine {
 			if( _Timer.CurrentTime >= _MoveTime ) {
 				nextX = _Unit.DestMovePos.x;
 				nextY = _Unit.DestMovePos.y;
-				SkillEvent tempSkillEvent = _Unit.GetComponent<SkillEvent>();
-				while( tempSkillEvent.SkillDispatch() == true ) {
-					;
+				if( !_Landed ) {
+					_Landed = true;
+					SkillEvent tempSkillEvent = _Unit.GetComponent<SkillEvent>();
+					while( tempSkillEvent.SkillDispatch() == true ) {
+						;
+					}
+					VibraterManager.instance.Play();
 				}
-				VibraterManager.instance.Play();
 				
 			}
 			else {
