@@ -260,9 +260,8 @@ namespace Ralratia.StateMachine
 			// The original scale is captured on every entry and restored in Exit.
 			_orgScale = _unit.transform.localScale;
 			
-			// The direction is based on x, which stays negative for a unit flipped to face left.
-			// For that unit, x is below any positive target, so the step starts as +0.02.
-			if(_orgScale.x < _scaleValue) _addScale = 0.02f;
+			// The direction is based on y, which stays positive for a unit flipped to face left.
+			if(_orgScale.y < _scaleValue) _addScale = 0.02f;
 			else _addScale = -0.02f;
 			
 			_Timer.Start();
@@ -276,14 +275,14 @@ namespace Ralratia.StateMachine
 			{
 				// Once time is up, y steps 0.02 per frame back toward the original and is clamped
 				// so it never overshoots.
-				if(_addScale < 0.0f && newScale.y > _orgScale.y)
+				if(newScale.y > _orgScale.y)
 				{
-					newScale.y += _addScale;
+					newScale.y -= Mathf.Abs(_addScale);
 					if(newScale.y < _orgScale.y) newScale.y = _orgScale.y;
 				}
-				else if(_addScale > 0.0f && newScale.y < _orgScale.y)
+				else if(newScale.y < _orgScale.y)
 				{
-					newScale.y += _addScale;
+					newScale.y += Mathf.Abs(_addScale);
 					if(newScale.y > _orgScale.y) newScale.y = _orgScale.y;
 				}
 				
@@ -342,7 +341,8 @@ namespace Ralratia.StateMachine
 		
 		/// <summary>
 		/// Refresh restores the original scale first, so a re-applied pulse starts from the
-		/// unscaled unit. The captured _orgScale and the step direction are not recomputed.
+		/// unscaled unit. The captured _orgScale is not recomputed; the step direction is chosen
+		/// again for the new target.
 		/// </summary>
 		public void Refresh(params object[] parameters)
 		{
@@ -350,6 +350,8 @@ namespace Ralratia.StateMachine
 			
 			_scaleValue = (float)parameters[0];
 			_transTime = (float)parameters[1];
+			if(_orgScale.y < _scaleValue) _addScale = 0.02f;
+			else _addScale = -0.02f;
 			_Timer.Restart();
 		}
 	}
