@@ -44,6 +44,10 @@ namespace Ralratia.StateMachine
             _Unit.CriticalDMG += _DMGValue;
             _TargetNum = 0;
             AttackTarget();
+            if (_TargetNum == 0 && (_Unit.ObjectType == UOBJ_Type.Character || _Unit.ObjectType == UOBJ_Type.PvP))
+            {
+                Invoke();
+            }
 		}
 		
 		public void Update()
@@ -70,9 +74,7 @@ namespace Ralratia.StateMachine
                             continue;
                         }
 
-                        // _TargetNum ends as one past the index of the last enemy hit, not as the
-                        // number of bullets, when enemies were skipped.
-                        _TargetNum = i;
+                        // _TargetNum counts the bullets fired.
                         _Unit.Target = target;
                         // Event_Attack_Bullet is called while Target points at this enemy.
                         _Unit.GetComponent<AnimationEvent>().Event_Attack_Bullet(0);
@@ -90,7 +92,6 @@ namespace Ralratia.StateMachine
                             continue;
                         }
 
-                        _TargetNum = i;
                         _Unit.Target = target;
                         _Unit.GetComponent<AnimationEvent>().Event_Attack_Bullet(0);
                         ++_TargetNum;
@@ -108,7 +109,6 @@ namespace Ralratia.StateMachine
                         continue;
                     }
 
-                    _TargetNum = i;
                     _Unit.Target = target;
                     _Unit.GetComponent<AnimationEvent>().Event_Attack_Bullet(0);
                     ++_TargetNum;
