@@ -313,12 +313,13 @@ public class RalratiaADListener : MonoBehaviour, IRalratiaADListener {
 	            }
 			}
 			
-			// With gold only, gold is added only if a reward screen is registered, and it is not
-			// saved here.
+			// With gold only, gold is added and saved here, and only the popup needs a registered
+			// reward screen.
 			if( m_bCPIGetStar == false ) {
+				MyInfo.instance.Gold += (uint) m_CPIRewardGold;
+				ALVIVEXPlayerPrefs.instance.Save(MyInfo.instance.SlotNum);
 				if( m_CPIReciveOBJ != null ) {
             		// Any receiver whose name lacks "Shop" is assumed to have a Main component.
-            		MyInfo.instance.Gold += (uint) m_CPIRewardGold;
             		if( m_CPIReciveOBJ.name.Contains("Shop") ) {
             			m_CPIReciveOBJ.GetComponent<Shop>().CreateCPIRewardPopup( "GOLD " + m_CPIRewardGold.ToString(), string.Empty );
             		} else {
@@ -422,9 +423,9 @@ public class RalratiaADListener : MonoBehaviour, IRalratiaADListener {
     }
 
     public void ReceiveDone(){
-		// Any other finished request, or the lack of a reward screen, is ignored, so no gold or
-		// popup is applied.
-		if (NetworkManager.instance._lastProcess == Ralratia.NetworkProcess.CpiEquest && m_CPIReciveOBJ != null) {
+		// Any other finished request is ignored. Without a reward screen the reward is still
+		// applied and saved, and only the popup is skipped.
+		if (NetworkManager.instance._lastProcess == Ralratia.NetworkProcess.CpiEquest) {
             MyInfo.instance.Gold += (uint) m_CPIRewardGold;
             // CPI 보상으로 받는 별은 충전을 통해 들어온 캐쉬이기 때문에,
             // Star로 캐쉬를 소모할때 0을 만든 후 시작하기 때문에,
@@ -434,14 +435,14 @@ public class RalratiaADListener : MonoBehaviour, IRalratiaADListener {
 			// Saved after both gold and cash change, so one save persists the whole reward.
 			ALVIVEXPlayerPrefs.instance.Save(MyInfo.instance.SlotNum);
 
-			if( m_CPIReciveOBJ.name.Contains("Main") ) {
+			if( m_CPIReciveOBJ != null && m_CPIReciveOBJ.name.Contains("Main") ) {
                 // An empty gold line is sent when the reward was stars only.
                 if( m_CPIRewardGold == 0 ) {
                     m_CPIReciveOBJ.GetComponent<Main>().CreateCPIRewardPopup( string.Empty, ("STAR " + m_CPIRewardStar) );
                 } else {
                     m_CPIReciveOBJ.GetComponent<Main>().CreateCPIRewardPopup( ("GOLD " + m_CPIRewardGold), ("STAR " + m_CPIRewardStar) );
                 }
-            } else if( m_CPIReciveOBJ.name.Contains("Shop") ) {
+            } else if( m_CPIReciveOBJ != null && m_CPIReciveOBJ.name.Contains("Shop") ) {
                 if( m_CPIRewardGold == 0 ) {
                     m_CPIReciveOBJ.GetComponent<Shop>().CreateCPIRewardPopup( string.Empty, ("STAR " + m_CPIRewardStar) );
                 } else {
