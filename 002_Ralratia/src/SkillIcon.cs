@@ -16,16 +16,16 @@ public class SkillIcon : MonoBehaviour {
 		ReduceTime = false;
 		_timer = new Timer();
 		SkillNum = System.Convert.ToInt32(gameObject.name);
-		if(_coolTimeImg != null)
+		if(_coolTimeImg == null)
 		{
 			_coolTimeImg = transform.FindChild("Skill_Time").gameObject;
-			_coolTimeImg.SetActiveRecursively(false);
 		}
-		if(_coolTimeEffect != null)
+		_coolTimeImg.SetActiveRecursively(false);
+		if(_coolTimeEffect == null)
 		{
 			_coolTimeEffect = transform.FindChild("TimeEffect").gameObject;
-			_coolTimeEffect.SetActiveRecursively(false);
 		}
+		_coolTimeEffect.SetActiveRecursively(false);
 	}
 	void Update()
 	{
