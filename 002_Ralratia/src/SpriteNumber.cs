@@ -63,7 +63,8 @@ public class SpriteNumber : MonoBehaviour
 	/// </summary>
 	void OnEnable ()
 	{
-		Number = RefreshedNumber;
+		if( RefreshedNumber >= 0 )
+			Number = RefreshedNumber;
 
 		foreach(Sprite renderer in _activeSprites)
 			renderer.gameObject.active = true;
