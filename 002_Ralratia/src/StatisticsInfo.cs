@@ -1999,19 +1999,6 @@ public class StatisticsInfo : MonoBehaviour {
 				}
 			}
 		}
-		else
-		{
-			if (Buy_Gold_Items.ContainsKey(item.Catagory) == true)
-			{
-				if (Buy_Gold_Items[item.Catagory].ContainsKey(item.ItemID) == true)
-				{
-					if (Buy_Gold_Items[item.Catagory][item.ItemID] < 30000)
-					{
-						Buy_Gold_Items[item.Catagory][item.ItemID]++;
-					}
-				}
-			}
-		}
 		// The total is raised after the category field, so both always move by the same GoldPrice.
 		GoldInfo.Use_Gold_Total += item.GoldPrice;
 		SaveInfo();
@@ -2186,19 +2173,6 @@ public class StatisticsInfo : MonoBehaviour {
 								Buy_Cash_EquipItems[item22.EquipClass][item22.EquipPart][item.ItemID]++;
 							}
 						}
-					}
-				}
-			}
-		}
-		else
-		{
-			if (Buy_Cash_Items.ContainsKey(item.Catagory) == true)
-			{
-				if (Buy_Cash_Items[item.Catagory].ContainsKey(item.ItemID) == true)
-				{
-					if (Buy_Cash_Items[item.Catagory][item.ItemID] < 30000)
-					{
-						Buy_Cash_Items[item.Catagory][item.ItemID]++;
 					}
 				}
 			}
@@ -2768,8 +2742,7 @@ public class StatisticsInfo : MonoBehaviour {
 			{
 				if (Buy_Gold_Items[item.Catagory].ContainsKey(item.ItemID) == true)
 				{
-					// Counters here stop at 255. The ID-keyed counters in Use_Gold_Buy_Item stop
-					// at 30000.
+					// Counters here stop at 255.
 					if (Buy_Gold_Items[item.Catagory][item.ItemID] < 255)
 					{
 						Buy_Gold_Items[item.Catagory][item.ItemID]++;
