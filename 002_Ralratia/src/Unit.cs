@@ -1340,7 +1340,7 @@ public class Unit : UObject_Movable
 
         int emptyNum = -1;
         if (Slot[centerNum] == null && Slot[centerNum + 1] == null && Slot[centerNum + 2] == null ||
-            Slot[centerNum + 1] != null && Slot[centerNum + 2] != null && ( (bright == true && Slot[0] != null) || ( bright == false && Slot[3] != null) ) )
+            Slot[centerNum] == null && Slot[centerNum + 1] != null && Slot[centerNum + 2] != null && ( (bright == true && Slot[0] != null) || ( bright == false && Slot[3] != null) ) )
         {
             emptyNum = centerNum;
         }
