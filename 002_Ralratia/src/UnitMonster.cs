@@ -131,7 +131,7 @@ public class UnitMonster : Unit
                 }
                 else
                 {
-                    if (false == _aiTimer[i].IsStarted)
+                    if (false == _aiTimer[i].IsStarted && (_curAITimerNum == -1 || i == _curAITimerNum))
                     {
                         _aiTimer[i].Continue();
                     }
@@ -391,7 +391,7 @@ public class UnitMonster : Unit
             return info1._aggro > info2._aggro ? -1 : 1;
         });
 
-        if (sameAggroFlag)
+        if (sameAggroFlag && AggroInfos.Count > 0)
         {
             // On a tie, one random entry gets +0.1 so the sort has a single leader. The int Range
             // upper bound is exclusive, so the last entry is never picked.
