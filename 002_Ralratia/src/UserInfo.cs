@@ -128,8 +128,8 @@ public class UserInfo : MonoBehaviour
 			}
 		}
 
-		// The party skill data needs at least one byte after the characters.
-		if( !CanRead( packet, 1 ) )
+		// The party skill data needs one enchant byte per party skill after the characters.
+		if( !CanRead( packet, 5 ) )
 			return false;
 		SetPartySkillData( packet );
 		return true;
@@ -187,9 +187,10 @@ public class UserInfo : MonoBehaviour
 			if( item == null )
 				return false;
 
-			// A copy goes into the slot while the effects, enchant and stones below are written to
-			// item, the object returned by GetItem.
-			character.SetSlotItem( itemslot, item.Copy() as Ralratia.EquipItem );
+			// A copy goes into the slot and the effects, enchant and stones below are written to
+			// that copy.
+			item = item.Copy() as Ralratia.EquipItem;
+			character.SetSlotItem( itemslot, item );
 
 			if( !CanRead( packet, 1 ) )
 				return false;
@@ -263,7 +264,8 @@ public class UserInfo : MonoBehaviour
 			if( item == null )
 				return false;
 
-			character.ChangeSlotItem( itemslot, item.Copy() as Ralratia.EquipItem, false );
+			item = item.Copy() as Ralratia.AccessaryItem;
+			character.ChangeSlotItem( itemslot, item, false );
 
 			if( !CanRead( packet, 1 ) )
 				return false;
@@ -292,19 +294,24 @@ public class UserInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// PacketCount is never advanced here, so all five party skills get the same byte.
+	/// Reads one enchant byte for each of the five party skills in order.
 	/// </summary>
 	private void SetPartySkillData( byte[] packet )
 	{
 		byte enchant = packet[PacketCount];
+		PacketCount++;
 		_PartySkillList[0].EnchantLv = enchant;
 		enchant = packet[PacketCount];
+		PacketCount++;
 		_PartySkillList[1].EnchantLv = enchant;
 		enchant = packet[PacketCount];
+		PacketCount++;
 		_PartySkillList[2].EnchantLv = enchant;
 		enchant = packet[PacketCount];
+		PacketCount++;
 		_PartySkillList[3].EnchantLv = enchant;
 		enchant = packet[PacketCount];
+		PacketCount++;
 		_PartySkillList[4].EnchantLv = enchant;
 	}
 
