@@ -1,3 +1,4 @@
+using System.Globalization;
 using Host;
 using Ralratia;
 using UnityEngine;
@@ -39,5 +40,27 @@ public class TableTests
 		Assert.Contains(ItemManager.instance.GetItemFromCatagory(ItemManager.ItemCatagory.EquipItem).Values,
 			i => ((EquipItem)i).InitialEquip == ClassType.Knight && ((EquipItem)i).EquipPart == EquipItem.EquipPartType.Weapon);
 		Assert.False(string.IsNullOrEmpty(StringManager.instance.GetString(StringNum.Request_UserInfo)));
+	}
+
+	// The same start on a device whose language writes decimals with a comma (German): the tables' decimals, written
+	// with a point, load as they do elsewhere (the Knight's ConFactor 2.0 in Char).
+	[Fact]
+	public void DataLoadingReadsDecimalsUnderACommaCulture()
+	{
+		using var device = new TempDevice();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Program.Start();
+			Shell.Frames(1);
+			Utils.LoadDataAsync("BGMManager");
+			RunUntil("GameStart", 100);
+			Assert.Equal(2.0f, CharacterManager.instance.GetCharacter(ClassType.Knight).ConFactor);
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 }
