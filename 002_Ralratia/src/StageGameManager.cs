@@ -2738,11 +2738,12 @@ public class StageGameManager : GameManager
 	{
 		m_bBuySuccess = false;
 		
-		// The failure report has no buy sequence argument, unlike the success report.
+		// The failure report carries the buy sequence, as the success report does.
 		NetworkManager.instance.CreateConnect(
 			ReceiveDone, 
 			ErrorDone, 
 			NetworkProcess.RegBuyItemAndroid,
+			NetworkManager.instance._retBuySeq,
 			(byte)0,
 			iErrorCode,
 			iSubErrorCode);
