@@ -2209,7 +2209,7 @@ public class PvPGameManager : GameManager {
 	
 		NetworkManager.instance.CreateConnect(
 			new NetworkManager.DoneDele(this.ReceiveDone), new NetworkManager.ErrorDele(this.ErrorDone),
-			NetworkProcess.RegBuyItemAndroid, (byte)0, iErrorCode, iSubErrorCode); 
+			NetworkProcess.RegBuyItemAndroid, NetworkManager.instance._retBuySeq, (byte)0, iErrorCode, iSubErrorCode); 
 		
 		CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_ItemBuy));
 		
