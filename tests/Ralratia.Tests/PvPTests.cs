@@ -46,4 +46,32 @@ public class PvPTests
 		Assert.Equal(one.GetProperty("Lose").GetInt32(), two.GetProperty("Win").GetInt32());
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
+
+	// A quick match brings the other player's party skill levels, one byte each at the end of the class data that its
+	// PutClassData sent (MyInfo.SetPvPData): the lobby's opponent has that player's HP party skill level, not its gold one.
+	[Fact]
+	public void QuickMatchBringsTheOpponentsPartySkillLevels()
+	{
+		using var device = new TempDevice();
+		device.StartServer();
+		using (new TempDevice())   // the other player's phone
+		{
+			Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", "android-two");
+			ToSlot("hero2");
+			MyInfo.instance.SavePartySkillLevel(2, 3);   // the HP party skill, as its enchant popup raises it
+			Assert.Null(Request(NetworkProcess.PutClassData));
+		}
+		Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", "android-one");
+		ToSlot("hero1");
+		Utils.LoadLevelAsync("PvP");
+		RunUntil("PvP");
+		int exceptions = Player.Exceptions;
+
+		Shell.Run("send PvP QuickButton");
+		Shell.Run("send PvP Event_End_Match_Out");
+		RunUntil(() => NetworkManager.instance._userInfo._user_id == "hero2" && Idle());
+		Assert.Equal(0, UserInfo.instance.GetPartySkill(0).EnchantLv);
+		Assert.Equal(3, UserInfo.instance.GetPartySkill(2).EnchantLv);
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
 }
