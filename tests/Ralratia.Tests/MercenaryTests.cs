@@ -74,4 +74,52 @@ public class MercenaryTests
 			RunUntil(() => Object.FindObjectOfType(typeof(Popup_Global)) != null);
 		}
 	}
+
+	// Two friends on the server, rival2 with its whole party and rival3 with one hero: rival2's party opened from the
+	// list, its second hero picked, the party closed, then rival3's party opened. Its one hero is shown, with no error.
+	[Fact]
+	public void AFriendsShorterPartyOpensAfterAnotherFriendsSecondHero()
+	{
+		using var device = new TempDevice();
+		device.StartServer();
+		foreach (string rival in new[] { "rival2", "rival3" })
+			using (new TempDevice())
+			{
+				System.Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", "android-" + rival);
+				ToGameStart(rival);
+				RunUntil(() => Object.FindObjectOfType(typeof(Popup_Global)) != null);
+				MyInfo.instance.SlotNum = 1;
+				if (rival == "rival3")
+					MyInfo.instance.RemoveParty(1);
+				Assert.Null(Request(NetworkProcess.PutClassData));
+			}
+		System.Environment.SetEnvironmentVariable("RALRATIA_ANDROID_ID", "android-hero1");
+		ToGameStart("hero1");
+		RunUntil(() => Object.FindObjectOfType(typeof(Popup_Global)) != null);
+		foreach (string rival in new[] { "rival2", "rival3" })
+		{
+			Assert.Null(Request(NetworkProcess.GetMatchUser, (byte)2, rival, "", (byte)0));   // the choice match, by name
+			Assert.Null(Request(NetworkProcess.PutMatchUser));
+		}
+		MyInfo.instance.SlotNum = 1;
+		Utils.LoadLevelAsync("PartyFriend");
+		RunUntil("PartyFriend", 100);
+		int exceptions = Player.Exceptions;
+
+		var screen = (PartyFriend)Object.FindObjectOfType(typeof(PartyFriend));
+		RunUntil(() => screen.List_Friend.Count > 1);
+		Shell.Run("press 0");   // rival2's party
+		RunUntil(() => screen.Info_Box.active && Idle());
+		Shell.Run("send PartyFriend Event_End_All_In");
+		Assert.True(UserInfo.instance.PartyCount > 1);
+		Shell.Run("touch FriendSlots1");
+		Shell.Run("send PartyFriend BackButton");
+		Shell.Run("send PartyFriend Event_End_All_Out");
+		Shell.Run("press 1");
+		Shell.Run("press 1");   // rival3's party
+		RunUntil(Idle);
+		Assert.Equal(1, UserInfo.instance.PartyCount);
+		Assert.Equal(exceptions, Player.Exceptions);
+		Assert.True(screen.Info_Box.active);
+	}
 }
