@@ -224,6 +224,7 @@ public class GameManager : MonoBehaviour {
 			character.HP = character.BasicHP = character.MaxHP = info.HP;
 			character.DR = character.BasicDR = info.DR;
 			character.DMG = character.BasicDMG = info.DMG;
+			character.CriticalDMG = info.CriticalDMG;
 			
 			// PvP weight
 			if(_GameType == GameType.Game_Type_PvP && MyInfo.instance._pvpWeight.ContainsKey(info.ID))
@@ -244,7 +245,7 @@ public class GameManager : MonoBehaviour {
 				else
 				{
 					character.DMG += (int)(weight.Weight_DMG + 0.5f);
-					character.CriticalDMG += (int)(character.CriticalDMG +0.5f);
+					character.CriticalDMG += (int)(weight.Weight_DMG +0.5f);
 				}
 					
 				
@@ -258,9 +259,15 @@ public class GameManager : MonoBehaviour {
 			// Party skills stack after the PvP weight, so a percentage bonus applies to the
 			// already weighted value. For example, DMG 50 with a 0.1 bonus becomes 55.
 			if(MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).ValueType == 0) //(%)
+			{
 			character.HP += character.HP * MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).Value;
+			character.MaxHP += character.MaxHP * MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).Value;
+			}
 			else //(+)
+			{
 			character.HP += MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).Value;
+			character.MaxHP += MyInfo.instance.GetPartySkill((int)PartySkillType.Hp).Value;
+			}
 			
 			// The percentage branch truncates without the +0.5 used for PvP weights. For example,
 			// DMG 55 with 0.1 adds 5, not 6.
@@ -281,7 +288,6 @@ public class GameManager : MonoBehaviour {
 			character.AttTime = info.AttTime;
 			character.MoveSpd = info.MoveSpd;
 			
-			character.CriticalDMG = info.CriticalDMG;
 			character.CriticalRate = info.CriticalRate;
 			character.EvasionRate = info.EvasionRate;
 			
