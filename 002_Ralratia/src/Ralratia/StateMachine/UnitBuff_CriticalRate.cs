@@ -29,8 +29,7 @@ namespace Ralratia.StateMachine
     }
 
     /// <summary>
-    /// Adds percentage points to CriticalRate. Exit writes back the value saved on Enter instead of
-    /// subtracting.
+    /// Adds percentage points to CriticalRate. Exit subtracts them again.
     /// </summary>
     public class UnitBuff_CriticalRate : IState<USType>
     {
@@ -63,8 +62,6 @@ namespace Ralratia.StateMachine
 
         public void Enter()
         {
-            // Exit restores this snapshot, so any change to CriticalRate made by others while the
-            // buff is active is overwritten.
             _OldPercentage = _Unit.CriticalRate;
 
             _Unit.CriticalRate += _Percentage;
@@ -83,9 +80,9 @@ namespace Ralratia.StateMachine
 
         public void Exit()
         {
-            // On a refresh this restores the snapshot taken on Enter. The snapshot is not taken
-            // again in Refresh.
-            _Unit.CriticalRate = _OldPercentage;
+            // Only this buff's percentage is removed, so changes made by others while the buff is
+            // active are kept.
+            _Unit.CriticalRate -= _Percentage;
 
             if (_Time > 0.0f)
                 _Timer.Stop();
@@ -99,7 +96,7 @@ namespace Ralratia.StateMachine
             _Percentage = (int)parameters[0];
             _Time = (float)parameters[1];
 
-            // After a refresh, the parameter value is added to the base restored by Exit.
+            // Exit removed the previous percentage, so the new one is added here.
             _Unit.CriticalRate +=  _Percentage;
 
             if (_Time > 0.0f)
@@ -169,7 +166,7 @@ namespace Ralratia.StateMachine
 
         public void Exit()
         {
-            _Unit.CriticalRate = _OldPercentage;
+            _Unit.CriticalRate -= _Percentage;
 
             if (_Time > 0.0f)
                 _Timer.Stop();
@@ -183,7 +180,7 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
 
 
-            // The parameter value is added to the restored base, as in UnitBuff_CriticalRate.Refresh.
+            // Exit removed the previous percentage, as in UnitBuff_CriticalRate.Refresh.
             _Unit.CriticalRate += _Percentage;
 
             if (_Time > 0.0f)
