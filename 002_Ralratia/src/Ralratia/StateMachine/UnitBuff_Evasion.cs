@@ -86,8 +86,8 @@ namespace Ralratia.StateMachine
 
         public void Exit()
         {
-            // Restores the snapshot taken on Enter instead of subtracting.
-            _Unit.EvasionRate = _OldPercentage;
+            // Removes only this buff's percentage, keeping evasion changes made by others.
+            _Unit.EvasionRate -= _Percentage;
 
             if (_Time > 0.0f)
                 _Timer.Stop();
@@ -102,7 +102,7 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
 
 
-            // After a refresh, the parameter value is added to the base EvasionRate.
+            // Exit removed the previous percentage, so the new one is added here.
             _Unit.EvasionRate += _Percentage;
 
             if (_Time > 0.0f)
@@ -175,7 +175,7 @@ namespace Ralratia.StateMachine
 
         public void Exit()
         {
-            _Unit.EvasionRate = _OldPercentage;
+            _Unit.EvasionRate -= _Percentage;
 
             if (_Time > 0.0f)
                 _Timer.Stop();
@@ -190,7 +190,7 @@ namespace Ralratia.StateMachine
             _Time = (float)parameters[1];
 
 
-            // EvasionRate is raised from its base, as in UnitBuff_Evasion.Refresh.
+            // Exit removed the previous percentage, as in UnitBuff_Evasion.Refresh.
             _Unit.EvasionRate += _Percentage;
 
             if (_Time > 0.0f)
