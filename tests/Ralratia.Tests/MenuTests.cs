@@ -123,6 +123,18 @@ public class MenuTests
 		Assert.True(bought > had);
 		Assert.Equal(0u, MyInfo.instance.Gold);
 
+		// A magic stone's purchase is counted once in the statistics that the server is sent.
+		Item stone = ShopManager.instance.GetItem(0, ShopManager.ShopCatagory.Etc)[2];
+		short counted = StatisticsInfo.instance.Buy_Gold_Items[stone.Catagory][stone.ItemID];
+		MyInfo.instance.Gold = (uint)stone.GoldPrice;
+		Shell.Run("touch ShopSlots2");
+		Shell.Run("touch ShopSlots2");
+		Yes();
+		Shell.Frames(1);
+		Assert.Equal(0u, MyInfo.instance.Gold);
+		Assert.Equal(counted + 1, StatisticsInfo.instance.Buy_Gold_Items[stone.Catagory][stone.ItemID]);
+		Shell.Run("touch ShopSlots0");
+
 		Shell.Run("touch ShopSlots0");
 		Assert.StartsWith(Color.black + string.Format(StringManager.instance.GetString(StringNum.Deficit), StringManager.instance.GetString(StringNum.Gold)), Popup());
 		Shell.Run("send Popup_Global Event_Create_End");
