@@ -770,8 +770,8 @@ public class DungeonSelect : MonoBehaviour {
 		UseTicketCnt = 1;
 		
 		//- more user click -> + ticket
-		Ralratia.Character GHF = MyInfo.instance.GetPartyFriend();
-		if ( GHF != null ) UseTicketCnt += 1 + (GHF.CurrentLevel / 5);
+		Ralratia.Character partyFriend = MyInfo.instance.GetPartyFriend();
+		if ( partyFriend != null ) UseTicketCnt += 1 + (partyFriend.CurrentLevel / 5);
 		
 		if(PartyTicketNum < UseTicketCnt)
 			CreateBuySelectTicketPopup(PartyTicketNum, UseTicketCnt) ;
