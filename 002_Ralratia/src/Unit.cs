@@ -1334,13 +1334,13 @@ public class Unit : UObject_Movable
     /// is used when the half is empty, or when both wings and the other half's center are taken.
     /// Otherwise the wing on the attacker's vertical side is preferred.
     /// </summary>
-    private int SearchSlot( float posY, bool bright = false )
+    private int SearchSlot( float posY, bool bRight = false )
     {
-        int centerNum = bright == true ? 3 : 0;
+        int centerNum = bRight == true ? 3 : 0;
 
         int emptyNum = -1;
         if (Slot[centerNum] == null && Slot[centerNum + 1] == null && Slot[centerNum + 2] == null ||
-            Slot[centerNum] == null && Slot[centerNum + 1] != null && Slot[centerNum + 2] != null && ( (bright == true && Slot[0] != null) || ( bright == false && Slot[3] != null) ) )
+            Slot[centerNum] == null && Slot[centerNum + 1] != null && Slot[centerNum + 2] != null && ( (bRight == true && Slot[0] != null) || ( bRight == false && Slot[3] != null) ) )
         {
             emptyNum = centerNum;
         }
