@@ -851,9 +851,9 @@ public class SkillTree : MonoBehaviour
 		{
 			SkillSlots[SelSkillNum].GetComponent<SkillSlot>().SetOpenButtonAni();
 			
-			Vector3 slotrandom = SkillSlots[SelSkillNum].transform.localPosition;
-			slotrandom.z = -18.0f;
-			SkillSlots[SelSkillNum].transform.localPosition = slotrandom;
+			Vector3 slotPos = SkillSlots[SelSkillNum].transform.localPosition;
+			slotPos.z = -18.0f;
+			SkillSlots[SelSkillNum].transform.localPosition = slotPos;
 			
 			Vector3 random = Icons[SelSkillNum].transform.localPosition;
 			random.z = -19.0f;
@@ -875,9 +875,9 @@ public class SkillTree : MonoBehaviour
 		{
 			PartySkillSlots[SelSkillNum].GetComponent<PartySkillSlot>().SetOpenButtonAni();
 			
-			Vector3 slotrandom = PartySkillSlots[SelSkillNum].transform.localPosition;
-			slotrandom.z = -18.0f;
-			PartySkillSlots[SelSkillNum].transform.localPosition = slotrandom;
+			Vector3 slotPos = PartySkillSlots[SelSkillNum].transform.localPosition;
+			slotPos.z = -18.0f;
+			PartySkillSlots[SelSkillNum].transform.localPosition = slotPos;
 			
 			GameObject slot = PartySkillSlots[SelSkillNum].gameObject.transform.FindChild( "EnchantLv" ).gameObject;
 			slot.transform.FindChild( "Max_1" ).gameObject.transform.localScale = new Vector3( 0.5f, 0.5f, 1.0f );
@@ -904,9 +904,9 @@ public class SkillTree : MonoBehaviour
 		{
 			SkillSlots[SelSkillNum].GetComponent<SkillSlot>().SetCloseButtonAni();
 			
-			Vector3 slotrandom = SkillSlots[SelSkillNum].transform.localPosition;
-			slotrandom.z = 0.0f;
-			SkillSlots[SelSkillNum].transform.localPosition = slotrandom;
+			Vector3 slotPos = SkillSlots[SelSkillNum].transform.localPosition;
+			slotPos.z = 0.0f;
+			SkillSlots[SelSkillNum].transform.localPosition = slotPos;
 			
 			Vector3 random = Icons[SelSkillNum].transform.localPosition;
 			random.z = -1.0f;
@@ -921,9 +921,9 @@ public class SkillTree : MonoBehaviour
 		{
 			PartySkillSlots[SelSkillNum].GetComponent<PartySkillSlot>().SetCloseButtonAni();
 			
-			Vector3 slotrandom = PartySkillSlots[SelSkillNum].transform.localPosition;
-			slotrandom.z = 0.0f;
-			PartySkillSlots[SelSkillNum].transform.localPosition = slotrandom;
+			Vector3 slotPos = PartySkillSlots[SelSkillNum].transform.localPosition;
+			slotPos.z = 0.0f;
+			PartySkillSlots[SelSkillNum].transform.localPosition = slotPos;
 
 			GameObject slot = PartySkillSlots[SelSkillNum].gameObject.transform.FindChild( "EnchantLv" ).gameObject;
 			slot.transform.FindChild( "Max_1" ).gameObject.transform.localScale = new Vector3( 0.0f, 0.0f, 1.0f );
