@@ -45,11 +45,11 @@ public class UnitPvP : Unit
         Ralratia.CharacterSkillInfo skillinfo = CharacterSkillInfos[skillnum];
 
         skillinfo.SkillLV = level;
-        int torg = SkillNum;
+        int savedSkillNum = SkillNum;
         SkillNum = skillnum - 1;
         GetComponent<SkillEvent>().Event_Skill_Start();
         GetComponent<SkillEvent>().Event_Skill_Execute();
-        SkillNum = torg;
+        SkillNum = savedSkillNum;
     }
 
     /// <summary>
