@@ -7,7 +7,7 @@ namespace Ralratia.StateMachine {
 			
 			switch( unit.StateTypes.buff_AddTargetDMGType ) {
 			case UnitBuff_AddTargetDMGType.Buff_AddTargetDMG:
-				return new UnitBuff_AddDMGTarge( unit, parameters );
+				return new UnitBuff_AddTargetDMG( unit, parameters );
 			}
 			return null;
 			

@@ -4,7 +4,7 @@ namespace Ralratia.StateMachine {
 	/// <summary>
 	/// Applies a damage buff to each new target the unit picks while active.
 	/// </summary>
-	public class UnitBuff_AddDMGTarge : IState<USType> {
+	public class UnitBuff_AddTargetDMG : IState<USType> {
 		
 		private Unit _Unit;
 		private float _Time;
@@ -12,7 +12,7 @@ namespace Ralratia.StateMachine {
 		private Unit _Target;
 		private Timer _Timer;
 		
-		public UnitBuff_AddDMGTarge( Unit unit, params object[] parameters ) {
+		public UnitBuff_AddTargetDMG( Unit unit, params object[] parameters ) {
 			_Unit = unit;
 			_AddValue = ( int )parameters[0];
 			_Time = ( float )parameters[1];
