@@ -195,7 +195,7 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state as UnitBuff_AddSkillFromSkillStart;
+                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
                 aafss.Invoke(_unit.Target, _unit.SkillNum);
             }
 
@@ -267,7 +267,7 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state as UnitBuff_AddSkillFromSkillStart;
+                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
                 aafss.Invoke(_unit.Target, _unit.SkillNum);
             }
 
@@ -348,7 +348,7 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state as UnitBuff_AddSkillFromSkillStart;
+                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
                 aafss.Invoke(_unit.Target, _unit.SkillNum);
             }
 
@@ -411,7 +411,7 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state as UnitBuff_AddSkillFromSkillStart;
+                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
                 aafss.Invoke(_unit.Target, _unit.SkillNum);
             }
 
@@ -486,7 +486,7 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state as UnitBuff_AddSkillFromSkillStart;
+                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
                 aafss.Invoke(_unit.Target, _unit.SkillNum);
             }
 
@@ -567,7 +567,7 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state as UnitBuff_AddSkillFromSkillStart;
+                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
                 aafss.Invoke(_unit.Target, _unit.SkillNum);
             }
 

@@ -138,7 +138,7 @@ namespace Ralratia.StateMachine
                             List<IState<USType>> cols = _unit.SearchState(USType.Buff_ColdSlow);
                             foreach (IState<USType> state in cols)
                             {
-                                UnitBuff_ColdSlow bcs = (UnitBuff_ColdSlow)state as UnitBuff_ColdSlow;
+                                UnitBuff_ColdSlow bcs = (UnitBuff_ColdSlow)state;
                                 _unit.StopState(bcs);
                             }
                         }
