@@ -195,8 +195,8 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
-                aafss.Invoke(_unit.Target, _unit.SkillNum);
+                UnitBuff_AddSkillFromSkillStart addSkillBuff = (UnitBuff_AddSkillFromSkillStart)state;
+                addSkillBuff.Invoke(_unit.Target, _unit.SkillNum);
             }
 
             UObject.UOBJ_ANI animType = UObject.UOBJ_ANI.ani_skill_lv1_casting;
@@ -267,8 +267,8 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
-                aafss.Invoke(_unit.Target, _unit.SkillNum);
+                UnitBuff_AddSkillFromSkillStart addSkillBuff = (UnitBuff_AddSkillFromSkillStart)state;
+                addSkillBuff.Invoke(_unit.Target, _unit.SkillNum);
             }
 
             UObject.UOBJ_ANI animType = UObject.UOBJ_ANI.ani_skill_lv1_casting;
@@ -348,8 +348,8 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
-                aafss.Invoke(_unit.Target, _unit.SkillNum);
+                UnitBuff_AddSkillFromSkillStart addSkillBuff = (UnitBuff_AddSkillFromSkillStart)state;
+                addSkillBuff.Invoke(_unit.Target, _unit.SkillNum);
             }
 
             UObject.UOBJ_ANI animType = UObject.UOBJ_ANI.ani_skill_lv1_casting;
@@ -411,8 +411,8 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
-                aafss.Invoke(_unit.Target, _unit.SkillNum);
+                UnitBuff_AddSkillFromSkillStart addSkillBuff = (UnitBuff_AddSkillFromSkillStart)state;
+                addSkillBuff.Invoke(_unit.Target, _unit.SkillNum);
             }
 
             UObject.UOBJ_ANI animType = UObject.UOBJ_ANI.ani_skill_lv1_casting;
@@ -486,8 +486,8 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
-                aafss.Invoke(_unit.Target, _unit.SkillNum);
+                UnitBuff_AddSkillFromSkillStart addSkillBuff = (UnitBuff_AddSkillFromSkillStart)state;
+                addSkillBuff.Invoke(_unit.Target, _unit.SkillNum);
             }
 
             UObject.UOBJ_ANI animType = UObject.UOBJ_ANI.ani_skill_lv1_casting;
@@ -567,8 +567,8 @@ namespace Ralratia.StateMachine
             List<IState<USType>> cols = _unit.SearchState(USType.Buff_AddSkillFromSkillStart);
             foreach (IState<USType> state in cols)
             {
-                UnitBuff_AddSkillFromSkillStart aafss = (UnitBuff_AddSkillFromSkillStart)state;
-                aafss.Invoke(_unit.Target, _unit.SkillNum);
+                UnitBuff_AddSkillFromSkillStart addSkillBuff = (UnitBuff_AddSkillFromSkillStart)state;
+                addSkillBuff.Invoke(_unit.Target, _unit.SkillNum);
             }
 
             // Unlike the other bosses, this happens for every skill slot, before the animation is
