@@ -138,8 +138,8 @@ namespace Ralratia.StateMachine
                             List<IState<USType>> cols = _unit.SearchState(USType.Buff_ColdSlow);
                             foreach (IState<USType> state in cols)
                             {
-                                UnitBuff_ColdSlow bcs = (UnitBuff_ColdSlow)state;
-                                _unit.StopState(bcs);
+                                UnitBuff_ColdSlow coldSlow = (UnitBuff_ColdSlow)state;
+                                _unit.StopState(coldSlow);
                             }
                         }
 
