@@ -2427,44 +2427,44 @@ public class StatisticsInfo : MonoBehaviour {
 			else
 				chacheindex = 1 + item.ItemLV / 7;
 
-			int endex = item.EnchantLV;
+			int enchantlv = item.EnchantLV;
 			// The recorded enchant level is adjusted by result. A success without scrolls counts
 			// at the level above, and result 1 counts at the level below. Scroll successes and
 			// other results keep the item's level.
 			if (result == 0 && scrollcnt <= 0)
 			{
-				endex++;
+				enchantlv++;
 			}
 			else if (result == 1)
 			{
-				endex--;
+				enchantlv--;
 			}
 
 			// Only the top end is capped at 10, because the per-level arrays have 11 entries
 			// (0-10).
-			if (endex > 10)
+			if (enchantlv > 10)
 			{
-				endex = 10;
+				enchantlv = 10;
 			}
 
 			//각 대장간 아이템 쓴 회수 증가
 			if (chacheindex < 9)
 			{
-				if (EnchantInfos[chacheindex].EnchantCnt[endex] < 255)
+				if (EnchantInfos[chacheindex].EnchantCnt[enchantlv] < 255)
 				{
-					EnchantInfos[chacheindex].EnchantCnt[endex]++;
+					EnchantInfos[chacheindex].EnchantCnt[enchantlv]++;
 				}
 			}
 			else if (chacheindex == 9)
 			{
-				if (Lv9EnchantInfos.EnchantCnt[endex] < 255)
+				if (Lv9EnchantInfos.EnchantCnt[enchantlv] < 255)
 				{
-					Lv9EnchantInfos.EnchantCnt[endex]++;
+					Lv9EnchantInfos.EnchantCnt[enchantlv]++;
 				}
 				// Gold and scroll totals for tier 9 are added without a cap, unlike the byte
 				// counters beside them.
-				Lv9EnchantInfos.UseGold[endex] += gold;
-				Lv9EnchantInfos.UseScroll[endex] += scrollcnt;
+				Lv9EnchantInfos.UseGold[enchantlv] += gold;
+				Lv9EnchantInfos.UseScroll[enchantlv] += scrollcnt;
 			}
 
 			// Scroll use is tracked per character and per tier. The per-tier not-used count exists
@@ -2477,17 +2477,17 @@ public class StatisticsInfo : MonoBehaviour {
 				}
 				if (chacheindex < 9)
 				{
-					if (EnchantInfos[chacheindex].UseScrollCnt[endex] < 255)
+					if (EnchantInfos[chacheindex].UseScrollCnt[enchantlv] < 255)
 					{
-						EnchantInfos[chacheindex].UseScrollCnt[endex]++;
+						EnchantInfos[chacheindex].UseScrollCnt[enchantlv]++;
 					}
 				}
 				else if (chacheindex == 9)
 				{
 					//사용회수 증가
-					if (Lv9EnchantInfos.UseScrollCnt[endex] < 255)
+					if (Lv9EnchantInfos.UseScrollCnt[enchantlv] < 255)
 					{
-						Lv9EnchantInfos.UseScrollCnt[endex]++;
+						Lv9EnchantInfos.UseScrollCnt[enchantlv]++;
 					}
 				}
 			}
@@ -2500,9 +2500,9 @@ public class StatisticsInfo : MonoBehaviour {
 				if (chacheindex == 9)
 				{
 					//미사용회수 증가
-					if (Lv9EnchantInfos.NotUseScrollCnt[endex] < 255)
+					if (Lv9EnchantInfos.NotUseScrollCnt[enchantlv] < 255)
 					{
-						Lv9EnchantInfos.NotUseScrollCnt[endex]++;
+						Lv9EnchantInfos.NotUseScrollCnt[enchantlv]++;
 					}
 				}
 			}
@@ -2518,9 +2518,9 @@ public class StatisticsInfo : MonoBehaviour {
 				if (chacheindex == 9)
 				{
 					//성공회수 증가
-					if (Lv9EnchantInfos.SuccessCnt[endex] < 255)
+					if (Lv9EnchantInfos.SuccessCnt[enchantlv] < 255)
 					{
-						Lv9EnchantInfos.SuccessCnt[endex]++;
+						Lv9EnchantInfos.SuccessCnt[enchantlv]++;
 					}
 				}
 			}
@@ -2533,9 +2533,9 @@ public class StatisticsInfo : MonoBehaviour {
 				if (chacheindex == 9)
 				{
 					//실패회수 증가
-					if (Lv9EnchantInfos.FailCnt[endex] < 255)
+					if (Lv9EnchantInfos.FailCnt[enchantlv] < 255)
 					{
-						Lv9EnchantInfos.FailCnt[endex]++;
+						Lv9EnchantInfos.FailCnt[enchantlv]++;
 					}
 				}
 			}
@@ -2548,9 +2548,9 @@ public class StatisticsInfo : MonoBehaviour {
 				if (chacheindex == 9)
 				{
 					//파괴회수 증가
-					if (Lv9EnchantInfos.DestroyCnt[endex] < 255)
+					if (Lv9EnchantInfos.DestroyCnt[enchantlv] < 255)
 					{
-						Lv9EnchantInfos.DestroyCnt[endex]++;
+						Lv9EnchantInfos.DestroyCnt[enchantlv]++;
 					}
 				}
 			}
@@ -2560,13 +2560,13 @@ public class StatisticsInfo : MonoBehaviour {
 			CharacterInfos[classtype].Use_Item_Enchant_Scroll += scrollcnt;
 
 			//인챈레벨 체크
-			if (0 < endex && endex < 3)
+			if (0 < enchantlv && enchantlv < 3)
 			{
-				endex = 1;
+				enchantlv = 1;
 			}
-			else if (3 <= endex)
+			else if (3 <= enchantlv)
 			{
-				endex--;
+				enchantlv--;
 			}
 
 			//타입체크
@@ -2574,23 +2574,23 @@ public class StatisticsInfo : MonoBehaviour {
 			{
 				// Each slot keeps only the highest folded level seen for that tier. It never
 				// lowers.
-				if (endex > CharacterInfos[classtype].Weapon_Lv[chacheindex])
+				if (enchantlv > CharacterInfos[classtype].Weapon_Lv[chacheindex])
 				{
-					CharacterInfos[classtype].Weapon_Lv[chacheindex] = (byte)endex;
+					CharacterInfos[classtype].Weapon_Lv[chacheindex] = (byte)enchantlv;
 				}
 			}
 			else if (item.EquipPart == EquipItem.EquipPartType.Helmet)
 			{
-				if (endex > CharacterInfos[classtype].Helmat_Lv[chacheindex])
+				if (enchantlv > CharacterInfos[classtype].Helmat_Lv[chacheindex])
 				{
-					CharacterInfos[classtype].Helmat_Lv[chacheindex] = (byte)endex;
+					CharacterInfos[classtype].Helmat_Lv[chacheindex] = (byte)enchantlv;
 				}
 			}
 			else if (item.EquipPart == EquipItem.EquipPartType.Armor)
 			{
-				if (endex > CharacterInfos[classtype].Armor_Lv[chacheindex])
+				if (enchantlv > CharacterInfos[classtype].Armor_Lv[chacheindex])
 				{
-					CharacterInfos[classtype].Armor_Lv[chacheindex] = (byte)endex;
+					CharacterInfos[classtype].Armor_Lv[chacheindex] = (byte)enchantlv;
 				}
 			}
 			SaveInfo();
