@@ -1824,15 +1824,15 @@ public class Inventory : MonoBehaviour
 
 		default:
 			ItemInfo.GetComponentInChildren<UIStateToggleBtn>().SetToggleState(1);
-			string Bunname;
-			Bunname = Settings.instance.GradeColors[(int)(item.ItemGrade)] + item.Name;
+			string coloredName;
+			coloredName = Settings.instance.GradeColors[(int)(item.ItemGrade)] + item.Name;
 			
 			if (item.ItemGrade > Ralratia.ItemGradeType.Normal)
 			{
-				Bunname += " " + StringManager.instance.GetString((Ralratia.StringNum)(31 + (int)item.ItemGrade));
+				coloredName += " " + StringManager.instance.GetString((Ralratia.StringNum)(31 + (int)item.ItemGrade));
 			}
 			
-			Item_Name.GetComponentInChildren<SpriteText>().Text = Bunname;
+			Item_Name.GetComponentInChildren<SpriteText>().Text = coloredName;
 			Item_Text.Text = item.Script;
 			
 			break;
