@@ -1504,7 +1504,7 @@ public class GameManager : MonoBehaviour {
 		for( int i = 0; i < Monsters.Count; i++ )
 		{
 			if( Monsters[i].IsDie() == false )
-				Monsters[i].IntAggroInfo( target, aggro );
+				Monsters[i].InitAggroInfo( target, aggro );
 		}
 	}
 	

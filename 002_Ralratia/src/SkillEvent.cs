@@ -1368,7 +1368,7 @@ public class SkillEvent : MonoBehaviour
         }
         else
         {
-            (_unit as UnitMonster).IntAggroInfo();
+            (_unit as UnitMonster).InitAggroInfo();
         }
         return true;
     }

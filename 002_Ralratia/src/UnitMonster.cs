@@ -259,7 +259,7 @@ public class UnitMonster : Unit
         AggroInfos.Add(aggroInfo);
     }
 
-    public void IntAggroInfo()
+    public void InitAggroInfo()
     {
         foreach(AggroInfo info in AggroInfos)
         {
@@ -267,7 +267,7 @@ public class UnitMonster : Unit
         }
     }
 
-    public void IntAggroInfo(Unit unit, int aggro)
+    public void InitAggroInfo(Unit unit, int aggro)
     {
         foreach (AggroInfo info in AggroInfos)
         {

@@ -342,7 +342,7 @@ namespace Ralratia.StateMachine
 				if(_unit.MonsterAggroInfo != null && _unit.MonsterAggroInfo.ResetTime > 0 &&
 				   _unit.MonsterAggroInfo.ResetTime < _unit.AggroInitTimer.CurrentTime)
 				{
-					_unit.IntAggroInfo();
+					_unit.InitAggroInfo();
 				}
 			}
 

@@ -43,7 +43,7 @@ namespace Ralratia.StateMachine
 				// resets once the timer passes it.
 				if(_unit.MonsterAggroInfo.ResetTime > 0 && _unit.MonsterAggroInfo.ResetTime < _unit.AggroInitTimer.CurrentTime)
 				{
-					_unit.IntAggroInfo();
+					_unit.InitAggroInfo();
 				}
 			}
 			
