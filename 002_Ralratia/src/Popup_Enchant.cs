@@ -1058,7 +1058,7 @@ public class Popup_Enchant : Popup_Global
         SetPopupTransform(Enchant_Fail_Popup);
     }
 
-    void CreateDeartoyPopup()
+    void CreateDestroyPopup()
     {
         string str;
         
@@ -1284,7 +1284,7 @@ public class Popup_Enchant : Popup_Global
                 }
                 
                 SFXManager.instance.Play(12);
-                CreateDeartoyPopup();
+                CreateDestroyPopup();
             }
             //감소(스크롤이 없을 경우)
             else if(ran <= ItemManager.instance.GetItemEnchantRate(_Item.EnchantLV).DestroyRate + ItemManager.instance.GetItemEnchantRate(_Item.EnchantLV).FailRate)
