@@ -356,7 +356,7 @@ public class MyInfo : MonoBehaviour
 
     private byte _vibration;
     /// <summary>
-    /// A nonzero value sets VibraterManager.Off to true, so storing 1 turns vibration off.
+    /// A nonzero value sets VibraterManager.On to true, so storing 1 turns vibration on.
     /// </summary>
     public byte Vibration
     {
@@ -364,7 +364,7 @@ public class MyInfo : MonoBehaviour
         set
         {
             _vibration = value;
-            VibraterManager.instance.Off = (_vibration > 0) ? true : false;
+            VibraterManager.instance.On = (_vibration > 0) ? true : false;
             ALVIVEXPlayerPrefs.instance.SetByte(0, 3, _vibration);
             ALVIVEXPlayerPrefs.instance.Save(0);
         }
@@ -1138,7 +1138,7 @@ public class MyInfo : MonoBehaviour
         }
         CurTimeScale = Time.timeScale;
         _vibration = ALVIVEXPlayerPrefs.instance.GetByte((byte)0, 3);
-        VibraterManager.instance.Off = (_vibration > 0) ? true : false;
+        VibraterManager.instance.On = (_vibration > 0) ? true : false;
         _next_statisinfo_time_1 = ALVIVEXPlayerPrefs.instance.GetByte((byte)0, 5);
         _next_statisinfo_time_2 = ALVIVEXPlayerPrefs.instance.GetByte((byte)0, 11);
         // 일시적 메모리에 남는 구매상태

@@ -5,8 +5,8 @@ using UnityEngine;
 /// </summary>
 public class VibraterManager : MonoBehaviour {
 	public static VibraterManager instance = null;
-	bool _off = false;
-	public bool Off{ get { return _off; } set { _off = value;} }
+	bool _on = false;
+	public bool On{ get { return _on; } set { _on = value;} }
 	// Use this for initialization
 	void Awake () {
 		instance = this;
@@ -20,7 +20,7 @@ public class VibraterManager : MonoBehaviour {
 
 	public void Play()
 	{
-		if(!_off) return;
+		if(!_on) return;
 		iPhoneUtils.Vibrate(); 
 	}
 }
