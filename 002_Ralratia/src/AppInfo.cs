@@ -50,18 +50,18 @@ public class AppInfo : MonoBehaviour {
             }
             strInfo	+= " " + iDNums;
 
-            string	cebipein = string.Empty;
+            string	serverIP = string.Empty;
             if(Settings.instance._emulater) {
-                cebipein	= 	"192.168.1.18";
+                serverIP	= 	"192.168.1.18";
             }
             else if(Settings.instance._testServer) {
-                cebipein	= 	"203.0.113.18";
+                serverIP	= 	"203.0.113.18";
             }
             else {
-                cebipein	= 	"203.0.113.79";
+                serverIP	= 	"203.0.113.79";
             }
             
-            strInfo += " " + cebipein;
+            strInfo += " " + serverIP;
             Info.material.color	= Color.red;
 
             Info.text		= strInfo;
@@ -115,18 +115,18 @@ public class AppInfo : MonoBehaviour {
                 }
                 strInfo	+= " " + iDNums;
 
-                string	cebipein = string.Empty;
+                string	serverIP = string.Empty;
                 if(Settings.instance._emulater) {
-                    cebipein	= 	"192.168.1.18";
+                    serverIP	= 	"192.168.1.18";
                 }
                 else if(Settings.instance._testServer) {
-                    cebipein	= 	"203.0.113.18";
+                    serverIP	= 	"203.0.113.18";
                 }
                 else {
-                    cebipein	= 	"203.0.113.79";
+                    serverIP	= 	"203.0.113.79";
                 }
 
-                strInfo += " " + cebipein;
+                strInfo += " " + serverIP;
                 strInfo	+= "\n";
                 Info.fontSize			= 12;
                 Info.material.color	= Color.red;
