@@ -33,22 +33,22 @@ public class AppInfo : MonoBehaviour {
             }
             
             // Vendors not listed here, such as iOS, keep the starting value.
-            short	iDNums = 17054;
+            short	port = 17054;
             switch(Settings.instance._vendor) {
             case Ralratia.Vendor.SKT:
-                iDNums	= 17054;
+                port	= 17054;
                 break;
             case Ralratia.Vendor.KT:
-                iDNums	= 17052;
+                port	= 17052;
                 break;
             case Ralratia.Vendor.LGU:
-                iDNums	= 17053;
+                port	= 17053;
                 break;
             case Ralratia.Vendor.Android:
-                iDNums	= 17051;
+                port	= 17051;
                 break;
             }
-            strInfo	+= " " + iDNums;
+            strInfo	+= " " + port;
 
             string	serverIP = string.Empty;
             if(Settings.instance._emulater) {
@@ -95,25 +95,25 @@ public class AppInfo : MonoBehaviour {
                 strInfo	+= " TestServer ";
                 strInfo	+= Settings.instance._appVer;
 
-                short	iDNums = 17054;
+                short	port = 17054;
                 switch(Settings.instance._vendor) {
                 case Ralratia.Vendor.SKT:
-                    iDNums	= 17054;
+                    port	= 17054;
                     break;
                 case Ralratia.Vendor.KT:
-                    iDNums	= 17052;
+                    port	= 17052;
                     break;
                 case Ralratia.Vendor.LGU:
-                    iDNums	= 17053;
+                    port	= 17053;
                     break;
                 case Ralratia.Vendor.Android:
-                    iDNums	= 17051;
+                    port	= 17051;
                     break;
                 case Ralratia.Vendor.iOS:
-                    iDNums = 17050;
+                    port = 17050;
                     break;
                 }
-                strInfo	+= " " + iDNums;
+                strInfo	+= " " + port;
 
                 string	serverIP = string.Empty;
                 if(Settings.instance._emulater) {
