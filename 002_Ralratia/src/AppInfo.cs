@@ -33,32 +33,32 @@ public class AppInfo : MonoBehaviour {
             }
             
             // Vendors not listed here, such as iOS, keep the starting value.
-            short	port = 17054;
+            short	port = NetworkManager.SKT_Port;
             switch(Settings.instance._vendor) {
             case Ralratia.Vendor.SKT:
-                port	= 17054;
+                port	= NetworkManager.SKT_Port;
                 break;
             case Ralratia.Vendor.KT:
-                port	= 17052;
+                port	= NetworkManager.KT_Port;
                 break;
             case Ralratia.Vendor.LGU:
-                port	= 17053;
+                port	= NetworkManager.LGU_Port;
                 break;
             case Ralratia.Vendor.Android:
-                port	= 17051;
+                port	= NetworkManager.Android_Port;
                 break;
             }
             strInfo	+= " " + port;
 
             string	serverIP = string.Empty;
             if(Settings.instance._emulater) {
-                serverIP	= 	"192.168.1.18";
+                serverIP	= 	NetworkManager.EmulIP;
             }
             else if(Settings.instance._testServer) {
-                serverIP	= 	"203.0.113.18";
+                serverIP	= 	NetworkManager.TestIP;
             }
             else {
-                serverIP	= 	"203.0.113.79";
+                serverIP	= 	NetworkManager.RealIP;
             }
             
             strInfo += " " + serverIP;
@@ -95,35 +95,35 @@ public class AppInfo : MonoBehaviour {
                 strInfo	+= " TestServer ";
                 strInfo	+= Settings.instance._appVer;
 
-                short	port = 17054;
+                short	port = NetworkManager.SKT_Port;
                 switch(Settings.instance._vendor) {
                 case Ralratia.Vendor.SKT:
-                    port	= 17054;
+                    port	= NetworkManager.SKT_Port;
                     break;
                 case Ralratia.Vendor.KT:
-                    port	= 17052;
+                    port	= NetworkManager.KT_Port;
                     break;
                 case Ralratia.Vendor.LGU:
-                    port	= 17053;
+                    port	= NetworkManager.LGU_Port;
                     break;
                 case Ralratia.Vendor.Android:
-                    port	= 17051;
+                    port	= NetworkManager.Android_Port;
                     break;
                 case Ralratia.Vendor.iOS:
-                    port = 17050;
+                    port = NetworkManager.IOS_Port;
                     break;
                 }
                 strInfo	+= " " + port;
 
                 string	serverIP = string.Empty;
                 if(Settings.instance._emulater) {
-                    serverIP	= 	"192.168.1.18";
+                    serverIP	= 	NetworkManager.EmulIP;
                 }
                 else if(Settings.instance._testServer) {
-                    serverIP	= 	"203.0.113.18";
+                    serverIP	= 	NetworkManager.TestIP;
                 }
                 else {
-                    serverIP	= 	"203.0.113.79";
+                    serverIP	= 	NetworkManager.RealIP;
                 }
 
                 strInfo += " " + serverIP;
