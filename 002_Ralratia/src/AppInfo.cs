@@ -66,25 +66,19 @@ public class AppInfo : MonoBehaviour {
 
             Info.text		= strInfo;
             
-            string userInfo	= string.Empty;
-            
-            userInfo = "[ID = " + MyInfo.instance.UserID + "]";
+            string userInfo = "[ID = " + MyInfo.instance.UserID + "]";
             UserInfo.Text	= userInfo + "\n";
             
-            string UUID = string.Empty;
-            UUID = "[UUID = " + Settings.instance._uuID + "]";
+            string UUID = "[UUID = " + Settings.instance._uuID + "]";
             UserInfo.Text	+= UUID + "\n";
             
-            string deviceID = string.Empty;
-            deviceID = "[DeviceID = " + Settings.instance._deviceID + "]";
+            string deviceID = "[DeviceID = " + Settings.instance._deviceID + "]";
             UserInfo.Text	+= deviceID + "\n";
             
-            string phoneNumber = string.Empty;
-            phoneNumber = "[PhoneNumber = " + Settings.instance._phoneNumber + "]";
+            string phoneNumber = "[PhoneNumber = " + Settings.instance._phoneNumber + "]";
             UserInfo.Text	+= phoneNumber + "\n";
             
-            string phoneModel = string.Empty;
-            phoneModel = "[PhoneModel = " + Settings.instance._phoneModel + "]";
+            string phoneModel = "[PhoneModel = " + Settings.instance._phoneModel + "]";
             UserInfo.Text	+= phoneModel;
         }
         else {
