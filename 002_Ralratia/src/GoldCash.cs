@@ -54,8 +54,8 @@ public class GoldCash : MonoBehaviour {
 		CashNumber.Number = cash;
 		CashNumber.Refresh();
 		int gold = (int)MyInfo.instance.Gold;
-		if(gold > 9000000)
-			gold = 9000000;
+		if(gold > MyInfo.MaxGold)
+			gold = MyInfo.MaxGold;
 		GoldNumber.Number = gold;
 		GoldNumber.Refresh();
 	}

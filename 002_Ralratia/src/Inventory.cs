@@ -593,7 +593,7 @@ public class Inventory : MonoBehaviour
 						// Gold is capped at 9,000,000. If this sale would pass the cap, nothing is
 						// sold and an over-limit notice is shown instead. Example: 8,999,900 gold
 						// plus a 200 sell price is refused.
-						if (MyInfo.instance.Gold + item.SellPrice > 9000000)
+						if (MyInfo.instance.Gold + item.SellPrice > MyInfo.MaxGold)
 						{
 							Destroy(SellSelectPopup);
 							SellSelectPopup = null;
@@ -2899,7 +2899,7 @@ public class Inventory : MonoBehaviour
 	{
 		string strhead = StringManager.instance.GetString(Ralratia.StringNum.Head_Item_Sell);
 		string strbody = StringManager.instance.GetString(Ralratia.StringNum.OVER_BUY_POINT);
-		strbody = string.Format(strbody, "GOLD", 9000000.ToString("#,##0"));
+		strbody = string.Format(strbody, "GOLD", MyInfo.MaxGold.ToString("#,##0"));
 		ExcptionPopup = Instantiate(Popup_Excption_Prefab) as GameObject;
 		ExcptionPopup.GetComponentInChildren<Popup_Exception>().SetPopup(strhead,
 		                                                                 strbody,
