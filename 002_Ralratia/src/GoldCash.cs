@@ -49,8 +49,8 @@ public class GoldCash : MonoBehaviour {
 		// The display is capped at 100000 cash and 9000000 gold, so larger balances show the cap.
 		// Start does not apply these caps.
 		int cash = (int)MyInfo.instance.Cash;
-		if(cash > 100000)
-			cash = 100000;
+		if(cash > MyInfo.MaxCash)
+			cash = MyInfo.MaxCash;
 		CashNumber.Number = cash;
 		CashNumber.Refresh();
 		int gold = (int)MyInfo.instance.Gold;
