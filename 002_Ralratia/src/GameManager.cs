@@ -1104,7 +1104,7 @@ public class GameManager : MonoBehaviour {
 		// of the game.
 		this.Pause.SetBGPopupPosZ(-15.0f);
 		// Players who hold item 400 are offered to use it; everyone else gets the buy popup.
-		if(MyInfo.instance.GetItemCount(400) > 0)
+		if(MyInfo.instance.GetItemCount((int)ItemCode.REBIRTH_STONE) > 0)
 		{
 			string name = string.Format( StringManager.instance.GetString( StringNum.Select_Use_Rebirth ) , Characters[RebirthCharacterNum].Name ); 
 			string msg = Color.black + name;
@@ -1135,7 +1135,7 @@ public class GameManager : MonoBehaviour {
 	
 	public void CreateSelectBuyRebirthPopup(int price)
 	{
-		string item_name = ItemManager.instance.GetItem(400).Name;
+		string item_name = ItemManager.instance.GetItem((int)ItemCode.REBIRTH_STONE).Name;
 		
 		string msg = null;
 		// The message format depends on the vendor. Any other vendor leaves msg null.

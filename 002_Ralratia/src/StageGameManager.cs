@@ -839,7 +839,7 @@ public class StageGameManager : GameManager
 				{
 					// Uses one item of ID 400 and saves before reviving, so the item count is
 					// already stored when the revive happens.
-					MyInfo.instance.UseItem(400, 1);
+					MyInfo.instance.UseItem((int)ItemCode.REBIRTH_STONE, 1);
 					ALVIVEXPlayerPrefs.instance.Save(MyInfo.instance.SlotNum);
 
 					RebirhCharacer(RebirthCharacterNum);
