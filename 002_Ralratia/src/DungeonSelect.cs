@@ -104,7 +104,7 @@ public class DungeonSelect : MonoBehaviour {
 		CreateConnectPopup(StringManager.instance.GetString(StringNum.Get_Stage_List));
 		
 		// 음악 재생 
-		BGMManager.instance.Play( 0, true );
+		BGMManager.instance.Play( (int)BGMList.BGM_Menu, true );
 	}
 	
 	void OnDestroy()

@@ -69,7 +69,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 	// -------------------------------------------------------------------
 	void Start () {		//! 시작
 		//! 게임 오버 노래 출력
-		BGMManager.instance.Play (8, false);
+		BGMManager.instance.Play ((int)BGMList.BGM_Lose, false);
 	}
 
 	// -------------------------------------------------------------------

@@ -230,7 +230,7 @@ public class GameStartUI : MonoBehaviour
         }
 
         RalratiaADBinding.showNewsBanner(1756);
-        BGMManager.instance.Play(0,true);
+        BGMManager.instance.Play((int)BGMList.BGM_Menu,true);
 	}
 
     void OnDestroy()

@@ -326,7 +326,7 @@ public class Inventory : MonoBehaviour
 		// 입력 잠금 해제
 		InputManager.instance.Locked = false;
 
-		BGMManager.instance.Play(0, true);
+		BGMManager.instance.Play((int)BGMList.BGM_Menu, true);
 	}
 
 	void SetActivity_EquipLevelObject()

@@ -196,7 +196,7 @@ public class Main : MonoBehaviour
 		animation.Play("ani_menu");
 		
 		InputManager.instance.Locked = false;
-		BGMManager.instance.Play(0, true);
+		BGMManager.instance.Play((int)BGMList.BGM_Menu, true);
 	}
 	
 	void OnDestroy()

@@ -362,7 +362,7 @@ public class Party : MonoBehaviour
 		// Input is unlocked only after the menu state has been rebuilt.
 		InputManager.instance.Locked = false;
 	
-		BGMManager.instance.Play(0, true);
+		BGMManager.instance.Play((int)BGMList.BGM_Menu, true);
 	}
 		
 	#region GameObject_Manager

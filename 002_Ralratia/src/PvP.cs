@@ -220,7 +220,7 @@ public class PvP : MonoBehaviour {
 
 		State		= PvP_State_Type.State_Select_Match;
 		InputManager.instance.Locked = false;
-		BGMManager.instance.Play(0, true);
+		BGMManager.instance.Play((int)BGMList.BGM_Menu, true);
 	}
 
 	void OnDestroy() {

@@ -174,7 +174,7 @@ public class Shop : MonoBehaviour {
 
 		InputManager.instance.Locked = false;
 
-		BGMManager.instance.Play(0, true);
+		BGMManager.instance.Play((int)BGMList.BGM_Menu, true);
 
 		if ( m_bShowAssessmentPopup == false ) {
 			if ( MyInfo.instance.HardMode == 0 && MyInfo.instance.LastPlayArea == 0

@@ -127,7 +127,7 @@ public class SkillTree : MonoBehaviour
 		
 		InputManager.instance.Locked = false;
 		
-		BGMManager.instance.Play( 0, true );
+		BGMManager.instance.Play( (int)BGMList.BGM_Menu, true );
 	}
 	
 	void OnDestroy()

@@ -124,7 +124,7 @@ public class StageGameManager : GameManager
 			}
 			else
 			{
-				BGMNum = 6;
+				BGMNum = (int)BGMList.BGM_Boss;
 			}
 			//background
 			BG		= Object.Instantiate(Resources.Load(CurrentStage.BG_Name)) as GameObject;

@@ -193,7 +193,7 @@ public class StageSelect : MonoBehaviour
 
 		InputManager.instance.Locked = false;
 		
-		BGMManager.instance.Play(0, true);
+		BGMManager.instance.Play((int)BGMList.BGM_Menu, true);
 	}
 		
 	void OnDestroy()
