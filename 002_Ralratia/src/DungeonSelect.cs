@@ -430,7 +430,7 @@ public class DungeonSelect : MonoBehaviour {
 			return;
 		}
 		
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		
 		ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject ;
 		ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Notice) , StringManager.instance.GetString(StringNum.Select_Menu), Popup_Type.SELECT ) ;
@@ -563,7 +563,7 @@ public class DungeonSelect : MonoBehaviour {
 	
 	private void InitStageInfo ()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		Info.Text = string.Empty ;
 		
@@ -577,7 +577,7 @@ public class DungeonSelect : MonoBehaviour {
 	
 	private void SetStageInfo( int val )
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 	
 		//-몬스터 추천레벨
 		string con_line = string.Format(StringManager.instance.GetString(StringNum.Recommend_Level), StageInfos[SelStageNum]._standard_level);
@@ -665,7 +665,7 @@ public class DungeonSelect : MonoBehaviour {
 		//-two-click battle
 		if( SelSlotNum == val )
 		{
-			SFXManager.instance.PlaySound(1);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 			
 			InputManager.instance.Locked = true ;
 			int Own = MyInfo.instance.GetBundleCount(200);
@@ -682,7 +682,7 @@ public class DungeonSelect : MonoBehaviour {
 		}
 		else
 		{
-			SFXManager.instance.PlaySound(0);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 			
 			if( SelSlotNum >= 0 ) StageSlots[SelSlotNum].GetComponent<UIStateToggleBtn>().SetToggleState(1) ;
 			SelSlotNum = val ;
@@ -700,7 +700,7 @@ public class DungeonSelect : MonoBehaviour {
 	// UI Event
 	public void LeftButton()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		if( CurPageNum > 0)
 			--CurPageNum ;
@@ -720,7 +720,7 @@ public class DungeonSelect : MonoBehaviour {
 	}
 	public void RightButton()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		Button_Left.SetActiveRecursively(true) ;
 		
@@ -753,14 +753,14 @@ public class DungeonSelect : MonoBehaviour {
 	
 	public void MenuButton()
 	{
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		
 		InputManager.instance.Locked = false ;
 		Utils.LoadLevelAsync("Main");
 	}
 	public void BattleButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		InputManager.instance.Locked = true ;
 		

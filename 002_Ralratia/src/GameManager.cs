@@ -1081,7 +1081,7 @@ public class GameManager : MonoBehaviour {
 	{
 		InputManager.instance.Locked = true;
 		
-		SFXManager.instance.PlaySound( 2 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 		
 		// The menu popup sits at z -180, in front of the standard popups at -160. Input stays
 		// locked until a cancel path unlocks it.
@@ -1098,7 +1098,7 @@ public class GameManager : MonoBehaviour {
 	{
 		InputManager.instance.Locked = true;
 		
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		
 		// The pause background is moved forward to z -15 so it sits behind the popup but in front
 		// of the game.
@@ -2448,7 +2448,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	public void PauseButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		InputManager.instance.Locked = true;
 		CurTimeScale = Time.timeScale;
@@ -2490,7 +2490,7 @@ public class GameManager : MonoBehaviour {
 	
 	public void ResumeButton()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		InputManager.instance.Locked = false;
 		
@@ -2527,7 +2527,7 @@ public class GameManager : MonoBehaviour {
 	{
 		BGMManager.instance.Stop();
 		
-		SFXManager.instance.PlaySound( 2 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 
 		// The time scale is restored before the scene load so a paused game does not stay frozen
 		// in the next scene.
@@ -2544,7 +2544,7 @@ public class GameManager : MonoBehaviour {
 	{
 		BGMManager.instance.Stop();
 		
-		SFXManager.instance.PlaySound( 2 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 
 		InputManager.instance.Locked = true;
 		
@@ -2570,7 +2570,7 @@ public class GameManager : MonoBehaviour {
 	
 	public void SoulShotButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		// Toggle state 1 or higher turns soul shots on.
 		UseSoulShot = (SoulShotBtn.StateNum > 0 ? true : false);

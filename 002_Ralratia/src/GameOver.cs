@@ -541,7 +541,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 	// -------------------------------------------------------------------
 	void ContinueButton () {		//! 계속하기 버튼
 		//! 효과음 재생
-		SFXManager.instance.PlaySound (1);
+		SFXManager.instance.PlaySound ((int)SFXList.SFX_Select);
 
 		//! 선택 팝업 객체 생성해줌
 		ContinuePopup = Instantiate (Popup_Select_Play_Prefab) as GameObject;
@@ -559,7 +559,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 	// -------------------------------------------------------------------
 	void RestartButton () {		//! 재시작 버튼
 		//! 클릭 효과음 재생
-		SFXManager.instance.PlaySound (1);
+		SFXManager.instance.PlaySound ((int)SFXList.SFX_Select);
 
 		//! 이 스테이지를 다시 진행할것인지를 물어봄
 		string _Body = StringManager.instance.GetString (StringNum.Stage_Retry) + " " + StringManager.instance.GetString (StringNum.Select_Retry);
@@ -602,7 +602,7 @@ public class GameOver : MonoBehaviour {		//! 게임 오버 화면
 	// -------------------------------------------------------------------
 	public void MenuButton () {		//! 메뉴 버튼
 		//! 클릭 효과음 재생
-		SFXManager.instance.PlaySound (1);
+		SFXManager.instance.PlaySound ((int)SFXList.SFX_Select);
 
 		//! 만약 PvP라면, 메뉴로 바로 나감. 어뷰징 처리(떠도 떨어짐)
 		if (GameManager.instance._GameType == GameType.Game_Type_PvP) {

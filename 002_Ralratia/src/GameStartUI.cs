@@ -578,7 +578,7 @@ public class GameStartUI : MonoBehaviour
 
     public void CreateExitPopup()
     {
-        SFXManager.instance.PlaySound(2);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
         ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject; 
         ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Notice),StringManager.instance.GetString(StringNum.Select_Exit),Popup_Type.SELECT);
 
@@ -670,7 +670,7 @@ public class GameStartUI : MonoBehaviour
         {
 
             
-            SFXManager.instance.PlaySound(1);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
             // The slot number comes from the first two characters of the tapped object's name,
             // e.g. "03..." gives slot 3; a name not starting with two digits throws here.
             m_iSelSlot = int.Parse( ptr.targetObj.name.Substring(0,2) );
@@ -709,7 +709,7 @@ public class GameStartUI : MonoBehaviour
             SetPopupTransform(m_DelPopupOBJ);
             Button_Back.SetActiveRecursively(false);
         
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         }
     }
 
@@ -762,7 +762,7 @@ public class GameStartUI : MonoBehaviour
         m_Title.animation.Play("TitleChange");
         m_Title.SetState(1);
         Option = true;
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
     }
 
     void AboutButtonEvent()
@@ -786,7 +786,7 @@ public class GameStartUI : MonoBehaviour
         m_Title.animation.Play("TitleChange");
         m_Title.SetState(3);
         Option = true;
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
     }
 
     void SettingButtonEvent()
@@ -810,7 +810,7 @@ public class GameStartUI : MonoBehaviour
         m_Title.animation.Play("TitleChange");
         m_Title.SetState(2);
         Option = true;
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         BGMManager.instance.Pause();
     }
 
@@ -823,7 +823,7 @@ public class GameStartUI : MonoBehaviour
     {
         if(!Option)
         {
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
             BGMManager.instance.Stop();
             Ralratia.Utils.LoadLevelAsync("Title");
         }
@@ -850,7 +850,7 @@ public class GameStartUI : MonoBehaviour
             Option = false;
             InitSlot();
             BGMManager.instance.Stop();
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
             BGMManager.instance.Continue();
         }
     }

@@ -589,7 +589,7 @@ public class Main : MonoBehaviour
 		}
 		else
 		{
-			SFXManager.instance.PlaySound(2);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 				
 			ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject;
 			ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(
@@ -814,7 +814,7 @@ public class Main : MonoBehaviour
 	/// </summary>
 	public void SelPlay()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		if (Settings.instance._lowdevice == true)
@@ -831,7 +831,7 @@ public class Main : MonoBehaviour
 	
 	public void SelParty()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		if (Settings.instance._lowdevice == true)
@@ -848,7 +848,7 @@ public class Main : MonoBehaviour
 	
 	public void SelSkill()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		if (Settings.instance._lowdevice == true)
@@ -865,7 +865,7 @@ public class Main : MonoBehaviour
 	
 	public void SelShop()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		if (Settings.instance._lowdevice == true)
@@ -882,7 +882,7 @@ public class Main : MonoBehaviour
 	
 	public void SelInven()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		if (Settings.instance._lowdevice == true)
@@ -899,19 +899,19 @@ public class Main : MonoBehaviour
 	
 	public void SelNetwork()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 	}
 	
 	public void SelDungeon()
 	{	
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		Utils.LoadLevelAsync("SelectDungeon");
 		InputManager.instance.Locked = true;
 	}
 	
 	public void SelPvP()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		Utils.LoadLevelAsync("PvP");
@@ -919,7 +919,7 @@ public class Main : MonoBehaviour
 	
 	public void SelMercentary()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		if (Settings.instance._emulater == true)
 		{
@@ -954,7 +954,7 @@ public class Main : MonoBehaviour
 			return;
 		}
 
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		InputManager.instance.Locked = true;
 		
 		// Resets the save slot before returning to the title scene.

@@ -636,7 +636,7 @@ public class Party : MonoBehaviour
 					}
 					else
 					{
-						SFXManager.instance.PlaySound(4);
+						SFXManager.instance.PlaySound((int)SFXList.SFX_Trade);
 						
 						// Gold is enough at this point: BuyCharacterSetButton only opens this
 						// popup after checking Gold against the set price.
@@ -1204,7 +1204,7 @@ public class Party : MonoBehaviour
 				Characters[CenterCharacterNum].transform.parent.animation.Play("ani_right");
 			}
 
-			SFXManager.instance.PlaySound(0);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		}
 		
 		Characters[CenterCharacterNum].transform.localPosition = seletPos;
@@ -2053,7 +2053,7 @@ public class Party : MonoBehaviour
 		}
 		else
 		{
-			SFXManager.instance.PlaySound(2);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 			
 			// The exit popup sits at z -180, in front of the other popups at -100, and locks input
 			// until answered.
@@ -2074,7 +2074,7 @@ public class Party : MonoBehaviour
 	private void CreateSelectEquipPopup()
 	{
 		InputManager.instance.Locked = true;
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		DarkPopup.active = true;
 		// The dimmer at -40 sits behind popups at -100 but in front of the panels at -20.
@@ -2091,7 +2091,7 @@ public class Party : MonoBehaviour
 	private void CreateSelectReleaseFriendPopup()
 	{
 		InputManager.instance.Locked = true;
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		DarkPopup.active = true;
 		DarkPopup.transform.localPosition = new Vector3(0,0,-40);
@@ -2107,7 +2107,7 @@ public class Party : MonoBehaviour
 	private void CreateDisableChangePopup(string body)
 	{
 		InputManager.instance.Locked = true;
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		
 		DarkPopup.active = true;
 		DarkPopup.transform.localPosition = new Vector3(0,0,-40);
@@ -2122,7 +2122,7 @@ public class Party : MonoBehaviour
 	
 	private void CreateBuyCashPopup()
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		
 		// The dimmer at -50 also covers a panel pushed back to -6.
 		DarkPopup.transform.localPosition = new Vector3(0,0,-50);
@@ -2146,7 +2146,7 @@ public class Party : MonoBehaviour
 	
 	private void CreateBuyGoldPopup()
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		
 		DarkPopup.transform.localPosition = new Vector3(0,0,-50);
 		
@@ -2169,7 +2169,7 @@ public class Party : MonoBehaviour
 	
 	private void CreateCharacterInfoPopup()
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		
 		DarkPopup.transform.localPosition = new Vector3(0,0,-50);
 		
@@ -2218,7 +2218,7 @@ public class Party : MonoBehaviour
 
 	private void CreateSetInfoPopup()
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		
 		DarkPopup.transform.localPosition = new Vector3(0,0,-50);
 		
@@ -2262,7 +2262,7 @@ public class Party : MonoBehaviour
 	
 	private void CreateBuyEquipSelectPopup(string body)
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 		DarkPopup.transform.localPosition = new Vector3(0,0,-50);
 		BuyEquipSelectPopup = Instantiate(Popup_Select_Buy_Sell_Equip_Prefab) as GameObject;
 		BuyEquipSelectPopup.GetComponentInChildren<Popup_Select_Buy_Sell>().SetPopup(
@@ -2370,7 +2370,7 @@ public class Party : MonoBehaviour
 	#region Buttons
 	public void CharacterButton()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		DarkPopup.active = true;
 		DarkPopup.transform.localPosition = new Vector3(0,0,-15);
@@ -2390,7 +2390,7 @@ public class Party : MonoBehaviour
 	
 	public void LeftCharacterButton()
 	{		
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		// Premium offers cycle through 1 to count-1 and never land on the basic offer 0.
 		if(BuyCharacterNum <= 1)
@@ -2408,7 +2408,7 @@ public class Party : MonoBehaviour
 	
 	public void RightCharacterButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		if(BuyCharacterNum >= CharacterManager.instance.GetCharacterPriceCount(SelCharacter.ID)-1)
 		{
@@ -2430,7 +2430,7 @@ public class Party : MonoBehaviour
 			// BuyCharacterNum 0 tells ReceiveDone to unlock with the basic price.
 			BuyCharacterNum = 0;
 			
-			SFXManager.instance.PlaySound(1);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 			
 			NetworkManager.instance.CreateConnect(
 			new NetworkManager.DoneDele(ReceiveDone), 
@@ -2446,7 +2446,7 @@ public class Party : MonoBehaviour
 			// Gold is compared as a long, so a price above the uint range never passes the check.
 			if(CharacterPrice_Basic.PriceType == BuyPriceType.Gold && (long)MyInfo.instance.Gold < CharacterPrice_Basic.Price)
 			{
-				SFXManager.instance.PlaySound(1);
+				SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 				// The panel is pushed to -6, behind the -50 dimmer, while the gold prompt is open.
 				// Cancel moves it back to -20.
 				BuyCharacter.transform.localPosition = new Vector3(0,0,-6);
@@ -2477,7 +2477,7 @@ public class Party : MonoBehaviour
 	{
 		if(CharacterPrice_Premium.PriceType == BuyPriceType.Cash)
 		{			
-			SFXManager.instance.PlaySound(1);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 			
 			NetworkManager.instance.CreateConnect(
 			new NetworkManager.DoneDele(ReceiveDone), 
@@ -2492,7 +2492,7 @@ public class Party : MonoBehaviour
 		{
 			if(CharacterPrice_Premium.PriceType == BuyPriceType.Gold && (long)MyInfo.instance.Gold < CharacterPrice_Premium.Price)
 			{
-				SFXManager.instance.PlaySound(1);
+				SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 				BuyCharacter.transform.localPosition = new Vector3(0,0,-6);
 				CreateBuyGoldPopup();
 			}
@@ -2515,7 +2515,7 @@ public class Party : MonoBehaviour
 	
 	public void PartyButton()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		DarkPopup.active = true;
 		DarkPopup.transform.localPosition = new Vector3(0,0,-15);
@@ -2628,7 +2628,7 @@ public class Party : MonoBehaviour
 
 	public void LeftSetButton()
 	{	
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		if(BuySetNum <= 0)
 		{
@@ -2644,7 +2644,7 @@ public class Party : MonoBehaviour
 	
 	public void RightSetButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		if(BuySetNum >= ItemManager.instance.GetSetItemCount(SelCharacter.ID)-1)
 		{
@@ -2666,7 +2666,7 @@ public class Party : MonoBehaviour
 			return;
 		if(SetPrice.PriceType == BuyPriceType.Gold && (long)MyInfo.instance.Gold < SetPrice.Price)
 		{
-			SFXManager.instance.PlaySound(1);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 			PartyCharacter.transform.localPosition = new Vector3(0,0,-6);
 			CreateBuyGoldPopup();
 		}
@@ -2701,7 +2701,7 @@ public class Party : MonoBehaviour
 			return;
 		}
 		
-		SFXManager.instance.PlaySound(5);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 		
 		Character friend = MyInfo.instance.GetPartyFriend();
 		// The new slot index is PartyCount less the friend's slot. The effect plays there, not at
@@ -2803,7 +2803,7 @@ public class Party : MonoBehaviour
 	
 	public void BackButton()
 	{
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		
 		if(IsBuyCharacter == true)
 		{
@@ -2833,7 +2833,7 @@ public class Party : MonoBehaviour
 	
 	public void BattleButton()
 	{
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 		
 		InputManager.instance.Locked = true;
 		
@@ -2855,7 +2855,7 @@ public class Party : MonoBehaviour
 	
 	public void MenuButton()
 	{
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		
 		InputManager.instance.Locked = true;
 		

@@ -351,7 +351,7 @@ public class PartyFriend : MonoBehaviour
                 if (SelectReleasePopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
                 {
                     //게임 파티에서 빼기
-                    SFXManager.instance.PlaySound(5);
+                    SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 
                     Character chara = MyInfo.instance.GetPartyCharacter(SelPartySlotNum);
 
@@ -451,7 +451,7 @@ public class PartyFriend : MonoBehaviour
         {
             if (RayCast(PartySlots[i].collider, InputManager.instance.GetRay(fingerId)))
             {
-                SFXManager.instance.PlaySound(0);
+                SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
                 if (SelPartySlotNum != i)
                 {
@@ -476,7 +476,7 @@ public class PartyFriend : MonoBehaviour
         {
             if (RayCast(FriendSlots[i].collider, InputManager.instance.GetRay(fingerId)))
             {
-                SFXManager.instance.PlaySound(0);
+                SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
                 if (SelFriendSlotNum != i)
                 {
@@ -509,7 +509,7 @@ public class PartyFriend : MonoBehaviour
 
                 if (i != SelItemSlotNum)
                 {
-                    SFXManager.instance.PlaySound(0);
+                    SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
                     SelItemSlotNum = i;
                     SelectItemSlot.transform.localPosition
@@ -658,7 +658,7 @@ public class PartyFriend : MonoBehaviour
     {
         if (ptr.evt == POINTER_INFO.INPUT_EVENT.TAP)
         {
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
             // The More button is told apart by its name. Every other row name is a number.
             if (ptr.targetObj.name == "More")
@@ -1131,7 +1131,7 @@ public class PartyFriend : MonoBehaviour
             return;
         }
 
-        SFXManager.instance.PlaySound(2);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 
         ExitPopup = GameObject.Instantiate(Popup_Exit_Prefab) as GameObject;
         ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Notice),
@@ -1235,7 +1235,7 @@ public class PartyFriend : MonoBehaviour
 
     void CreateDisableChangePopup(string body)
     {
-        SFXManager.instance.PlaySound(3);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 
         DisableEquipPopup = GameObject.Instantiate(Popup_Global_Prefab) as GameObject;
         DisableEquipPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Party_Change), body, Popup_Type.Yes);
@@ -1246,7 +1246,7 @@ public class PartyFriend : MonoBehaviour
 
     void CreateDisablePartyPopup()
     {
-        SFXManager.instance.PlaySound(3);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 
         DisablePartyPopup = GameObject.Instantiate(Popup_Global_Prefab) as GameObject;
         DisablePartyPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Party_Change),
@@ -1286,7 +1286,7 @@ public class PartyFriend : MonoBehaviour
     /// </summary>
     public void MoreButton()
     {
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
         List_Friend.RemoveItem(List_Friend.Count - 1, true);
 
@@ -1369,7 +1369,7 @@ public class PartyFriend : MonoBehaviour
             return;
         }
 
-        SFXManager.instance.PlaySound(5);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Equip);
 
         Character addChara = UserInfo.instance.GetPartyCharacter(SelFriendSlotNum);
         MyInfo.instance.AddFriend(addChara);
@@ -1407,7 +1407,7 @@ public class PartyFriend : MonoBehaviour
 
     public void BackButton()
     {
-        SFXManager.instance.PlaySound(2);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
         InputManager.instance.Locked = true;
 
         Button_Back.SetActiveRecursively(false);
@@ -1420,7 +1420,7 @@ public class PartyFriend : MonoBehaviour
 
     public void MenuButton()
     {
-        SFXManager.instance.PlaySound(2);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
         InputManager.instance.Locked = true;
 
         Utils.LoadLevelAsync("Main");

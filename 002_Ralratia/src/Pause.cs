@@ -144,7 +144,7 @@ public class Pause : MonoBehaviour {
     /// </summary>
     public void MapButton()
     {
-        SFXManager.instance.PlaySound(1);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
         MapPopup = Instantiate(Popup_Game_Prefab) as GameObject;
 
@@ -163,7 +163,7 @@ public class Pause : MonoBehaviour {
     /// </summary>
     public void RestartButton()
     {
-        SFXManager.instance.PlaySound(1);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
         string message = StringManager.instance.GetString(Ralratia.StringNum.Stage_Retry) + " " + StringManager.instance.GetString(Ralratia.StringNum.Select_Retry);
 

@@ -633,7 +633,7 @@ public class Popup_Enchant : Popup_Global
                 return;
             }
 
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
             //골드 유무 체크
             if(CheckGold())
@@ -653,7 +653,7 @@ public class Popup_Enchant : Popup_Global
         //인첸트 슬롯
         if( RayCast(Slot_Enchant.collider, ray))
         {
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 
             //슬롯을 First Touch 할 경우 아이콘의 움직임을 미리 선언한다.
             //골드 유무 체크
@@ -668,7 +668,7 @@ public class Popup_Enchant : Popup_Global
                 SelectEnchant.SetActiveRecursively(SelEnchantSlot);
                 SelectEnchant.animation.Play(PlayMode.StopAll);
 
-                SFXManager.instance.PlaySound(0);
+                SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
             }
             PrevTouchPos = touch._position;
             return;
@@ -1158,7 +1158,7 @@ public class Popup_Enchant : Popup_Global
     //인첸트 슬롯이 돌아갈 때 스크롤도 계산식이 돌아가서 보게 만들어야 함)
     public void ScrollButton()
     {
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         
         //스크롤을 쓰지 않은 상태일 경우
         if(!UseScroll)
@@ -1197,7 +1197,7 @@ public class Popup_Enchant : Popup_Global
         if(EnchantMove || TrayEnchant || ScrollMove || ItemListBuyPopup != null)
             return;
         
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         //스크롤 버튼과는 다르게 
         if(Type == Popup_Enchant_Type.Item)
         {

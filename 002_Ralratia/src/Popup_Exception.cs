@@ -37,7 +37,7 @@ public class Popup_Exception : Popup_Global
             // Result has to be set before Delete so whoever reads the popup on removal sees YES.
             Result = Popup_Result.YES;
             Delete = true;
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         }
     }
 }

@@ -25,7 +25,7 @@ public class Popup_Game : Popup_Global {
 		Result = Popup_Result.YES;
 		Delete = true;
 		
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 	}
 	
 	public virtual void NoButton()
@@ -33,6 +33,6 @@ public class Popup_Game : Popup_Global {
 		Result = Popup_Result.NO;
 		Delete = true;
 		
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 	}
 }

@@ -80,7 +80,7 @@ public class Popup_Global : MonoBehaviour {
 		else
 			animation.Play("ani_delete");
 		
-		if(SFXManager.instance != null) SFXManager.instance.PlaySound(1);
+		if(SFXManager.instance != null) SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 	}
 	
 	public virtual void NoButton() {
@@ -92,7 +92,7 @@ public class Popup_Global : MonoBehaviour {
 		else
 			animation.Play("ani_delete");
 		
-		if(SFXManager.instance != null) SFXManager.instance.PlaySound(2);
+		if(SFXManager.instance != null) SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 	}
 	//---------------------------------------------------------------------------------------------
 	public void Event_Create_End() {

@@ -227,7 +227,7 @@ public class Popup_MagicStone_List : Popup_Global
 		{
 			if( RayCast( Slots[i].collider, InputManager.instance.GetRay( fingerId ) ) )
 			{
-				SFXManager.instance.PlaySound( 0 );
+				SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 				SelectSlot( i );
 				break;
 			}
@@ -341,7 +341,7 @@ public class Popup_MagicStone_List : Popup_Global
 	
 	void CreateBuyCashPopup()
 	{
-		SFXManager.instance.PlaySound( 3 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Impossible );
 
 		//-- 팝업 활성화
 		string strBuyCash = string.Format( StringManager.instance.GetString( StringNum.Deficit )

@@ -192,7 +192,7 @@ public class Popup_PartySkill_Enchant : Popup_Global
 
 	private void CreateBuyCashPopup()
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 
 		string body1 = string.Format( StringManager.instance.GetString(Ralratia.StringNum.Deficit) , StringManager.instance.GetString(Ralratia.StringNum.Cash ));
 		string body2 = string.Format( StringManager.instance.GetString(Ralratia.StringNum.Select_Buy) , StringManager.instance.GetString(Ralratia.StringNum.Cash ));
@@ -206,7 +206,7 @@ public class Popup_PartySkill_Enchant : Popup_Global
 
 	private void CreateBuyGoldPopup()
 	{
-		SFXManager.instance.PlaySound(3);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Impossible);
 
 		string body1 = string.Format( StringManager.instance.GetString(Ralratia.StringNum.Deficit) , StringManager.instance.GetString(Ralratia.StringNum.Gold ));
 		string body2 = string.Format( StringManager.instance.GetString(Ralratia.StringNum.Select_Buy) , StringManager.instance.GetString(Ralratia.StringNum.Gold ));
@@ -265,7 +265,7 @@ public class Popup_PartySkill_Enchant : Popup_Global
     public void CashButton()
     {
         List<Ralratia.PartySkillEnchantData> data = CharacterSkillManager.instance.GetPartySkillEnchantData(Skillinfo.SkillType);
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         // The currency check and charge happen on the server; the level rises only in ReceiveDone.
         NetworkManager.instance.CreateConnect(new NetworkManager.DoneDele(ReceiveDone), new NetworkManager.ErrorDele(ErrorDone),
             Ralratia.NetworkProcess.CashIndex,
@@ -281,7 +281,7 @@ public class Popup_PartySkill_Enchant : Popup_Global
         // 금 부족
         if (MyInfo.instance.Gold < Gold_Number.Number)
         {
-            SFXManager.instance.PlaySound(0);
+            SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
             CreateBuyGoldPopup();
             return;
         }

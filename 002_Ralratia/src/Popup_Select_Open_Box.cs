@@ -66,6 +66,6 @@ public class Popup_Select_Open_Box : Popup_Global
         Result = Ralratia.Popup_Result.YES;
         // Create is cleared first so a second tap during the closing animation does nothing.
         this.animation.Play("ani_delete");
-        SFXManager.instance.PlaySound(0);
+        SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
     }
 }

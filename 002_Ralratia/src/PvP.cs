@@ -624,7 +624,7 @@ public class PvP : MonoBehaviour {
 		if(_GoldCash.IAPPopup!=null) {
 			_GoldCash.IAPPopup.GetComponentInChildren<Popup_IAP>().CancelButton();
 		}else {
-			SFXManager.instance.PlaySound(2);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 				
 			ExitPopup = GameObject.Instantiate(Popup_Exit_Prefab) as GameObject;
 			
@@ -904,7 +904,7 @@ public class PvP : MonoBehaviour {
 
 	public void RankerListDelegate(ref POINTER_INFO ptr) {
 		if(ptr.evt==POINTER_INFO.INPUT_EVENT.TAP) {
-			SFXManager.instance.PlaySound(0);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 			if(ptr.targetObj.name =="More") {
 				MoreButton();
 			}
@@ -962,7 +962,7 @@ public class PvP : MonoBehaviour {
 	}
 	public void FriendListDelegate(ref POINTER_INFO ptr) {
 		if(ptr.evt==POINTER_INFO.INPUT_EVENT.TAP) {
-			SFXManager.instance.PlaySound(0);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 			if(ptr.targetObj.name =="More") {
 				MoreButton();
 			}
@@ -1109,7 +1109,7 @@ public class PvP : MonoBehaviour {
 	#region PUBLIC_FUNCTIONS
 
 	public void CancelLiveLogin() {
-			SFXManager.instance.PlaySound(2);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 
 			BGPopup.active						= true;
 			BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
@@ -1195,7 +1195,7 @@ public class PvP : MonoBehaviour {
 	
 	// QuickMatch Button
 	public void QuickButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
@@ -1210,7 +1210,7 @@ public class PvP : MonoBehaviour {
 	
 	// SelectMatch Button
 	public void ChoiceButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);		
@@ -1225,7 +1225,7 @@ public class PvP : MonoBehaviour {
 
 	// Friend Battle Button
 	public void FriendButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		// Friend battles need the live login, except in the emulator. Without it only the login
 		// prompt opens and State is left unchanged.
 		if(Settings.instance._emulater == false && RalratiaADBinding.isRalratiaLiveLogined() == 0) {
@@ -1244,7 +1244,7 @@ public class PvP : MonoBehaviour {
 
 	// Challenge Button
 	public void ChallengeButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
@@ -1271,7 +1271,7 @@ public class PvP : MonoBehaviour {
 	public void BeginnerButton() {
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		SelGrade	= PvP_Grade_Type.Grade_Beginner;
 		
@@ -1281,7 +1281,7 @@ public class PvP : MonoBehaviour {
 	public void AmateurButton() {
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		SelGrade	= PvP_Grade_Type.Grade_Amateur;
 		
@@ -1291,7 +1291,7 @@ public class PvP : MonoBehaviour {
 	public void ExpertButton() {
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		SelGrade	= PvP_Grade_Type.Grade_Expert;
 
@@ -1301,7 +1301,7 @@ public class PvP : MonoBehaviour {
 	public void MasterButton() {
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		SelGrade	= PvP_Grade_Type.Grade_Master;
 		
@@ -1311,7 +1311,7 @@ public class PvP : MonoBehaviour {
 	public void HeroButton() {
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		SelGrade	= PvP_Grade_Type.Match_Hero;
 	
@@ -1321,19 +1321,19 @@ public class PvP : MonoBehaviour {
 	public void AddFriendButton() {
 		BGPopup.active						= true;		
 		BGPopup.transform.localPosition 	= new Vector3(0, 0, -45);
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		CreateSelectAddFriendPopup();
 	}
 
 	public void MenuButton() {
-		SFXManager.instance.PlaySound(2);		
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);		
 		// Input is locked so nothing reacts while the main scene loads asynchronously.
 		InputManager.instance.Locked = true;
 		Ralratia.Utils.LoadLevelAsync("Main");
 	}
 
 	public void BackButton() {
-		SFXManager.instance.PlaySound(2);		
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);		
 		switch (State) {
 		case PvP_State_Type.State_Select_Friend_List:
 			ReleaseFriendList();
@@ -1395,7 +1395,7 @@ public class PvP : MonoBehaviour {
 
 	// Next(Select) Button
 	public void NextButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		
 		// Input stays locked until Update finds no popup open, or until a popup handler unlocks
 		// it.
@@ -1451,7 +1451,7 @@ public class PvP : MonoBehaviour {
 
 	// Battle Button
 	public void BattleButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		// Ticket cost: a friend in the party costs 1 plus the friend's level / 5, using integer
 		// division, and a challenge adds 1 more. Example: a level-12 friend in a challenge costs 1
 		// + 2 + 1 = 4. With no friend, a quick, chosen or friend match is free and starts
@@ -1493,7 +1493,7 @@ public class PvP : MonoBehaviour {
 	}
 
 	public void MoreButton() {
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		switch (State) {
 		case PvP_State_Type.State_Select_Ranker_List:
 			// The last item is the "More" row. It is removed before the next page is requested,

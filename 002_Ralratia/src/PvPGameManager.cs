@@ -2021,7 +2021,7 @@ public class PvPGameManager : GameManager {
 	{
 		if(NetworkManager.instance._lastProcess == NetworkProcess.CashIndex)
 		{
-			SFXManager.instance.PlaySound(4);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Trade);
 			MyInfo.instance.Cash = (uint)NetworkManager.instance._cashInfo;
 			
 			if(NetworkManager.instance._use_cash_type == UseCashType.Use_BuyItem)

@@ -470,7 +470,7 @@ public class SettingUI : MonoBehaviour
 				return;
 			}
 			
-			SFXManager.instance.PlaySound( 0 );
+			SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		}
 	}
 	
@@ -499,7 +499,7 @@ public class SettingUI : MonoBehaviour
 		
 		m_CurTipIndex.Refresh();
 		
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 	}
 	
 	private void TipRightButtonEvent()
@@ -522,7 +522,7 @@ public class SettingUI : MonoBehaviour
 		m_CurTipIndex.Number = itemIndex;
 		m_CurTipIndex.Refresh();
 		
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 	}
 	
 	void TipInit()
@@ -644,7 +644,7 @@ public class SettingUI : MonoBehaviour
 	#region Data
 	private void DataBackupButtonEvent()
 	{
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		
 		// Only the data frame is brought forward to z -50; the others are pushed to z 1000 behind
 		// the camera's view.
@@ -741,7 +741,7 @@ public class SettingUI : MonoBehaviour
 			m_AboutText.Text = SettingUI_About_DES;
 			m_AboutText.SetAlignment( SpriteText.Alignment_Type.Center );
 		}
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		m_bAboutPageOne = !m_bAboutPageOne;
 	}
 	
@@ -782,7 +782,7 @@ public class SettingUI : MonoBehaviour
 			m_AboutText.SetAlignment( SpriteText.Alignment_Type.Center );
 		}
 		
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		
 		m_bAboutPageOne = !m_bAboutPageOne;
 	}

@@ -263,7 +263,7 @@ public class SkillTree : MonoBehaviour
 			{
 				if( SelCharacterNum != i )
 				{
-					SFXManager.instance.PlaySound( 0 );
+					SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 					
 					PlayerPrefs.SetInt( "SelectPartyNum", i );
 					ChangeCharacter( i );
@@ -667,11 +667,11 @@ public class SkillTree : MonoBehaviour
 		{
 			if( MyInfo.instance.GetPartyCharacter(SelCharacterNum).Friend )
 			{
-				SFXManager.instance.PlaySound( 3 );
+				SFXManager.instance.PlaySound( (int)SFXList.SFX_Impossible );
 			}
 			else
 			{
-				SFXManager.instance.PlaySound( 0 );
+				SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 				if( SlotButton == false )
 					OpenEnchantButton();
 				else 
@@ -681,7 +681,7 @@ public class SkillTree : MonoBehaviour
 			return;
 		}
 		
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		
 		SelSkillNum = val;
 		
@@ -780,7 +780,7 @@ public class SkillTree : MonoBehaviour
 		if( EnchantPopup || PartyEnchantPopup || Enchant_Max_Popup )
 			return;
 		
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		
 		if( SelSkillType != SkillType.Skill_Party )
 		{
@@ -838,7 +838,7 @@ public class SkillTree : MonoBehaviour
 	// 인챈트 버튼 열기
 	void OpenEnchantButton()
 	{
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 	  
 		// The dark overlay is placed at z -15, and the raised slot (-18) and its icon (-19) are
 		// pulled in front of it, so only the chosen slot stays bright. CloseEnchantButton restores
@@ -944,7 +944,7 @@ public class SkillTree : MonoBehaviour
 		}
 		else
 		{
-			SFXManager.instance.PlaySound( 2 );
+			SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 
 			ExitPopup = Instantiate( Popup_Exit_Prefab ) as GameObject;
 			ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup( StringManager.instance.GetString(Ralratia.StringNum.Head_Notice), StringManager.instance.GetString(Ralratia.StringNum.Select_Menu), Ralratia.Popup_Type.SELECT );
@@ -1035,7 +1035,7 @@ public class SkillTree : MonoBehaviour
 	
 	public void EnchantButton()
 	{
-		SFXManager.instance.PlaySound( 0 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Move );
 		
 		if( SelSkillType == SkillType.Skill_Character )
 		{
@@ -1049,7 +1049,7 @@ public class SkillTree : MonoBehaviour
 	
 	public void BackButton()
 	{
-		SFXManager.instance.PlaySound( 2 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 		
 		// The raised button is closed only when no character enchant popup is open.
 		if( EnchantPopup == null )
@@ -1058,7 +1058,7 @@ public class SkillTree : MonoBehaviour
 
 	public void BattleButton()
 	{
-		SFXManager.instance.PlaySound( 1 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Select );
 		
 		InputManager.instance.Locked = true;
 
@@ -1081,7 +1081,7 @@ public class SkillTree : MonoBehaviour
 	
 	public void MenuButton()
 	{	
-		SFXManager.instance.PlaySound( 2 );
+		SFXManager.instance.PlaySound( (int)SFXList.SFX_Cancel );
 		
 		InputManager.instance.Locked = true;
 

@@ -2524,7 +2524,7 @@ public class StageGameManager : GameManager
 			}
 			else if(DropItemCollisionCheck(dropitem))
 			{
-				SFXManager.instance.PlaySound(17);
+				SFXManager.instance.PlaySound((int)SFXList.SFX_Get_Item);
 				
 				DropItems.RemoveAt(i);
 
@@ -2538,7 +2538,7 @@ public class StageGameManager : GameManager
 	{
 		if(NetworkManager.instance._lastProcess == Ralratia.NetworkProcess.CashIndex)
 		{
-			SFXManager.instance.PlaySound(4);
+			SFXManager.instance.PlaySound((int)SFXList.SFX_Trade);
 			
 			MyInfo.instance.Cash = (uint)NetworkManager.instance._cashInfo;
 			

@@ -674,7 +674,7 @@ public class StageSelect : MonoBehaviour
 					{
 						if(i <= HighAreaNum)
 						{
-							SFXManager.instance.PlaySound(0);
+							SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 							InitStage();
 							OpenStage();
 						}
@@ -1020,7 +1020,7 @@ public class StageSelect : MonoBehaviour
 	
 	private void SetSlot(int val)
     {
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
         SelectStage.active = true;
 		if(val < StageSlots.Length)
 		{
@@ -1340,7 +1340,7 @@ public class StageSelect : MonoBehaviour
 			return;
 		}
 		
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		
 		ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject;
 		ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Notice),StringManager.instance.GetString(StringNum.Select_Menu),Popup_Type.SELECT);
@@ -1503,21 +1503,21 @@ public class StageSelect : MonoBehaviour
 	
 	public void DungeonButton()
 	{
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		
 		Ralratia.Utils.LoadLevelAsync("SelectDungeon");		
 	}
 
 	public void PvPButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		Ralratia.Utils.LoadLevelAsync("PvP");		
 	}
 
 	public void BackButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 
 		if(_SelectStage == true)
 		{
@@ -1531,7 +1531,7 @@ public class StageSelect : MonoBehaviour
 	/// </summary>
 	public void BattleButton()
 	{
-		SFXManager.instance.PlaySound(1);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Select);
 		InputManager.instance.Locked = true;
 		
 		if(CheckLimit())
@@ -1588,7 +1588,7 @@ public class StageSelect : MonoBehaviour
  
  	public void MenuButton()
 	{
-		SFXManager.instance.PlaySound(2);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Cancel);
 		InputManager.instance.Locked = true;
 		
 		if(Settings.instance._lowdevice)

@@ -1579,7 +1579,7 @@ public class TutorialManager : GameManager
 		m_SkipPopup.transform.localScale = new UnityEngine.Vector3(1.0f, 1.0f, 1.0f);
 		m_SkipPopup.transform.localPosition = new UnityEngine.Vector3(0, 0, -100f);
 		m_FadeScreen.transform.localPosition = new UnityEngine.Vector3(0, 0, -50f);
-		SFXManager.instance.PlaySound(0);
+		SFXManager.instance.PlaySound((int)SFXList.SFX_Move);
 	}
 	public void ReceiveDone()
 	{
