@@ -14,6 +14,6 @@ public class AdjustSize : MonoBehaviour {
 		Camera.orthographicSize = Screen.height / 2;
 		// Scale is height over 640, so a 1280-pixel screen doubles the content and a 480-pixel
 		// screen shrinks it to 0.75.
-		transform.localScale = new Vector3(Screen.height / 640.0f, Screen.height / 640.0f, 1);
+		transform.localScale = new Vector3(Screen.height / Ralratia.MultiResolution.standardHeight, Screen.height / Ralratia.MultiResolution.standardHeight, 1);
 	}
 }
