@@ -222,7 +222,7 @@ public class Popup_IAP : MonoBehaviour
 				NetworkManager.instance.CreateConnect( new NetworkManager.DoneDele(ReceiveDone),
 					new NetworkManager.ErrorDele(ErrorDone),
 					NetworkProcess.BuyItemGB,
-					(SelInfos[SelNum] as BuyItemInfo)._buy_item_seq,(byte)1,1,1);
+					SelInfos[SelNum]._buy_item_seq,(byte)1,1,1);
 			}
 			else
 			{
@@ -252,7 +252,7 @@ public class Popup_IAP : MonoBehaviour
 				DarkPopup.transform.localPosition = new Vector3(0,0,-5);
 				GameObject obj = GameObject.Find("RalratiaADListener");
 				obj.GetComponent<RalratiaADListener>().m_reciveOBJ = gameObject;
-				RalratiaADBinding.PopPurchaseGoogleStore(obj, (SelInfos[SelNum] as BuyItemInfo)._pay_code);
+				RalratiaADBinding.PopPurchaseGoogleStore(obj, SelInfos[SelNum]._pay_code);
 			}
 		}
 		else if(Settings.instance._vendor == Vendor.iOS)
@@ -266,7 +266,7 @@ public class Popup_IAP : MonoBehaviour
 				DarkPopup.transform.localPosition = new Vector3(0,0,-5);
 				GameObject obj = GameObject.Find("RalratiaiOSListener");
 				obj.GetComponent<RalratiaiOSListener>().m_reciveOBJ = gameObject;
-				obj.GetComponent<RalratiaiOSListener>().StrItemID = (SelInfos[SelNum] as BuyItemInfo)._pay_code;
+				obj.GetComponent<RalratiaiOSListener>().StrItemID = SelInfos[SelNum]._pay_code;
 
 				if(Type == BuyPriceType.Gold)
 				{
@@ -286,7 +286,7 @@ public class Popup_IAP : MonoBehaviour
 		{
 			NetworkManager.instance.CreateConnect( new NetworkManager.DoneDele(ReceiveDone),
 			  new NetworkManager.ErrorDele(ErrorDone),NetworkProcess.ReqBuyItemAndroid,
-			  (SelInfos[SelNum] as BuyItemInfo)._buy_item_seq);
+			  SelInfos[SelNum]._buy_item_seq);
 			CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_ItemBuy));
 		}
 	}
@@ -302,13 +302,13 @@ public class Popup_IAP : MonoBehaviour
 		if(Settings.instance._vendor == Vendor.Android ||
 			Settings.instance._vendor == Vendor.iOS)
 		{
-			int Dallar = (SelInfos[val] as BuyItemInfo)._price/100;
-			int Cents = (SelInfos[val] as BuyItemInfo)._price%100;
+			int Dallar = SelInfos[val]._price/100;
+			int Cents = SelInfos[val]._price%100;
 			Money_Text.Text = string.Format(StringManager.instance.GetString(StringNum.IAP_Dalar),Dallar,Cents);
 		}
 		else
 		{
-			Info_Price.Number = (SelInfos[val] as BuyItemInfo)._price;
+			Info_Price.Number = SelInfos[val]._price;
 			Info_Price.Refresh();
 		}
 	}
@@ -416,24 +416,24 @@ public class Popup_IAP : MonoBehaviour
 		int iNum = 0;
 		for(int i = 0 ; i < IAPInfos.Count ; i++)
 		{
-			if((IAPInfos[i] as BuyItemInfo) == null)	continue;
+			if(IAPInfos[i] == null)	continue;
 
 			if(iNum >= Slots.Length)	break;
 
 			if(Type == BuyPriceType.Cash)
 			{
-				if((IAPInfos[i] as BuyItemInfo)._type != (byte)BuyPriceType.Cash)	continue;
+				if(IAPInfos[i]._type != (byte)BuyPriceType.Cash)	continue;
 			}
 			else if(Type == BuyPriceType.Gold)
 			{
-				if((IAPInfos[i] as BuyItemInfo)._type != (byte)BuyPriceType.Gold)	continue;
+				if(IAPInfos[i]._type != (byte)BuyPriceType.Gold)	continue;
 			}
 
-			SelInfos.Add(IAPInfos[i] as BuyItemInfo);
+			SelInfos.Add(IAPInfos[i]);
 			
 			GameObject Slot;
 			SpriteNumber Num;
-			if((IAPInfos[i] as BuyItemInfo)._type == (byte)BuyPriceType.Cash)
+			if(IAPInfos[i]._type == (byte)BuyPriceType.Cash)
 			{
 					Slot = Slots[iNum].transform.FindChild("Gold").gameObject;
 					Slot.active = false;
@@ -441,7 +441,7 @@ public class Popup_IAP : MonoBehaviour
 					Slot = Slots[iNum].transform.FindChild("Cash").gameObject;
 					Slot.active = true;
 			}
-			else if((IAPInfos[i] as BuyItemInfo)._type == (byte)BuyPriceType.Gold)
+			else if(IAPInfos[i]._type == (byte)BuyPriceType.Gold)
 			{
 					Slot = Slots[iNum].transform.FindChild("Gold").gameObject;
 					Slot.active = true;
@@ -450,14 +450,14 @@ public class Popup_IAP : MonoBehaviour
 					Slot.active = false;
 			}
 			
-			if((IAPInfos[i] as BuyItemInfo)._bonus_amount <= 0)
+			if(IAPInfos[i]._bonus_amount <= 0)
 			{
 					Slot = Slots[iNum].transform.FindChild("Bonus").gameObject;
 					Slot.SetActiveRecursively(false);
 			}
 			else
 			{
-				int BonusNum = (int)((float)(SelInfos[iNum] as BuyItemInfo)._bonus_amount/(float)((SelInfos[iNum] as BuyItemInfo)._item_code - (SelInfos[iNum] as BuyItemInfo)._bonus_amount)*100f + 0.999999f);
+				int BonusNum = (int)((float)SelInfos[iNum]._bonus_amount/(float)(SelInfos[iNum]._item_code - SelInfos[iNum]._bonus_amount)*100f + 0.999999f);
 				Slot = Slots[iNum].transform.FindChild("Bonus").gameObject;
 				Num = Slot.transform.FindChild("Number").GetComponent<SpriteNumber>();
 				Num.Number = BonusNum;
@@ -465,7 +465,7 @@ public class Popup_IAP : MonoBehaviour
 			}
 			
 			Num = Slots[iNum].transform.FindChild("Count_Number").GetComponent<SpriteNumber>();
-			Num.Number = (SelInfos[iNum] as BuyItemInfo)._item_code;
+			Num.Number = SelInfos[iNum]._item_code;
 			Num.Refresh();
 			iNum++;
 		}
@@ -520,22 +520,22 @@ public class Popup_IAP : MonoBehaviour
 			}
 			m_bBuySuccess = true;			
 			
-			string str = (SelInfos[SelNum] as BuyItemInfo)._item_code + StringManager.instance.GetString((StringNum.Cash + (int)(Type)));
+			string str = SelInfos[SelNum]._item_code + StringManager.instance.GetString((StringNum.Cash + (int)(Type)));
 			string strBody=null;
 			if(Settings.instance._vendor == Vendor.SKT
 				|| Settings.instance._vendor == Vendor.LGU)
 			{
-				strBody = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP),str,str,(SelInfos[SelNum] as BuyItemInfo)._price);
+				strBody = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP),str,str,SelInfos[SelNum]._price);
 			}
 			else if(Settings.instance._vendor == Vendor.KT)
 			{
-				strBody = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP_KT),str,(SelInfos[SelNum] as BuyItemInfo)._price);
+				strBody = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP_KT),str,SelInfos[SelNum]._price);
 			}
 			else if(Settings.instance._vendor == Vendor.Android ||
 				Settings.instance._vendor == Vendor.iOS)
 			{
-				int Dallar = (SelInfos[SelNum] as BuyItemInfo)._price/100;
-				int Cents = (SelInfos[SelNum] as BuyItemInfo)._price%100;
+				int Dallar = SelInfos[SelNum]._price/100;
+				int Cents = SelInfos[SelNum]._price%100;
 				string strDallar = Dallar+"."+Cents;
 				strBody = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP_Google),str,str,strDallar);
 			}
@@ -548,7 +548,7 @@ public class Popup_IAP : MonoBehaviour
 
 		void CreateSelectBuyConfirmPopup()
 		{
-			string sstr = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP_Confirm_KT),(SelInfos[SelNum] as BuyItemInfo)._price);
+			string sstr = string.Format(StringManager.instance.GetString(StringNum.Select_Buy_IAP_Confirm_KT),SelInfos[SelNum]._price);
 			SelectBuyConfirmPoupup = Instantiate(Popup_Global_Prefab) as GameObject;
 			SelectBuyConfirmPoupup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Item_Buy),
 				sstr,
@@ -671,15 +671,15 @@ public class Popup_IAP : MonoBehaviour
 				NetworkManager.instance._lastProcess == NetworkProcess.BuyItemGB)
 		{
 			MyInfo.instance._last_buy_seq = (uint)NetworkManager.instance._itemSeq;
-			if((SelInfos[SelNum] as BuyItemInfo)._type == (byte)BuyPriceType.Cash)
+			if(SelInfos[SelNum]._type == (byte)BuyPriceType.Cash)
 			{
 				MyInfo.instance.Cash = (uint)NetworkManager.instance._cashInfo;
 				StatisticsInfo.instance.Get_Cash_Buy(NetworkManager.instance._useCashVal);
 			}
-			else if((SelInfos[SelNum] as BuyItemInfo)._type == (byte)BuyPriceType.Gold)
+			else if(SelInfos[SelNum]._type == (byte)BuyPriceType.Gold)
 			{
-				MyInfo.instance.Gold += (uint)(SelInfos[SelNum] as BuyItemInfo)._item_code;
-				StatisticsInfo.instance.Get_Gold_Buy((SelInfos[SelNum] as BuyItemInfo)._item_code);
+				MyInfo.instance.Gold += (uint)SelInfos[SelNum]._item_code;
+				StatisticsInfo.instance.Get_Gold_Buy(SelInfos[SelNum]._item_code);
 			}
 			CreateSuccessBuyPopup();
 			if(_GoldCash != null)
@@ -721,9 +721,9 @@ public class Popup_IAP : MonoBehaviour
 			RequestBuyItem = false;
 			if(Settings.instance._emulater)
 			{
-				if((SelInfos[SelNum] as BuyItemInfo)._type == 1)
+				if(SelInfos[SelNum]._type == 1)
 				{
-					MyInfo.instance.Gold += (uint)(SelInfos[SelNum] as BuyItemInfo)._item_code;
+					MyInfo.instance.Gold += (uint)SelInfos[SelNum]._item_code;
 					if(_GoldCash != null)
 					{
 						_GoldCash.Refresh();
@@ -779,9 +779,9 @@ public class Popup_IAP : MonoBehaviour
 	
 	public void ItemQueryComplete()
 	{
-		if((SelInfos[SelNum] as BuyItemInfo)._type == 1)
+		if(SelInfos[SelNum]._type == 1)
 		{
-			ALVIVEXPlayerPrefs.instance._iapSave._gold = (uint)(SelInfos[SelNum] as BuyItemInfo)._item_code;
+			ALVIVEXPlayerPrefs.instance._iapSave._gold = (uint)SelInfos[SelNum]._item_code;
 		}
 		ALVIVEXPlayerPrefs.instance._iapSave._send_buy_seq = (uint)NetworkManager.instance.retBuySeq;
 		ALVIVEXPlayerPrefs.instance._iapSave._send_error_code = 0;
@@ -801,7 +801,7 @@ public class Popup_IAP : MonoBehaviour
 				  ,0);		
 		CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_ItemBuy));
 		
-		if((SelInfos[SelNum] as BuyItemInfo)._type == 1)
+		if(SelInfos[SelNum]._type == 1)
 		{
 			MyInfo.instance._gold += ALVIVEXPlayerPrefs.instance._iapSave._gold;
 			ALVIVEXPlayerPrefs.instance._iapSave._gold = 0;
@@ -810,7 +810,7 @@ public class Popup_IAP : MonoBehaviour
 			{
 				_GoldCash.Refresh();
 			}
-			StatisticsInfo.instance.Get_Gold_Buy((SelInfos[SelNum] as BuyItemInfo)._item_code);
+			StatisticsInfo.instance.Get_Gold_Buy(SelInfos[SelNum]._item_code);
 		}
 		
 		MyInfo.instance.LastBuySeq = ALVIVEXPlayerPrefs.instance._iapSave._send_buy_seq;;
@@ -828,7 +828,7 @@ public class Popup_IAP : MonoBehaviour
 	{
 		if(iErrorType == 2003)
 		{
-			if((SelInfos[SelNum] as BuyItemInfo)._type == 1)
+			if(SelInfos[SelNum]._type == 1)
 			{
 				ALVIVEXPlayerPrefs.instance._iapSave._gold = 0;
 			}
@@ -865,7 +865,7 @@ public class Popup_IAP : MonoBehaviour
 			Connect = false;
 		}
 		NetworkManager.instance.CreateConnect( new NetworkManager.DoneDele(ReceiveDone),
-					  new NetworkManager.ErrorDele(ErrorDone),NetworkProcess.BuyItemGB,(SelInfos[SelNum] as BuyItemInfo)._buy_item_seq);
+					  new NetworkManager.ErrorDele(ErrorDone),NetworkProcess.BuyItemGB,SelInfos[SelNum]._buy_item_seq);
 		CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_ItemBuy));
 	}
 	
@@ -917,9 +917,9 @@ public class Popup_IAP : MonoBehaviour
 				  ,0);		
 		CreateConnectPopup(StringManager.instance.GetString(StringNum.Request_ItemBuy));
 		
-		if((SelInfos[SelNum] as BuyItemInfo)._type == 1)
+		if(SelInfos[SelNum]._type == 1)
 		{
-			ALVIVEXPlayerPrefs.instance._iapSave._gold = (uint)(SelInfos[SelNum] as BuyItemInfo)._item_code;
+			ALVIVEXPlayerPrefs.instance._iapSave._gold = (uint)SelInfos[SelNum]._item_code;
 			MyInfo.instance._gold += ALVIVEXPlayerPrefs.instance._iapSave._gold;
 			ALVIVEXPlayerPrefs.instance._iapSave._gold = 0;
 			ALVIVEXPlayerPrefs.instance.SetInt32(0,(int)GameSaveInt.Gold,MyInfo.instance._gold);
@@ -927,7 +927,7 @@ public class Popup_IAP : MonoBehaviour
 			{
 				_GoldCash.Refresh();
 			}
-			StatisticsInfo.instance.Get_Gold_Buy((SelInfos[SelNum] as BuyItemInfo)._item_code);
+			StatisticsInfo.instance.Get_Gold_Buy(SelInfos[SelNum]._item_code);
 		}
 		
 		MyInfo.instance.LastBuySeq = ALVIVEXPlayerPrefs.instance._iapSave._send_buy_seq;
