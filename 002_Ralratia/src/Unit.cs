@@ -2396,13 +2396,13 @@ public class Unit : UObject_Movable
             }
             else if (!SoundNums.ContainsKey(2))
             {
-                // The float Range is cast to int, so this gives 0 or 1 (and 0-2 below); the top
-                // value comes up only when Range returns the exact maximum.
-                playsoundIndex = (int)UnityEngine.Random.Range(0, 2);
+                // Range with int arguments leaves out the maximum, so this gives 0 or 1 (and 0, 1
+                // or 2 below).
+                playsoundIndex = UnityEngine.Random.Range(0, 2);
             }
             else
             {
-                playsoundIndex = (int)UnityEngine.Random.Range(0, 3);
+                playsoundIndex = UnityEngine.Random.Range(0, 3);
             }
 
             PlaySound(playsoundIndex);
@@ -2427,7 +2427,7 @@ public class Unit : UObject_Movable
         }
         else
         {
-            int playsoundIndex = (int)UnityEngine.Random.Range(0, 2);
+            int playsoundIndex = UnityEngine.Random.Range(0, 2);
             PlaySound(4 + playsoundIndex );
         }
     }
@@ -2439,7 +2439,7 @@ public class Unit : UObject_Movable
 
     public void Play_Sound_Attack()
     {
-        int playsoundIndex = (int)UnityEngine.Random.Range(0, 2);
+        int playsoundIndex = UnityEngine.Random.Range(0, 2);
         PlaySound(7 + playsoundIndex );
     }
 
