@@ -22,7 +22,7 @@ public class SkillEvent : MonoBehaviour
 
     void Awake()
     {
-        _unit = (Unit)this.gameObject.GetComponent<Unit>();
+        _unit = this.gameObject.GetComponent<Unit>();
     }
 
     // skill effect

@@ -1345,7 +1345,7 @@ public class StageSelect : MonoBehaviour
 		ExitPopup = Instantiate(Popup_Exit_Prefab) as GameObject;
 		ExitPopup.GetComponentInChildren<Popup_Global>().SetPopup(StringManager.instance.GetString(StringNum.Head_Notice),StringManager.instance.GetString(StringNum.Select_Menu),Popup_Type.SELECT);
 		
-		ExitPopup.transform.parent = (Transform)gameObject.transform;
+		ExitPopup.transform.parent = gameObject.transform;
 		ExitPopup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		ExitPopup.transform.localPosition = new Vector3(0.0f, 0.0f, -180.0f);
 		InputManager.instance.Locked = true;		
@@ -1474,7 +1474,7 @@ public class StageSelect : MonoBehaviour
 	{
 		BGPopup.active = true;
 		
-		popup.transform.parent = (Transform)gameObject.transform;
+		popup.transform.parent = gameObject.transform;
 		popup.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		popup.transform.localPosition = new Vector3(0.0f, 0.0f, -60.0f);
 	}

@@ -61,7 +61,7 @@ namespace Ralratia.StateMachine
             // The same int amount is added to CriticalDMG and is removed from both fields in Exit.
             _Unit.CriticalDMG += _AddValue;
 
-            ((AnimationEvent)_Unit.GetComponent<AnimationEvent>()).Event_DMG_Effect();
+            _Unit.GetComponent<AnimationEvent>().Event_DMG_Effect();
 
             SFXManager.instance.Play((int)SFXList.SFX_Buff_DMG, false);
 

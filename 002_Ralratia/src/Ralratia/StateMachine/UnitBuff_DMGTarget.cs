@@ -101,7 +101,7 @@ namespace Ralratia.StateMachine
             float Dmg = (float)_Unit.DMG * (float)_AddValue / 100.0f;
             _Unit.DMG += (int)Dmg;
 
-            ((AnimationEvent)_Unit.GetComponent<AnimationEvent>()).Event_DMG_Effect();
+            _Unit.GetComponent<AnimationEvent>().Event_DMG_Effect();
 
             SFXManager.instance.Play((int)SFXList.SFX_Buff_DMG, false);
 

@@ -46,7 +46,7 @@ namespace Ralratia.StateMachine
             _AddValue = (int)parameters[0];
             _Time = (float)parameters[1];
 
-            ((AnimationEvent)_Unit.GetComponent<AnimationEvent>()).Event_DR_Effect();
+            _Unit.GetComponent<AnimationEvent>().Event_DR_Effect();
 
 
             // The visual effect starts in the constructor, not in Enter.

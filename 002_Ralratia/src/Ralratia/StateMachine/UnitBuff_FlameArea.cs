@@ -94,7 +94,7 @@ namespace Ralratia.StateMachine
                 _CycleTime += _Cycle;
 
                 Effect effect = _Unit.SubSkillEffects[_SubEffectID].GetComponent<Effect>();            
-                GameObject GoModel = (GameObject)effect.transform.GetChild(0).gameObject;
+                GameObject GoModel = effect.transform.GetChild(0).gameObject;
                 // The damage region comes from the bounds of the effect's first child mesh, not
                 // from _Range.
                 Bounds boundBox = GoModel.GetComponent<SkinnedMeshRenderer>().bounds;
