@@ -221,8 +221,7 @@ public class Bullet : UObject_Movable
 
         SetTargetMoveDestPos();
         Vector3 forward = new Vector3(1, 0, 0);
-        Vector3 sss = MoveDir;
-        float angle = Vector3.Angle(sss, forward);
+        float angle = Vector3.Angle(MoveDir, forward);
         // Turns the heading into a sprite rotation. Headings pointing left are shifted by -180 so
         // the sprite is not drawn upside down, and the sign flips when shooting downward.
         if( 0f >= angle || angle > 90f )
