@@ -175,7 +175,7 @@ public class ALVIVEXPlayerPrefs : MonoBehaviour
         else //Phone
         {
             int nResult = RalratiaADBinding.isFileExistNV(path);
-            return nResult > 0 ? true : false;
+            return nResult > 0;
         }
     }
     public bool Load(byte slotnum)

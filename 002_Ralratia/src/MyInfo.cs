@@ -3046,7 +3046,7 @@ public class MyInfo : MonoBehaviour
     public bool GetExtraClear(int areanum, byte num)
     {
         byte temp = ALVIVEXPlayerPrefs.instance.GetByte(SlotNum, (byte)(31 + areanum));
-        bool value = ((temp >> num & 1) > 0) ? true : false;
+        bool value = (temp >> num & 1) > 0;
         return value;
     }
 
