@@ -918,9 +918,7 @@ public class MyInfo : MonoBehaviour
 
     public bool IsFileExist(byte slotnum)
     {
-        bool temp ;
-        temp = ALVIVEXPlayerPrefs.instance.IsExist(slotnum);
-        return temp;     
+        return ALVIVEXPlayerPrefs.instance.IsExist(slotnum);
     }
 
 	/// <summary>
