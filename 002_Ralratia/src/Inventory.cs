@@ -2465,7 +2465,7 @@ public class Inventory : MonoBehaviour
 						continue;
 					}
 
-					GameObject equipitem = EquipItems[(int)(EnableEquipSlot[i])];
+					GameObject equipitem = EquipItems[EnableEquipSlot[i]];
 					equipitem.transform.localPosition = new Vector3(InvenSlots[CurInvenSlotNum].transform.localPosition.x, InvenSlots[CurInvenSlotNum].transform.localPosition.y, -10);
 					EquipItems[EnableEquipSlot[i]] = SelectItem;
 					EquipItems[EnableEquipSlot[i]].transform.parent = EquipItemParent.transform;

@@ -66,7 +66,7 @@ namespace Ralratia.StateMachine
             {
                 // Skill info is read at SkillNum + 1, so slot -1, meaning no skill, maps to index
                 // 0. The array must cover SkillNum + 1.
-                if (_unit.CharacterSkillInfos[(int)_unit.SkillNum + 1].NeedTarget)
+                if (_unit.CharacterSkillInfos[_unit.SkillNum + 1].NeedTarget)
                 {
                     // When a target is needed but none is set, nothing happens and the check
                     // repeats next frame.
@@ -74,7 +74,7 @@ namespace Ralratia.StateMachine
                     {
                         int skillRange = _unit.CharacterSkillInfos[_unit.SkillNum + 1].CastingRange;
                         // A negative range fires at once toward the target.
-                        if ((int)_unit.CharacterSkillInfos[(int)_unit.SkillNum + 1].CastingRange < 0)
+                        if (_unit.CharacterSkillInfos[_unit.SkillNum + 1].CastingRange < 0)
                         {
                             // 셋다 타겟을 향함
                             _unit.UpdateDestPos();
@@ -82,7 +82,7 @@ namespace Ralratia.StateMachine
                             _unit.StateTransition(USType.Skill, Unit.TransitionType.Change);
                             _unit.StopState(this);
                         }
-                        else if ((int)skillRange == 0) // 넉백 or 근접
+                        else if (skillRange == 0) // 넉백 or 근접
                         {
                             // 워리어와 아쳐들은 공격범위 안쪽으로 들어오지 않으면 움직이면서 타격(이동공격), 넉백 또는 1칸 근접공격이면서 Target이 NotAttackEnable가 true일때만.(0:공격 중지)
                             if (!_unit.IsMustMove() || _unit.IsAttackEnableTarget())
@@ -157,19 +157,19 @@ namespace Ralratia.StateMachine
         {
             if (_unit.CharacterSkillInfos != null)
             {
-                if (_unit.CharacterSkillInfos[(int)_unit.SkillNum + 1].NeedTarget)
+                if (_unit.CharacterSkillInfos[_unit.SkillNum + 1].NeedTarget)
                 {
                     if (_unit.Target != null)
                     {
                         int skillRange = _unit.CharacterSkillInfos[_unit.SkillNum + 1].CastingRange;
-                        if ((int)_unit.CharacterSkillInfos[(int)_unit.SkillNum + 1].CastingRange < 0)
+                        if (_unit.CharacterSkillInfos[_unit.SkillNum + 1].CastingRange < 0)
                         {
                             // 셋다 타겟을 향함
                             _unit.UpdateDestPos();
                             _unit.StateTransition(USType.Skill, Unit.TransitionType.Change);
                             _unit.StopState(this);
                         }
-                        else if ((int)skillRange == 0) // 넉백 or 근접
+                        else if (skillRange == 0) // 넉백 or 근접
                         {
                             // 워리어와 아쳐들은 공격범위 안쪽으로 들어오지 않으면 움직이면서 타격(이동공격), 넉백 또는 1칸 근접공격이면서 Target이 NotAttackEnable가 true일때만.(0:공격 중지)
                             if (!_unit.IsMustMove() || _unit.IsAttackEnableTarget())
