@@ -1360,7 +1360,7 @@ public class StageGameManager : GameManager
 		SortUnits.Clear();
 		for(i = 0 ; i < MyInfo.instance.PartyCount ; i++)
 		{
-			SortUnits.Add(Characters[i] as Unit);
+			SortUnits.Add(Characters[i]);
 		}
 
 		for(i = 0 ; i < Monsters.Count ; i++)

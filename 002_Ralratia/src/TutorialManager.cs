@@ -1414,8 +1414,8 @@ public class TutorialManager : GameManager
 			// The two step-10 monsters are refilled to full health on every checked frame, so they
 			// cannot die before the player has triggered the skill; this check stops once SkillNum
 			// leaves -1.
-			var monster = Monsters[2] as UnitMonster;
-			var monster2 = Monsters[3] as UnitMonster;
+			var monster = Monsters[2];
+			var monster2 = Monsters[3];
 			monster.HP = monster.MaxHP;
 			monster2.HP = monster2.MaxHP;
 			
