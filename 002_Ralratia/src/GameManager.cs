@@ -738,8 +738,7 @@ public class GameManager : MonoBehaviour {
 		{
 			if( item.Value >= 0 )
 			{
-				// This looks up Characters by the finger key, not by the stored character index.
-				if( CollisionCharacters[item.Key] >= 0 && ( Characters[item.Key].IsDie() ) )
+				if( CollisionCharacters[item.Key] >= 0 && ( Characters[CollisionCharacters[item.Key]].IsDie() ) )
 				{
 					if( CollisionCharacters[item.Key] >= 0 )
 						Characters[CollisionCharacters[item.Key]].BrightEffect( false ); 
@@ -1328,12 +1327,12 @@ public class GameManager : MonoBehaviour {
 				// Squared distance is compared, which keeps the ordering without a square root.
 				dist = ( ( monPos.x - charPos.x ) * ( monPos.x - charPos.x ) ) + ( ( monPos.y - charPos.y ) * ( monPos.y - charPos.y ) );
 				
-				if( ( type == 4 && num < 0 ) || dist <= minDist )
+				if( type == 4 && ( num < 0 || dist <= minDist ) )
 				{
 					minDist = dist;
 					num = i;
 				}
-				else if( ( type == 5 && num < 0 ) || dist >= maxDist )
+				else if( type == 5 && ( num < 0 || dist >= maxDist ) )
 				{
 					maxDist = dist;
 					num = i;
