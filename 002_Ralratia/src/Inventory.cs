@@ -2995,12 +2995,12 @@ public class Inventory : MonoBehaviour
 						if (CheckLevelType != Ralratia.Slot_Level_Type.Up)
 							CheckLevelType = Ralratia.Slot_Level_Type.Down;
 					}
-					else if (EquiupedEquip.ItemGrade < equipitem.ItemGrade)
+					else if (EquiupedEquip.ItemGrade > equipitem.ItemGrade)
 					{
 						if (CheckLevelType != Ralratia.Slot_Level_Type.Up)
 							CheckLevelType = Ralratia.Slot_Level_Type.Down;
 					}
-					else if (EquiupedEquip.ItemGrade > equipitem.ItemGrade)
+					else if (EquiupedEquip.ItemGrade < equipitem.ItemGrade)
 					{
 						CheckLevelType = Ralratia.Slot_Level_Type.Up;
 					}

@@ -775,11 +775,11 @@ public class Shop : MonoBehaviour {
 						if ( type != Slot_Level_Type.Up) {
 							type = Slot_Level_Type.Down;
 						}
-					} else if ( tempitem.ItemGrade < equipitem.ItemGrade ) {
+					} else if ( tempitem.ItemGrade > equipitem.ItemGrade ) {
 						if ( type != Slot_Level_Type.Up) {
 							type = Slot_Level_Type.Down;
 						}
-					} else if ( tempitem.ItemGrade > equipitem.ItemGrade ) {
+					} else if ( tempitem.ItemGrade < equipitem.ItemGrade ) {
 						type = Slot_Level_Type.Up;
 					}
 				} else {
