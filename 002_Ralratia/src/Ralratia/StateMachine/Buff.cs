@@ -444,8 +444,8 @@ namespace Ralratia.StateMachine
 			
 			_Unit.Unbeatable = true;
 			_Unit.CriticalRate = _OldCriticalValue;
-			_CriticalValue  = (int)parameters[0];
-			_Time  = (float)parameters[1];
+			_Heal = (float)parameters[0];
+			_Cycle = (float)parameters[1];
 			
 			_OldCriticalValue = _Unit.CriticalRate;
 			_Unit.CriticalRate = _CriticalValue;
