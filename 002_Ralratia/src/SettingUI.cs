@@ -273,10 +273,6 @@ public class SettingUI : MonoBehaviour
 			{
 				if( SelLoadPopup.GetComponentInChildren<Popup_Global>().Result == Ralratia.Popup_Result.YES ) 
 				{
-					// Local prefs are wiped before the download starts, so a failed download still
-					// leaves local data cleared.
-					ALVIVEXPlayerPrefs.instance.Delete();
-					
 					NetworkManager.instance.CreateConnect(
 						RecieveDone,
 						ErrorDone,
@@ -842,6 +838,9 @@ public class SettingUI : MonoBehaviour
 	
 	private void CreateSuccessLoadPopup()
 	{
+		// Local prefs are wiped only once the download is confirmed, just before the server's data
+		// is written, so a failed download leaves local data as it was.
+		ALVIVEXPlayerPrefs.instance.Delete();
 		MyInfo.instance.SetSaveData( NetworkManager.instance._gameData );
 		
 		string body = StringManager.instance.GetString( Ralratia.StringNum.Success_Data_Load ) +
