@@ -8,11 +8,6 @@ public class UnitBossBaphomet : UnitMonster
 	
 	public override void Awake()
 	{
-		// While the game is paused, Awake returns before base.Awake, so none of the state types
-		// below are set.
-		if(GameManager.instance.GamePause)
-			return;
-
 		base.Awake();
 
 		this.StateTypes.skillcastingType = UnitSkillCastingType.BossBaphometSkillCasting;
