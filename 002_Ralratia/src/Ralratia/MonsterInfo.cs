@@ -36,7 +36,7 @@ namespace Ralratia
         public SpawnTypeType SpawnType {get;set;}
         public float SpawnDelay {get;set;}
         /// <summary>
-        /// SpawnLimit is left out of both DebugString and Copy.
+        /// SpawnLimit is left out of DebugString.
         /// </summary>
         public int SpawnLimit {get;set;}
         public int DropItemID {get;set;}
@@ -66,8 +66,7 @@ namespace Ralratia
 		}
 		
 		/// <summary>
-		/// Shallow copy: Monster is shared, the other fields are values. SpawnLimit is not copied
-		/// and stays 0.
+		/// Shallow copy: Monster is shared, the other fields are values.
 		/// </summary>
 		public MonsterInfo Copy()
 		{
@@ -79,6 +78,7 @@ namespace Ralratia
 	        copy.SpawnRange = SpawnRange;
 	        copy.SpawnType = SpawnType;
 	        copy.SpawnDelay = SpawnDelay;
+	        copy.SpawnLimit = SpawnLimit;
 	        copy.DropItemID = DropItemID;
 	        copy.DropItemRate = DropItemRate;
 	        copy.DropItemQuantity = DropItemQuantity;
