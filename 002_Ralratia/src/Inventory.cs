@@ -763,7 +763,7 @@ public class Inventory : MonoBehaviour
 				Destroy(OpenSelectPopup);
 				OpenSelectPopup = null;
 
-				Popup = false;
+				Popup = ConnectPopup != null;
 			}
 
 			return true;
@@ -1435,7 +1435,7 @@ public class Inventory : MonoBehaviour
 		Bag_Max_Number.Number = MaxBagNum;
 		Bag_Max_Number.Refresh();
 		
-		if (Button_Next_Bag.controlIsEnabled == false)
+		if (Button_Next_Bag.controlIsEnabled == false && CurBagNum < MaxBagNum - 1)
 		{
             Button_Next_Bag.SetState((int)UIButton.CONTROL_STATE.OVER);
             Button_Next_Bag.controlIsEnabled = true;
