@@ -304,7 +304,8 @@ public class Main : MonoBehaviour
 				TicketPopup = null;
 				
 				// The day reward normally comes from RequestDayReward. After a ticket grant, it is
-				// chained from here instead.
+				// chained from here instead, and marked as asked for as RequestDayReward marks it.
+				PlayerPrefs.SetInt("GetDayReward", 1);
 				if (NetworkManager.instance._connectInfo._day_Reward > 0)
 				{
 					NetworkManager.instance.CreateConnect(new NetworkManager.DoneDele(ReceiveDone),new NetworkManager.ErrorDele(ErrorDone),NetworkProcess.DayRewardV2);
