@@ -329,10 +329,10 @@ public class StageSelect : MonoBehaviour
 			{
 				if(BuyTicketSelectPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES)
 				{
-					// A full Etc inventory gets the expand-inventory prompt first. BuyInven is not
-					// set here, so the expansion uses whatever type was set last.
+					// A full Etc inventory gets the expand-inventory prompt first, for the Etc bag.
 					if(MyInfo.instance.IsFullBackpack(MyInfo.InventoryType.Etc))
 					{
+						BuyInven = MyInfo.InventoryType.Etc;
 						CreateBuyInvenPopup();
 					}
 					else
