@@ -415,6 +415,7 @@ public class Inventory : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("SelectMenu", (int)Ralratia.Menu.MAIN);
 					this.Menu.SetMenu();
+					this.IsInit = false;
 				}
 				else
 				{

@@ -419,6 +419,7 @@ public class Party : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("SelectMenu", 0);
 					Menu.SetMenu();
+					IsInit = false;
 				}
 				else
 				{

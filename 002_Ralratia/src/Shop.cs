@@ -229,6 +229,7 @@ public class Shop : MonoBehaviour {
 				if ( ExitPopup.GetComponentInChildren<Popup_Global>().Result == Popup_Result.YES ) {
 					PlayerPrefs.SetInt( "SelectMenu", 0 );
 					Menu.SetMenu();
+					IsInit = false;
 				} else {
 					InputManager.instance.Locked = false;
 				}

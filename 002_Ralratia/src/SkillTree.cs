@@ -173,6 +173,7 @@ public class SkillTree : MonoBehaviour
 				 {
 					PlayerPrefs.SetInt( "SelectMenu", 0 );
 					Menu.SetMenu();
+					IsInit = false;
 				 }
 				 else
 					InputManager.instance.Locked = false;

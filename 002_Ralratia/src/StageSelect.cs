@@ -226,6 +226,7 @@ public class StageSelect : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("SelectMenu",0);
 					Menu.SetMenu();
+					IsInit = false;
 				}
 				else
 				{
