@@ -28,7 +28,7 @@ public class StartTests
 
 	// GameStart's settings as a player uses them (SettingUI.OptionButtonsEvent): the music toggle turns the music off in
 	// the save, and the push toggle turns push off in the save and on the server (Set_Push), whose answer enables the
-	// toggle again.
+	// toggle again. A data load that fails keeps the save.
 	[Fact]
 	public void SettingsToggleMusicAndPush()
 	{
@@ -43,6 +43,16 @@ public class StartTests
 		Assert.False(push.controlIsEnabled);
 		RunUntil(() => push.controlIsEnabled);
 		Assert.Equal(0, device.ServerUser("hero1").GetProperty("Push").GetInt32());
+
+		// A data load (after the Live sign-in) that the server has no backup for fails and leaves the save on the device.
+		for (int i = 0; i < 2; i++)
+		{
+			Shell.Run("send SettingUI DataLoadButtonEvent");
+			Yes();
+			Shell.Frames(1);
+		}
+		RunUntil(() => Popup()?.Contains(StringManager.instance.GetString(StringNum.No_BackUpData)) == true);
+		Assert.True(ALVIVEXPlayerPrefs.instance.IsExist(0));
 		Assert.Equal(exceptions, Player.Exceptions);
 
 		Program.Start();   // the save as the next start reads it
