@@ -43,4 +43,49 @@ public class BattleTests
 		Assert.Equal(1, MyInfo.instance.HightestPlayStage);
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
+
+	// Rules that the battle's jobs rest on, checked on the units of stage 1-1's live fight.
+	[Fact]
+	public void BattleRulesHoldOnTheLiveUnits()
+	{
+		using var device = new TempDevice();
+		ToGameStart();
+		ToOpening();
+		MyInfo.instance.Tutorial = 1;
+		NetworkManager.instance._connectInfo = new ConnectInfo();
+		Utils.LoadLevelAsync("SelectStage");
+		RunUntil("Menu", 100);
+		int exceptions = Player.Exceptions;
+		Random.seed = 2;
+		Shell.Run("touch StageSlots0");
+		Yes();
+		RunUntil("PlayStage", 100);
+		UnitMonster mon = null;
+		RunUntil(() => (mon = Object.FindObjectsOfType(typeof(UnitMonster)).Cast<UnitMonster>().FirstOrDefault(m => !m.IsDie())) != null, 300);
+		var gm = GameManager.instance;
+		UnitCharacter knight = gm.Characters[0], saint = gm.Characters[1];
+
+		// The nearest search (a breath's target) keeps the nearer hero, the farthest search the farther one.
+		knight.transform.localPosition = mon.Trans.position + new Vector3(10, 0, 0);
+		saint.transform.localPosition = mon.Trans.position + new Vector3(100, 0, 0);
+		Assert.Same(knight, gm.SearchCharacter(mon, (byte)UObject.UOBJ_TARGET_SEARCH_TYPE.NEAR));
+		Assert.Same(saint, gm.SearchCharacter(mon, (byte)UObject.UOBJ_TARGET_SEARCH_TYPE.FAR));
+
+		// The saint held over herself stays lit when the knight, whose index is the finger's id, falls.
+		Vector3 at = Camera.main.WorldToScreenPoint(saint.transform.position);
+		Player.Drag(saint.gameObject, null, new Vector2(at.x, at.y));
+		Shell.Frames(3);
+		Assert.Equal(1, gm.CollisionCharacters[0]);   // finger 0 holds the saint over herself
+		knight.SetDead();
+		Shell.Frames(1);
+		Assert.Equal(saint.BrightColor.r, saint.GetComponentInChildren<Renderer>().material.GetColor("_TintColor").r);
+		Shell.Frames(Player.GestureFrames);
+
+		// A second hide refreshes the first with its heal and cycle; the hero stays unbeatable.
+		saint.AddHideBuff(10f, 2f);
+		Shell.Frames(1);
+		saint.AddHideBuff(10f, 2f);
+		Assert.True(saint.Unbeatable);
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
 }
