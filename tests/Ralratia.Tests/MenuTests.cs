@@ -36,12 +36,15 @@ public class MenuTests
 	public void InventoryEquipsByButtonAndByDrag()
 	{
 		using var device = new TempDevice();
+		device.StartServer();
 		ToTab("Inventory", my =>
 		{
 			var weapon = (EquipItem)ItemManager.instance.GetItem(1121).Copy();
 			weapon.EnchantLV = 1;
 			my.AddItem(weapon);
-		});
+			for (int i = 1; i < 10; i++) my.AddItem(ItemManager.instance.GetItem(1121).Copy());   // a full weapon bag
+			my.AddItem(ItemManager.instance.GetItem(122).Copy());   // a Silver Box, its key not owned
+		}, name: "hero1");
 		int exceptions = Player.Exceptions;
 		Character knight = MyInfo.instance.GetPartyCharacter(0);
 		Shell.Run("send Inventory Inven_Slot_1");
@@ -51,6 +54,26 @@ public class MenuTests
 		Shell.Frames(30);
 		Shell.Run("drag Inven_Slot_1 Equip_Slot_3");
 		Assert.Equal(0, knight.GetSlotItem(ItemSlotType.Weapon).EnchantLV);
+
+		// The box's key button with the weapon bag full: that bag bought (the Tutorial's cash), the box tab's one page has no next button.
+		var inventory = (Inventory)UnityEngine.Object.FindObjectOfType(typeof(Inventory));
+		Assert.Null(Request(NetworkProcess.Tutorial));
+		Shell.Run("send Inventory BoxButton");
+		Shell.Run("send Inventory Inven_Slot_1");
+		Shell.Run("send Inventory Inven_Slot_1");
+		Shell.Run("send Inventory KeyButton");
+		Yes();
+		RunUntil(() => MyInfo.instance.GetBackpackIndex(MyInfo.InventoryType.Weapon) == 2 && Idle());
+		Assert.False(inventory.Button_Next_Bag.controlIsEnabled, "the box tab's next page button");
+
+		// The key bought for cash: while its request is open, a touch on the empty slot beside the box leaves the box selected.
+		Shell.Run("send Inventory Inven_Slot_1");
+		Shell.Run("send Inventory KeyButton");
+		Yes();
+		Shell.Frames(1);
+		Shell.Run("touch Inven_Slot_2");
+		Assert.True(inventory.Slotselect.active, "the box's selection");
+		RunUntil(Idle);
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
 
@@ -108,8 +131,17 @@ public class MenuTests
 	public void ShopSellsAnItemForGold()
 	{
 		using var device = new TempDevice();
-		ToTab("Shop");
+		ToTab("Shop", my =>
+		{
+			foreach (var slot in new[] { ItemSlotType.Accessary1, ItemSlotType.Accessary2 })   // two Normal level-0 rings on the Knight
+				my.GetPartyCharacter(0).ChangeSlotItem(slot, (EquipItem)ItemManager.instance.GetItem(9010).Copy());
+		});
 		int exceptions = Player.Exceptions;
+		// A touch on the accessory tab's first ring (Rare, level 0) shows the up arrow for the Knight, who wears two Normal ones.
+		Shell.Run("send Shop AccessaryButton");
+		Shell.Run("touch ShopSlots0");
+		Assert.True(((Shop)UnityEngine.Object.FindObjectOfType(typeof(Shop))).UpArrows[0].active, "the Knight's up arrow");
+
 		Shell.Run("send Shop EtcButton");
 		Item item = ShopManager.instance.GetItem(0, ShopManager.ShopCatagory.Etc)[0];
 		int had = MyInfo.instance.GetBundleCount(item.ItemID);
