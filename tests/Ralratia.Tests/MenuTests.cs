@@ -207,6 +207,45 @@ public class MenuTests
 		Assert.Equal(exceptions, Player.Exceptions);
 	}
 
+	// The stage map tab on a carrier's build (SKT, an Android phone whose back key opens the exit popup here), with the
+	// reward-box and Etc bags full and a friend in the party, who costs a ticket that the player does not own.
+	[Fact]
+	public void StageMapOffersTicketsAndLeavesByTheExitPopup()
+	{
+		using var device = new TempDevice();
+		ToTab("SelectStage", my =>
+		{
+			NetworkManager.instance._connectInfo = new ConnectInfo();   // the server's answer to the connection (no mail)
+			Settings.instance._vendor = Vendor.SKT;
+			while (!my.IsFullBackpack(MyInfo.InventoryType.RewardBox)) my.AddItem(ItemManager.instance.GetItem(121).Copy());
+			while (!my.IsFullBackpack(MyInfo.InventoryType.Etc)) my.AddItem(ItemManager.instance.GetItem(501).Copy());
+			Character friend = CharacterManager.instance.GetCharacter(ClassType.Saint);
+			friend.Friend = true;
+			my.AddFriend(friend);
+		});
+		int exceptions = Player.Exceptions;
+
+		// The player declines the entry's full-bag prompt, taps stage 1 and buys tickets: the prompt must offer the Etc bag.
+		No();
+		Shell.Frames(1);
+		Shell.Run("touch StageSlots0");
+		Yes();
+		Shell.Frames(1);
+		string etc = StringManager.instance.GetString(StringNum.Weapon + (int)MyInfo.InventoryType.Etc);
+		Assert.Contains(string.Format(StringManager.instance.GetString(StringNum.InvenFull_Play), etc), Popup());
+		No();
+		Shell.Frames(1);
+
+		// The player confirms the back key's exit popup, then presses back on the Main tab: no stage map popup may return.
+		Shell.Run("key Escape");
+		Yes();
+		Shell.Frames(1);
+		Assert.Equal(0, PlayerPrefs.GetInt("SelectMenu"));
+		Shell.Run("key Escape");
+		Assert.Null(Popup());
+		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
 	// Through DataLoading to GameStart (with a name, this phone's account on the server, and its answer), then with the
 	// first slot (new, with what the test puts in it) to the Menu with this tab chosen (Loading's way).
 	static void ToTab(string tab, System.Action<MyInfo> slot = null, string name = null)

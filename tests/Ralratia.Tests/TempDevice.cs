@@ -134,4 +134,11 @@ static class Play
 		foreach (var method in new[] { "Event_Create_End", "YesButton", "Event_Delete_End" })
 			Shell.Run("send Popup_Global " + method);
 	}
+
+	// The player's no in the open popup.
+	internal static void No()
+	{
+		foreach (var method in new[] { "Event_Create_End", "NoButton", "Event_Delete_End" })
+			Shell.Run("send Popup_Global " + method);
+	}
 }
