@@ -15,12 +15,7 @@ public class BattleTests
 	public void StageOneIsClearedByTheFight()
 	{
 		using var device = new TempDevice();
-		ToGameStart();
-		ToOpening();
-		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
-		NetworkManager.instance._connectInfo = new ConnectInfo();   // the server's answer to the connection (no mail)
-		Utils.LoadLevelAsync("SelectStage");
-		RunUntil("Menu", 100);
+		ToStageMap();
 		Assert.True(MyInfo.instance.PartyCount > 0);
 		uint gold = MyInfo.instance.Gold;
 		int exceptions = Player.Exceptions;
@@ -49,12 +44,7 @@ public class BattleTests
 	public void BattleRulesHoldOnTheLiveUnits()
 	{
 		using var device = new TempDevice();
-		ToGameStart();
-		ToOpening();
-		MyInfo.instance.Tutorial = 1;
-		NetworkManager.instance._connectInfo = new ConnectInfo();
-		Utils.LoadLevelAsync("SelectStage");
-		RunUntil("Menu", 100);
+		ToStageMap();
 		int exceptions = Player.Exceptions;
 		Random.seed = 2;
 		Shell.Run("touch StageSlots0");
@@ -87,5 +77,16 @@ public class BattleTests
 		saint.AddHideBuff(10f, 2f);
 		Assert.True(saint.Unbeatable);
 		Assert.Equal(exceptions, Player.Exceptions);
+	}
+
+	// A new slot, with the Tutorial done, to the Menu's stage map.
+	static void ToStageMap()
+	{
+		ToGameStart();
+		ToOpening();
+		MyInfo.instance.Tutorial = 1;   // as the Tutorial saves it when it ends or is skipped
+		NetworkManager.instance._connectInfo = new ConnectInfo();   // the server's answer to the connection (no mail)
+		Utils.LoadLevelAsync("SelectStage");
+		RunUntil("Menu", 100);
 	}
 }

@@ -169,9 +169,7 @@ public class MenuTests
 
 		Shell.Run("touch ShopSlots0");
 		Assert.StartsWith(Color.black + string.Format(StringManager.instance.GetString(StringNum.Deficit), StringManager.instance.GetString(StringNum.Gold)), Popup());
-		Shell.Run("send Popup_Global Event_Create_End");
-		Shell.Run("send Popup_Global NoButton");
-		Shell.Run("send Popup_Global Event_Delete_End");
+		No();
 		Shell.Frames(1);
 		Assert.Equal(bought, MyInfo.instance.GetBundleCount(item.ItemID));
 		Assert.Equal(exceptions, Player.Exceptions);

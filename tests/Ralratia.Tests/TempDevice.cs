@@ -128,17 +128,14 @@ static class Play
 	internal static string Popup() =>
 		UnityEngine.Object.FindObjectsOfType(typeof(Popup_Global)).Cast<Popup_Global>().Select(p => p.Body.Text).LastOrDefault();
 
-	// The player's yes in the open popup (its opening animation's end, the button, its closing animation's end).
-	internal static void Yes()
-	{
-		foreach (var method in new[] { "Event_Create_End", "YesButton", "Event_Delete_End" })
-			Shell.Run("send Popup_Global " + method);
-	}
+	// The player's yes or no in the open popup (its opening animation's end, the button, its closing animation's end).
+	internal static void Yes() => Answer("YesButton");
 
-	// The player's no in the open popup.
-	internal static void No()
+	internal static void No() => Answer("NoButton");
+
+	static void Answer(string button)
 	{
-		foreach (var method in new[] { "Event_Create_End", "NoButton", "Event_Delete_End" })
+		foreach (var method in new[] { "Event_Create_End", button, "Event_Delete_End" })
 			Shell.Run("send Popup_Global " + method);
 	}
 }
